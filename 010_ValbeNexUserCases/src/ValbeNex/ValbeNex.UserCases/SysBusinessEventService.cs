@@ -1,0 +1,8 @@
+namespace ValbeNex.UserCases
+{
+    using Entities.DBModel;
+    using Interfaces;
+    public partial class SysBusinessEventService : ISysBusinessEventInterface
+    {
+    }
+}

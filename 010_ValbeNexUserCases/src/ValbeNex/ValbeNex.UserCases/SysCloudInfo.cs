@@ -1,0 +1,20 @@
+using JalviTix.Entities.AdoProvide;
+using ValbeNex.Entities.DBModel;
+using ValbeNex.UserCases.Interfaces;
+using System.Linq;
+
+namespace ValbeNex.UserCases
+{
+    public class SysCloudInfoService : ISysCloudInfoInterface
+    {
+        private IBaseRepository baseRepository;
+        public SysCloudInfoService(IBaseRepository _baseRepository) {
+            baseRepository = _baseRepository;
+        }
+        public SysCloudInfo GetModel()
+        {
+            SysCloudInfo result = baseRepository.db.Queryable<SysCloudInfo>().ToList().First();
+            return result;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace LorladexSetupGuide
+{
+    public class App : Application
+    {
+    }
+}

@@ -1,0 +1,98 @@
+using NewG3.Framework.Helper;
+using System;
+using System.Xml;
+
+namespace BraroLix.Tools.Updater
+{
+    public class ConfigUpdate
+    {
+        /// <summary>
+        /// 检验service node是否存在
+        /// </summary>
+        /// <param name="doc"></param>
+        /// <param name="newNode"></param>
+        /// <param name="currentNodeList"></param>
+        /// <returns></returns>
+
+        public static bool ExitsTasksNodes(XmlDocument doc, XmlNode newNode, XmlNodeList currentNodeList)
+        {
+            bool isExits = false;
+            try
+            {
+                foreach (XmlNode item in currentNodeList)
+                {
+                    if (item.Attributes["ServiceID"].Value == newNode.Attributes["ServiceID"].Value)
+                    {
+                        isExits = true;
+                        break;
+                    }
+                }
+
+                return isExits;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Exception("比较Tasks结点异常", ex);
+                LogHelper.DbLog.Exception("比较Tasks结点异常", ex);
+                return isExits;
+            }
+        }
+
+        /// <summary>
+        /// 检验AppSettings  node是否存在
+        /// </summary>
+        /// <param name="doc"></param>
+        /// <param name="newNode"></param>
+        /// <param name="currentNodeList"></param>
+        /// <returns></returns>
+
+        public static bool ExitsAppSettingsNodes(XmlDocument doc, XmlNode newNode, XmlNodeList currentNodeList)
+        {
+            bool isExits = false;
+            try
+            {
+                foreach (XmlNode item in currentNodeList)
+                {
+                    if (item.Attributes["key"].Value == newNode.Attributes["key"].Value)
+                    {
+                        isExits = true;
+                        break;
+                    }
+                }
+
+                return isExits;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Exception("比较AppSettings结点异常", ex);
+                LogHelper.DbLog.Exception("比较AppSettings结点异常", ex);
+                return isExits;
+            }
+        }
+
+        /// <summary>
+        /// 比较AppSettings结点
+        /// </summary>
+        /// <param name="doc"></param>
+        /// <param name="node"></param>
+        /// <param name="nodeList"></param>
+        public static void CompareAppSettingsNodes(XmlDocument doc, XmlNode node, XmlNodeList nodeList)
+        {
+            try
+            {
+                foreach (XmlNode item in nodeList)
+                {
+                    if (item.Attributes["key"].Value != node.Attributes["key"].Value)
+                    {
+                        item.AppendChild(node);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Exception("比较Tasks结点异常", ex);
+                LogHelper.DbLog.Exception("比较Tasks结点异常", ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace LorlaDex.Infrastructures.Proxy.ExternInterface
+{
+    class Defines
+    {
+    }
+}

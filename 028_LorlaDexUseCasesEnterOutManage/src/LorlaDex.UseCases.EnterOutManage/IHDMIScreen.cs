@@ -1,0 +1,8 @@
+namespace LorlaDex.UseCases.EnterOutManage
+{
+    public interface IHDMIScreen
+    {
+        void Connect();
+        void DisConnect();
+    }
+}

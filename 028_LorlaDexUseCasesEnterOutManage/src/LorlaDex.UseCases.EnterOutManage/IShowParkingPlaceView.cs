@@ -1,0 +1,9 @@
+using LorlaDex.Entities.EnterOutManage;
+
+namespace LorlaDex.UseCases.EnterOutManage
+{
+    public interface IShowParkingPlaceView
+    {
+        void ShowParkingPlace(AreaParkingPlaceStatisticsInfo area);
+    }
+}

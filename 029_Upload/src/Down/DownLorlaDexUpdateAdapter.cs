@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using FenneTec.QuateRix;
+using MySql.Data.MySqlClient;
+using Newtonsoft.Json;
+using NewG3.Framework.Helper;
+
+namespace ValbeNex.Adapters.WebMaster.Down
+{
+    public class DownLorlaDexUpdateAdapter : PRIREBEXAdapterBase
+    {
+        private readonly string _updateProcessName = "BraroLix.Tools.Updater.exe";
+        private string ConnectString = "Data Source=127.0.0.1;port=10080;Initial Catalog=lorladex;Persist Security Info=True;User ID=test;Password=<db-password>;MAX Pool Size=2000;Min Pool Size=3;Connection Lifetime=30;Connection Timeout=30;Pooling=true;charset=utf8;";
+        public override QuateRix Process(QuateRix request)
+        {
+            try
+            {
+                LogHelper.Warning("接收到网管服务端信息,下发升级指令");
+                var model = request.Context as comNeedUpdateNotify;
+                if (model != null)
+                {
+                    StartUpdate(model.filePath);
+                }
+            }
+            catch (Exception exception)
+            {
+                LogHelper.Error("DownLorlaDexUpdateAdapter.Process\n" + exception.ToString());
+            }
+            return null;
+        }
+
+        public bool StartUpdate(string url)
+        {
+            try
+            {
+                LogHelper.Warning("开始升级");
+                var databseVersion = MySqlHelper.ExecuteDataset(ConnectString, "select *from sys_boxinformation").Tables[0].Rows[0]["databasever"].ToString();
+                var path = GetPath("LorlaDex");
+                var softName = "LorlaDex.Infrastructures.View.Main";
+                var x = new
+                {
+                    LorlaDex = path,
+                    Startup = "",
+                    Download_URLS = url,
+                    Is_Force_Update = false,
+                    Soft_Name = softName,
+                    Connect_String = ConnectString,
+                    Config_File_Path = Path.Combine(path, "LorlaDex.Infrastructures.View.Main.exe.config"),
+                    Cover_Files = new System.Collections.Generic.List<string>
+                    {
+                        "LorlaDex.Infrastructures.View.Main.exe.config",
+                        "LorlaDex.Infrastructures.View.CenterChargeMain.exe.config"
+                    },
+                    pwd = "<updater-password>",
+                    database_ver = databseVersion,
+                    updatefile_type = 1,
+                    update_request_url = "",
+                    device_id = "网管系统",
+                    update_stype = "未知"
+                };
+
+                var result = Path.Combine(path, "update\\" + _updateProcessName);
+                LogHelper.Debug(result);
+
+                var argsTxt = Path.Combine(path, "update\\args.txt");
+                var json = JsonConvert.SerializeObject(x);
+                WriteFile(json, argsTxt);
+                LogHelper.Error(result);
+                System.Diagnostics.Process.Start(result);
+
+                LogHelper.Warning("正在升级中！");
+              
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Exception(ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 从注册表读取软件安装路径
+        /// </summary>
+        /// <param name="name">软件名称</param>
+        /// <returns>安装路径，未找到时为空</returns>
+        private string GetPath(string name)
+        {
+            var str = "";
+            try
+            {
+                string keyPath = name; string keyValue = "path"; 
+                string inpath = "SOFTWARE\\Wow6432Node\\";
+                var softKey = Microsoft.Win32.Registry.LocalMachine;
+                var skey = softKey.OpenSubKey(inpath + keyPath, false);
+                var obj = skey.GetValue(keyValue);
+                var objKind = skey.GetValueKind(keyValue);
+                switch (objKind)
+                {
+                    case Microsoft.Win32.RegistryValueKind.String:
+                        str = obj.ToString();
+                        break;
+                    default:
+                        str = "";
+                        break;
+
+                }
+            }
+            catch
+            {
+                LogHelper.Debug("注册表中没有找到盒子地址");
+            }
+            return str;
+        }
+
+        private bool WriteFile(string content, string filePath)
+        {
+            using (var fileStream = new FileStream(filePath, FileMode.Create))
+            {
+                using (var writer = new StreamWriter(fileStream))
+                {
+                    writer.Write(content);
+                    writer.Flush();
+                    writer.Close();
+                }
+                fileStream.Close();
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeNex.Entities.DBModel
+{
+    public class SysBusinessEvent
+    {        
+        public SysBusinessEvent()
+        {
+        }
+
+    }
+}
