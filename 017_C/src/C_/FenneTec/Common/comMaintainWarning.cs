@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         /// 报警类型
         /// </summary>
         [DataMember]
-        public FenneTec.enmMaintainWarningType type { get; set; }
+        public FenneTec.QuateRix.enmMaintainWarningType type { get; set; }
         public override void SerializationToBinary(out string outBuffer)
         {
             outBuffer = NewG3.Framework.Helper.JsonHelper.Encode(this);

@@ -49,7 +49,7 @@ namespace FenneTec.QuateRix
         /// 凭证类型
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        public FenneTec.enmCredentialType credentialType { get; set; }
+        public FenneTec.QuateRix.enmCredentialType credentialType { get; set; }
 
         /// <summary>
         /// 结束时间
@@ -101,13 +101,13 @@ namespace FenneTec.QuateRix
         /// 凭证状态
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        public FenneTec.enmCredentialState status { get; set; }
+        public FenneTec.QuateRix.enmCredentialState status { get; set; }
 
         /// <summary>
         /// 当前平台返回用户类型
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        public FenneTec.enmSheetType userType { get; set; }
+        public FenneTec.QuateRix.enmSheetType userType { get; set; }
         public override void SerializationToBinary(out string outBuffer)
         {
             outBuffer = NewG3.Framework.Helper.JsonHelper.Encode(this);

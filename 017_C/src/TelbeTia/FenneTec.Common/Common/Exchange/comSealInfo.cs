@@ -1,4 +1,3 @@
-using NewG3.Framework.DataAccess;
 using NewG3.Framework.Helper;
 using System.Runtime.Serialization;
 using System;

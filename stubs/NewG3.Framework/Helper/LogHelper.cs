@@ -1,0 +1,35 @@
+// 替身：厂家框架 NewG3.Framework 的 LogHelper（原库不可得）：按级别写日志文件 Log\yyyyMMdd.log（程序目录下）。
+using System;
+using System.IO;
+
+namespace NewG3.Framework.Helper
+{
+    public static class LogHelper
+    {
+        private static readonly object m_lock = new object();
+
+        public static string LogFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+
+        public static void Debug(string msg) { Write("DEBUG", msg); }
+
+        public static void Info(string msg) { Write("INFO", msg); }
+
+        public static void Warning(string msg) { Write("WARN", msg); }
+
+        public static void Error(string msg) { Write("ERROR", msg); }
+
+        public static void Exception(Exception ex) { Write("ERROR", ex.ToString()); }
+
+        public static void Exception(string msg, Exception ex) { Write("ERROR", msg + ex); }
+
+        private static void Write(string level, string msg)
+        {
+            lock (m_lock)
+            {
+                Directory.CreateDirectory(LogFolder);
+                File.AppendAllText(Path.Combine(LogFolder, DateTime.Now.ToString("yyyyMMdd") + ".log"),
+                    string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}{3}", DateTime.Now, level, msg, Environment.NewLine));
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using FenneTec.QuateRix;
+using Xunit;
+
+namespace LorlaDex.Tests
+{
+    public class EntitySerializationTests
+    {
+        [Fact]
+        public void ProtocolEntitiesRoundTripThroughTheirJsonText()
+        {
+            comEventInfo sent = new comEventInfo { deviceId = 7, eventContent = "入场", eventTime = new comUtcTime("2026-12-10 08:30:00") };
+            string text;
+            sent.SerializationToBinary(out text);
+            comEventInfo got = new comEventInfo();
+            got.UnSerialization(ref text);
+            Assert.Equal(7u, got.deviceId);
+            Assert.Equal("入场", got.eventContent);
+            Assert.Equal("2026-12-10 08:30:00", got.eventTime.time);
+
+            // 未重写序列化的实体走基类
+            comMaintainRecord record = new comMaintainRecord { recordId = "r1", happenTime = new comUtcTime("2026-12-10 09:00:00") };
+            record.SerializationToBinary(out text);
+            comMaintainRecord back = new comMaintainRecord();
+            back.UnSerialization(ref text);
+            Assert.Equal("r1", back.recordId);
+            Assert.Equal("2026-12-10 09:00:00", back.happenTime.time);
+        }
+    }
+}
