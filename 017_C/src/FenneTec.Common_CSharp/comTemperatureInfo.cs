@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using FenneTec.QuateRix;
-using NewG3.Framework.Helper;
 
 namespace FenneTec.Common
 {

@@ -32,7 +32,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             if (res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
             {
                 string binStr = "";
-                request.SerializationToBinary(ref binStr);
+                request.SerializationToBinary(out binStr);
                 _task.AddData(binStr, "721_UP", "", 0);
             }
 
@@ -74,7 +74,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             if (res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
             {
                 string binStr = "";
-                request.SerializationToBinary(ref binStr);
+                request.SerializationToBinary(out binStr);
                 _task.AddData(binStr, "712_UP", deviceId.ToString(), 0);
             }
             return res.Result == (int)JSIPNTResult.JSIPNT_RET_SUCCESS;

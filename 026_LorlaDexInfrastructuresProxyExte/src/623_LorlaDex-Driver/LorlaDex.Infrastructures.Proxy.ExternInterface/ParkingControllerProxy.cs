@@ -84,7 +84,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         private ParkingController RegDataToDeviceInfo(comRegData regData)
         {
             string strRespond = "";
-            regData.SerializationToBinary(ref strRespond);
+            regData.SerializationToBinary(out strRespond);
             EnvironmentInfo.Log.WriteDebugLog("设备搜索，回调接受到数据:" + strRespond);
             ParkingController devInfo = new ParkingController();
             if (!string.IsNullOrEmpty(regData.machineInfo.mac))
@@ -778,7 +778,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
             //记录装态至同步表
             string strReq = "";
-            creq.SerializationToBinary(ref strReq);
+            creq.SerializationToBinary(out strReq);
             SyncDebugMode.AddDownLoadData(strReq, controller.ID, debugMode ? 0 : 1);
             return -1;
             
@@ -1040,7 +1040,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     if (resBase != null && resBase.context != null)
                     {
                         var controllerInfo = resBase.context as FenneTec.PRIREBEXParkEntities.ParkTerminal.pctControllerParam;
-                        controllerInfo.syscfgSingle.SerializationToBinary(ref BackParam);
+                        controllerInfo.syscfgSingle.SerializationToBinary(out BackParam);
                     }
                     return BackParam;
                 }
@@ -1072,7 +1072,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         var gateInfo = resBase.context as FenneTec.PRIREBEXParkEntities.ParkTerminal.pbxGateParam;
                         if (gateInfo != null)
                         {
-                            gateInfo.SerializationToBinary(ref BackParam);
+                            gateInfo.SerializationToBinary(out BackParam);
                         }
                     }
                     else
@@ -1080,7 +1080,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         var gateInfo = res.Context as FenneTec.PRIREBEXParkEntities.ParkTerminal.pbxGateParam;
                         if (gateInfo != null)
                         {
-                            gateInfo.SerializationToBinary(ref BackParam);
+                            gateInfo.SerializationToBinary(out BackParam);
                         }
                     }
                 }
@@ -1105,7 +1105,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 var res = SendToController(req, Device);
                 if (res != null)
                 {
-                    res.SerializationToBinary(ref BackParam);
+                    res.SerializationToBinary(out BackParam);
                 }
 
                 return BackParam;
@@ -1646,7 +1646,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 Cres = m_protocol.SendToController(Creq);
             }
-            Creq.SerializationToBinary(ref crtXML);
+            Creq.SerializationToBinary(out crtXML);
             EnvironmentInfo.Log.WriteDebugLog("设备：" + Dev.IP + "正在下载数据：------" + crtXML + "------------" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             return Cres;
         }
@@ -1671,11 +1671,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 Cres = m_protocol.SendToController(Creq);
             }
-            Creq.SerializationToBinary(ref crtXML);
+            Creq.SerializationToBinary(out crtXML);
             string cresult = "";
             if (Cres != null)
             {
-                Cres.SerializationToBinary(ref cresult);
+                Cres.SerializationToBinary(out cresult);
             }
             EnvironmentInfo.Log.WriteDebugLog("设备：" + Dev.IP + "正在下载数据：------" + crtXML + "------------结果为：" + cresult + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             if (Cres == null)

@@ -1,0 +1,22 @@
+// 替身程序入口：mono StandIns.exe ROLE，在本机扮演现场的设备或服务器。
+using System;
+
+namespace StandIns
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string role = args.Length > 0 ? args[0] : "";
+            switch (role)
+            {
+                case "controller":
+                    ControllerRole.Run(args);
+                    return 0;
+                default:
+                    Console.WriteLine("用法: StandIns.exe controller");
+                    return 1;
+            }
+        }
+    }
+}
