@@ -38,6 +38,9 @@ namespace FenneTec.QuateRix
     /// <summary> 音频控制信号 </summary>
     public enum enmAudioControlType { }
 
+    /// <summary> 收费类型 </summary>
+    public enum enmParkChargeType { OvertimeCharge = 0 }
+
     /// <summary> 远程操作指令 </summary>
     public enum enmAction { start = 0, frontstart = 1, backstart = 2, groupstart = 3 }
 }

@@ -38,7 +38,7 @@ namespace FenneTec.QuateRix
         public int Port { get; set; }
 
         /// <summary> 等待应答的秒数，0 为默认 </summary>
-        public int Timeout { get; set; }
+        public float Timeout { get; set; }
 
         public CRequest()
         {

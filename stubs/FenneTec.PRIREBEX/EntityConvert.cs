@@ -100,6 +100,7 @@ namespace FenneTec.PRIREBEXEntityConvert.ParkTerminal
     public class cvtProtocol802 : cvtProtocol<cvtProtocol802, prkChargeStandardParam, prkChargeStandardNo> { }
     public class cvtProtocol833 : cvtProtocol<cvtProtocol833, prkRemainCarportInfo> { }
     public class cvtProtocol834 : cvtProtocol<cvtProtocol834, prkPayDrcodeLink> { }
+    public class cvtProtocol850 : cvtProtocol<cvtProtocol850, comCredentialBaseInfo, prkParkCardInfo> { }
     public class cvtProtocol87D : cvtProtocol<cvtProtocol87D, prkPrinterInfo> { }
     public class cvtProtocol8A1 : cvtProtocol<cvtProtocol8A1, comDeviceIdInfo, prkPassRegulation> { }
     public class cvtProtocolAA0 : cvtProtocol<cvtProtocolAA0, comDeviceIdInfo, pbxGateParam> { }

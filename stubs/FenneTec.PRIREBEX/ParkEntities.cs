@@ -184,6 +184,22 @@ namespace FenneTec.PRIREBEXParkEntities.ParkBox
 
     public class prkChargeStandardSealTypeParam : prkParamGroup { }
 
+    /// <summary> 中心的入场记录 </summary>
+    public class prkParkInRecord : prkParamGroup { }
+
+    /// <summary> 优惠记录 </summary>
+    public class prkDiscountRecord : prkParamGroup { }
+
+    /// <summary> 优惠券 </summary>
+    public class prkDiscount : EntityBase
+    {
+        public string discountNo { get; set; }
+        public int value { get; set; }
+        public int way { get; set; }
+        public int state { get; set; }
+        public int type { get; set; }
+    }
+
     /// <summary> 查询优惠券 </summary>
     public class prkQueryDiscountRequest : prkParamGroup { }
 

@@ -55,13 +55,15 @@ namespace StandIns
         private static readonly ushort[] Handled =
         {
             0x602, 0x608, 0x609, 0x60A, 0x701, 0x703, 0x70A, 0x710, 0x711, 0x713, 0x714, 0x715, 0x717, 0x718, 0x719, 0x720, 0x723, 0x724,
-            0x725, 0x727, 0x730, 0x731, 0x732, 0x733, 0x75B, 0x760, 0x775, 0x77A, 0x7A2, 0x800, 0x802, 0x804, 0x833, 0x834, 0x83C, 0x850,
+            0x725, 0x727, 0x730, 0x731, 0x732, 0x733, 0x75B, 0x760, 0x775, 0x77A, 0x7A2, 0x800, 0x802, 0x804, 0x833, 0x834, 0x83C, 0x850, 0x851,
             0x87D, 0x8A1, 0x8A5, 0x8A6, 0xAA0, 0xAA2
         };
 
         private readonly ConcurrentDictionary<ushort, object> m_kept = new ConcurrentDictionary<ushort, object>();
 
         private readonly List<object> m_sealTypes = new List<object>();
+
+        private readonly ConcurrentDictionary<string, comParkCardInfo> m_cards = new ConcurrentDictionary<string, comParkCardInfo>();
 
         private readonly uint m_id;
 
@@ -167,8 +169,18 @@ namespace StandIns
                     break;
                 case 0x802:
                     m_kept[cmd] = request.Context;
-                    JToken feeNo;
-                    content = new prkChargeStandardNo { feeNo = (request.Context as prkChargeStandardParam)?.Values.TryGetValue("feeNo", out feeNo) == true ? feeNo.ToString() : "" };
+                    content = new prkChargeStandardNo { feeNo = (request.Context as prkChargeStandardParam)?.Values.FirstOrDefault(v => v.Key.Equals("feeNo", StringComparison.OrdinalIgnoreCase)).Value?.ToString() ?? "" };
+                    break;
+                case 0x851:
+                    comParkCardInfo card = (comParkCardInfo)request.Context;
+                    m_cards[card.credentialNo] = card;
+                    break;
+                case 0x850:
+                    comParkCardInfo kept;
+                    if (m_cards.TryGetValue(((comCredentialBaseInfo)request.Context).credentialNo, out kept))
+                    {
+                        content = new prkParkCardInfo { status = (int)kept.status, hasPermission = kept.hasPermission, startTime = kept.startTime, endTime = kept.endTime };
+                    }
                     break;
                 case 0x804:
                     lock (m_sealTypes) m_sealTypes.Add(request.Context);

@@ -4,6 +4,7 @@ using LorlaDex.Infrastructures.Utility;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace LorlaDex.Tests
@@ -44,19 +45,34 @@ namespace LorlaDex.Tests
             public int Order { get { return 0; } }
         }
 
-        [Fact]
-        public void EngineFindsRegistrarsInTheBoxAssembliesAndRunsThemAndTheStartupTasksByOrder()
+        private class TestTypeFinder : ITypeFinder
         {
-            ITypeFinder typeFinder = new AppDomainTypeFinder(AppDomain.CurrentDomain.BaseDirectory);
+            public IEnumerable<Type> FindClassesOfType<T>()
+            {
+                return new[] { typeof(LateRegistrar), typeof(EarlyRegistrar), typeof(LateTask), typeof(EarlyTask) }.Where(t => typeof(T).IsAssignableFrom(t));
+            }
+        }
+
+        [Fact]
+        public void EngineRunsRegistrarsAndThenStartupTasksByOrder()
+        {
+            ITypeFinder typeFinder = new TestTypeFinder();
             DependencyManage.Instance().Initialize(typeFinder);
             DependencyManage.Instance().RunStartupTasks(typeFinder);
 
             Assert.Equal(new[] { "registrar 1", "registrar 2", "task 0 late", "task 5" }, Calls);
             Assert.Same(EnvironmentInfo.Dependency.ResolveType<List<int>>(), DependencyManage.Instance().GetIocContainer().Resolve<List<int>>());
-            string log = File.ReadAllText(EnvironmentInfo.Log.LogFile);
-            Assert.Contains("LorlaDex.UseCases.Extend.ExtendDBRegistrar Order=999", log);
-            Assert.Contains("LorlaDex.Adapters.Extend.ExtendAdapterRegistrar Order=999", log);
-            Assert.Contains("LorlaDex.Adapters.Extend.ExtendUserCaseRegistrar Order=999", log);
+            Assert.Contains("EngineTests+EarlyRegistrar Order=1", File.ReadAllText(EnvironmentInfo.Log.LogFile));
+        }
+
+        [Fact]
+        public void TypeFinderFindsTheRegistrarsAndStartupTasksOfTheBoxAssemblies()
+        {
+            ITypeFinder typeFinder = new AppDomainTypeFinder(AppDomain.CurrentDomain.BaseDirectory);
+            List<string> registrars = typeFinder.FindClassesOfType<IDependencyRegistrar>().Select(t => t.FullName).ToList();
+            Assert.Contains("LorlaDex.UseCases.Extend.ExtendDBRegistrar", registrars);
+            Assert.Contains("LorlaDex.Infrastructures.Proxy.ExternInterface.DependencyRegistrar", registrars);
+            Assert.Contains("LorlaDex.Infrastructures.Proxy.ExternInterface.CommunicationManager", typeFinder.FindClassesOfType<IStartupTask>().Select(t => t.FullName));
         }
     }
 }

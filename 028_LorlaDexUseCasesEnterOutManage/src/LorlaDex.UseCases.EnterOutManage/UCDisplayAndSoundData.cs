@@ -400,7 +400,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             {
                 ChangingId = 562;
             }
-            dasData = m_DASManager.GetAllBasicData(false).Find(p => p.ChangingId == ChangingId);
+            dasData = m_DASManager.GetAllBasicData(false).Find(p => (int)p.ChangingId == ChangingId);
             if (dasData != null)
             {
                 return dasData.Sound;

@@ -1235,7 +1235,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                  request= cvtProtocol714.cvtToRequest(new comClearRequest
                   {
                       deviceId = controller.ID,
-                      type = type
+                      type = (enmClearDataType)type
                   }, controller.IP);
                  var response = SendToController(request, controller);
                 return CvtCresponseToBool(response);
@@ -1539,7 +1539,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             var info = new comCredentialBaseInfo()
             {
                 credentialNo = Info.No,
-                credentialType = Info.Type
+                credentialType = (enmCredentialType)Info.Type
             };
             var request = cvtProtocol850.cvtToRequest(info, controller.IP);
             var response = SendToController(request, controller);

@@ -37,7 +37,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 if (m_parkingControllerProxy != null)
                 {
                     if (string.IsNullOrEmpty(info.PicPath))
-                        info.PicPath = m_parkingControllerProxy.RequestSnap(info.ParkingController);
+                        info.PicPath = m_parkingControllerProxy.RequestSnap(info.ParkingController, 2);
 
                     if (!m_parkingControllerProxy.OpenGate(info.ParkingController, EnumPassBarrierOpen.YiDongCheLiangFangXing))
                     {
@@ -58,7 +58,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         PersonName = "",
                         EnterOrOut = (((int)info.ParkingController.EnterOutType % 2) == 1) ? true : false,
                         PassMode = "非机动车通行",
-                        PassModeType = MonitorPassMode.NonMotorVehiclePass,
+                        PassModeType = (int)MonitorPassMode.NonMotorVehiclePass,
                         DeviceName = info.ParkingController.Name,
                         LstImagePath = CommHelper.GetEnterPicPath(info.PicPath),
                         DeviceId = info.ParkingController.ID

@@ -158,7 +158,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 RequestAuthentication requestAuthentication = new RequestAuthentication()
                 {
                     TransactionId = passInfo.SerialNo,
-                    CredentialType = passInfo.CredentialType,
+                    CredentialType = (int)passInfo.CredentialType,
                     CredentialNo = passInfo.CredentialNo,
                     EventTime = passInfo.EventTime,
                     DeviceId = passInfo.Controller.ID,
@@ -168,7 +168,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     PlateColor = passInfo.Vehicle.PlateColor
                 };
                 AuthenticationResult authResult = m_requestAuthenticationProxy.RequestAuthentication(requestAuthentication);
-                if (authResult.Status != EnumRequestAuthenticationResult.Pass)
+                if (authResult.Status != (int)EnumRequestAuthenticationResult.Pass)
                 {
                     ShowMessage(string.Format(("设备:{0} 车牌:{1} 第三方鉴权失败，流程结束"),
                             passInfo.Controller.Name,passInfo.CredentialNo));

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using NewG3.Framework.Helper;
-using NewG3.Framework.SerialPort.DataBinding;
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.EnterOutManage.ValidationManage;
 using LorlaDex.Entities.EnterOutManage.WebApi;
 using LorlaDex.Entities.Maintainance;
-using LorlaDex.Entities.Maintainance.MonitorProxyManage;
 using LorlaDex.Entities.OperatorManage;
 using LorlaDex.Entities.Task;
 using LorlaDex.Entities.Utility;
@@ -17,9 +15,6 @@ using LorlaDex.UseCases.Maintainance;
 using LorlaDex.UseCases.OperatorManage;
 using System.Diagnostics;
 using LorlaDex.Entities.EnterOutManage.Trustee;
-using LorlaDex.Entities.EnterOutManage.ValidationManage.Period;
-using LorlaDex.Entities.Maintainance.ParkingNavigation;
-using LorlaDex.Entities.Utility.Enum;
 
 namespace LorlaDex.UseCases.EnterOutManage
 {

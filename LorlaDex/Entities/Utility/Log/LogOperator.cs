@@ -31,6 +31,8 @@ namespace LorlaDex.Entities.Utility.Log
 
         public void WriteWarnLog(string msg) { Write("WARN", msg); }
 
+        public void WriteWarnLog(Exception ex) { Write("WARN", ex.ToString()); }
+
         public void WriteErrorLog(string msg) { Write("ERROR", msg); }
 
         public void WriteErrorLog(Exception ex) { Write("ERROR", ex.ToString()); }

@@ -451,7 +451,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         discount.DiscountValue = (decimal)(item.value / 100);
                         discount.Way = item.way;
                         discount.State = item.state;
-                        discount.DiscountType = item.type;
+                        discount.DiscountType = (EnumDiscountType)item.type;
                         result.LstData.Add(discount);
                     }
                 }

@@ -46,7 +46,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             this._ucAreaParkingPlace = EnvironmentInfo.Dependency.ResolveType<UCAreaParkingPlace>();
             _dbSetting = EnvironmentInfo.Dependency.ResolveType<ISetting>();
             this.m_Proxy = EnvironmentInfo.Dependency.ResolveType<IParkingControllerProxy>();
-            this._thread = new Thread(delegate {
+            this._thread = new Thread(delegate () {
                 if (StartClient(""))
                 {
                     UCDeviceRegister.UpLoadDeviceAskOnLine();

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 
 using LorlaDex.Entities.Utility;
 using LorlaDex.Entities.EnterOutManage;
-using LorlaDex.Entities.Proxy.Eqiupment;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.EnterOutManage.VideoTalk;
-using LorlaDex.Entities.QueryCondition.Query;
 
 namespace LorlaDex.UseCases.EnterOutManage
 {

@@ -1,0 +1,89 @@
+namespace LorlaDex.Entities.Maintainance
+{
+    public enum EnumDeviceEntryType
+    {
+        小入口 = 1,
+        大入口 = 2,
+        Enter,
+        BothEnterOut,
+        EnterOut,
+        出口机,
+        疏导通道,
+        入口机,
+        入口脉冲,
+    }
+
+    public enum EnumOpenBarrierMode
+    {
+        确认开闸,
+        Manual,
+    }
+
+    public enum EnumPassBarrierOpen
+    {
+        Front,
+        Back,
+        FrontAndBackGate,
+        NotOpenBarrier,
+        收费不落闸,
+        YiDongCheLiangFangXing,
+        VIP通行,
+    }
+
+    public enum EnumSenseState
+    {
+        有车,
+        LowLevelSense,
+        Trigger,
+    }
+
+    public enum EnumSetMealType
+    {
+        NotPeriod,
+        PeriodStyleCount,
+        PeriodStyleTime,
+        某月某天,
+        某月某时,
+        常时段,
+        某月,
+        WithoutPass,
+        NumberMonth,
+        Event,
+        VisitorCar,
+    }
+
+    public enum enumCompareFailMode
+    {
+        绿灯放行,
+        套餐计费,
+        FixedCharge,
+    }
+
+    public enum enumDeviceType
+    {
+        CAMERA,
+        CAMERA_DEPEND2,
+    }
+
+    public enum EnumClearDataType
+    {
+
+    }
+
+    public enum EnumForbiddenReason
+    {
+
+    }
+
+    public enum EnumServerType
+    {
+
+    }
+
+    public enum EnumEnterOutMode
+    {
+        多位多车到期续费,
+        MultiLap,
+    }
+
+}
