@@ -4,7 +4,6 @@ using System.Linq;
 using System.Configuration;
 using System.Xml;
 using System.IO;
-using CommonTools.Common;
 using CommonTools;
 using Newtonsoft.Json;
 

@@ -20,7 +20,7 @@ namespace CommonTools
         private static string _userName = "dbuser";
         private static string _password = "<PASSWORD>";
         // 数据库连接字符串
-        private static readonly string _conn = "Data Source=127.0.0.1;User ID=" + _userName + ";Initial Catalog=lorladex;port=10080;Password=" + _password + ";Charset=utf8;Connection Timeout=600;";
+        private static string _conn = "Data Source=127.0.0.1;User ID=" + _userName + ";Initial Catalog=lorladex;port=10080;Password=" + _password + ";Charset=utf8;Connection Timeout=600;";
         /// <summary>
         /// 安装Mysql
         /// </summary>
@@ -109,6 +109,8 @@ namespace CommonTools
         public static void CreateDataBase(Dictionary<string, string> conn, string filePath, string scriptPath,int count)
         {
             var connStr = string.Format("Data Source={0};User ID={1};Initial Catalog=information_schema;Port={2};Password={3};Charset=utf8;", conn["server"], conn["user"], conn["port"], conn["password"]);
+            // 之后的脚本（ExecuteOtherScript）在同一个数据库服务上执行
+            _conn = string.Format("Data Source={0};User ID={1};Initial Catalog=lorladex;Port={2};Password={3};Charset=utf8;Connection Timeout=600;", conn["server"], conn["user"], conn["port"], conn["password"]);
             int count1 = 10;
             do
             {
