@@ -191,7 +191,7 @@ namespace BraroLix.Tools.Updater
                 //升级文件
                 setMsg("开始升级应用程序...");
                 var ignoreFiles = arg.IgnoreFiles.Where(x => !x.ToLower().Contains("oss")).ToList();
-                if (!CommHelper.CopyDir(Path.Combine(unZipPath, @"programfiles\JalviTix"), arg.AppDir, ignoreFiles))
+                if (!CommHelper.CopyDir(Path.Combine(unZipPath, "programfiles", "JalviTix"), arg.AppDir, ignoreFiles))
                 {
                     WriteResult(null, arg, 1, $"升级应用程序 安装失败，安装包路径：{unZipPath} 安装路径：{arg.AppDir}");
                     LogHelper.Info($"安装失败，安装包路径：{unZipPath} 安装路径：{arg.AppDir}");
@@ -201,7 +201,7 @@ namespace BraroLix.Tools.Updater
                 #region 配置文件更新
                 //配置文件更新
                 setMsg("开始升级JalviTix配置文件...");
-                var newhostConfigPath = Path.Combine(unZipPath, @"programfiles\JalviTix\JalviTix.Host.exe.config");
+                var newhostConfigPath = Path.Combine(unZipPath, "programfiles", "JalviTix", "JalviTix.Host.exe.config");
                 if (File.Exists(newhostConfigPath))
                 {
                     XmlDocument newXmlDoc = new XmlDocument();
@@ -385,7 +385,7 @@ namespace BraroLix.Tools.Updater
                     msgCallback.BeginInvoke("开始升级SmartWebMaster...", null, null);
                 }
                 var webMasterWeb = arg.WebDir.Replace("SmartWeb", "SmartWebMaster");
-                bool smartWebMasterExit = !Directory.Exists(webMasterWeb);
+                bool smartWebMasterExit = !Directory.Exists(webMasterWeb) && Directory.Exists(Path.Combine(unZipPath, "programfiles", "SmartWebMaster"));
                 errCode = new UpgradeItem.UpgradeSmartWebMaster(Path.Combine(unZipPath, @"programfiles\SmartWebMaster"), webMasterWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\SmartWebMaster"),
@@ -463,6 +463,7 @@ namespace BraroLix.Tools.Updater
             {
                 LogHelper.Exception(ex);
                 msgCallback?.BeginInvoke(ex.Message, null, null);
+                return EnumErrorType.SetupErr;
             }
             return EnumErrorType.Success;
 
@@ -486,7 +487,7 @@ namespace BraroLix.Tools.Updater
 
         private static void WriteResult(PackageSetting setting, InputArgs arg, int result, string reason)
         {
-            var file = Path.Combine(arg.AppDir, @"update\result.txt");
+            var file = Path.Combine(arg.AppDir, "update", "result.txt");
             var tmp = new
             {
                 result = result,

@@ -29,9 +29,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     IsSilent = false,
                     ProcessName = currentProcessName,
                     ConnectString = EnvironmentInfo.ConnectString,
-                    ConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LorlaDex.Infrastructures.View.Main.exe.config"),
-                    ConfigFiles = new List<string>() { "LorlaDex.Infrastructures.View.Main.exe.config", "LorlaDex.Infrastructures.View.CenterChargeMain.exe.config" },
-                    ProductCode = "jsmc1102",
+                    ConfigFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LorlaDex.Infrastructures.View.Main.exe.config"),
+                    IgnoreFiles = new List<string>() { "LorlaDex.Infrastructures.View.Main.exe.config", "LorlaDex.Infrastructures.View.CenterChargeMain.exe.config" },
+                    ProductModel = "jsmc1102",
+                    WebDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "SmartWeb"),
                     CurrentVersion = EnvironmentInfo.Version,
                     UpdateType = 1,
                     UserNo = userInfo.OperatorNO,
@@ -49,17 +50,17 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     string resultPath = Path.Combine(args.AppDir, "update\\result.txt");
                     var uresult = new
                     {
-                        Success = false,
-                        CurrentVersion = args.CurrentVersion,
-                        NewVersion = args.NewVersion,
-                        UpdateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                        UserNo = args.UserNo,
-                        UserName = args.UserName,
+                        result = 1,
+                        cerVersion = args.CurrentVersion,
+                        tagVersion = args.NewVersion,
+                        endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                        userNo = args.UserNo,
+                        userName = args.UserName,
                         Extra1 = "",
                         Extra2 = "",
                         Extra3 = "",
                         Extra4 = "",
-                        Message = "磁盘空间不足，下载文件失败"
+                        reason = "磁盘空间不足，下载文件失败"
                     };
                     UpdateHelper.WriteFile(JsonConvert.SerializeObject(uresult), resultPath);
                 }

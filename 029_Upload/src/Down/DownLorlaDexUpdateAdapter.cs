@@ -40,20 +40,21 @@ namespace ValbeNex.Adapters.WebMaster.Down
                 var softName = "LorlaDex.Infrastructures.View.Main";
                 var x = new
                 {
-                    LorlaDex = path,
+                    AppDir = path,
+                    WebDir = Path.Combine(path, "..", "SmartWeb"),
                     Startup = "",
-                    Download_URLS = url,
+                    DownloadUrl = url,
                     Is_Force_Update = false,
-                    Soft_Name = softName,
-                    Connect_String = ConnectString,
-                    Config_File_Path = Path.Combine(path, "LorlaDex.Infrastructures.View.Main.exe.config"),
-                    Cover_Files = new System.Collections.Generic.List<string>
+                    ProductModel = softName,
+                    ConnectString = ConnectString,
+                    ConfigFilePath = Path.Combine(path, "LorlaDex.Infrastructures.View.Main.exe.config"),
+                    IgnoreFiles = new System.Collections.Generic.List<string>
                     {
                         "LorlaDex.Infrastructures.View.Main.exe.config",
                         "LorlaDex.Infrastructures.View.CenterChargeMain.exe.config"
                     },
                     pwd = "<updater-password>",
-                    database_ver = databseVersion,
+                    CurrentVersion = databseVersion,
                     updatefile_type = 1,
                     update_request_url = "",
                     device_id = "网管系统",

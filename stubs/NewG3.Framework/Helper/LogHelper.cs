@@ -22,6 +22,14 @@ namespace NewG3.Framework.Helper
 
         public static void Exception(string msg, Exception ex) { Write("ERROR", msg + ex); }
 
+        /// <summary>数据库日志（替身：写进同一个日志文件）</summary>
+        public static class DbLog
+        {
+            public static void Exception(Exception ex) { Write("DBLOG", ex.ToString()); }
+
+            public static void Exception(string msg, Exception ex) { Write("DBLOG", msg + ex); }
+        }
+
         private static void Write(string level, string msg)
         {
             lock (m_lock)

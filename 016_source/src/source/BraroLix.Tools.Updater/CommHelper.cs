@@ -1,5 +1,4 @@
 using ICSharpCode.SharpZipLib.Zip;
-using Microsoft.Web.Administration;
 using NewG3.Framework.Helper;
 using System;
 using System.Collections.Generic;
@@ -27,11 +26,11 @@ namespace BraroLix.Tools.Updater
             {
                 currentVersion = currentVersion.Split(new[] { '-' })[0].Split(new[] { '+' })[0].Split(new char[] { '#' })[0];
                 targetVersion = targetVersion.Split(new[] { '-' })[0].Split(new[] { '+' })[0].Split(new char[] { '#' })[0];
-                int current;
-                int target;
-                int.TryParse(Regex.Replace(currentVersion, @"[^\d]", ""), out current);
+                Version current;
+                Version target;
+                Version.TryParse(Regex.Replace(currentVersion, @"[^\d.]", ""), out current);
 
-                int.TryParse(Regex.Replace(targetVersion, @"[^\d]", ""), out target);
+                Version.TryParse(Regex.Replace(targetVersion, @"[^\d.]", ""), out target);
                 return target >= current;
             }
             catch (Exception ex)
@@ -81,7 +80,7 @@ namespace BraroLix.Tools.Updater
             {
                 return "";
             }
-            localPath = Path.Combine(localPath, productModel + "\\" + DateTime.Now.ToString("yyyyMMdd"));
+            localPath = Path.Combine(localPath, productModel, DateTime.Now.ToString("yyyyMMdd"));
             if (!System.IO.Directory.Exists(localPath))
             {
                 System.IO.Directory.CreateDirectory(localPath);
