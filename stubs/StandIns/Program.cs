@@ -1,5 +1,6 @@
 // 替身程序入口：mono StandIns.exe ROLE，在本机扮演现场的设备或服务器。
 using System;
+using System.Linq;
 
 namespace StandIns
 {
@@ -13,8 +14,11 @@ namespace StandIns
                 case "controller":
                     ControllerRole.Run(args);
                     return 0;
+                case "update":
+                    UpdateServerRole.Run(args.Skip(1).ToArray());
+                    return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller");
+                    Console.WriteLine("用法: StandIns.exe controller | update <安装包.zip> <DownloadUrl>");
                     return 1;
             }
         }
