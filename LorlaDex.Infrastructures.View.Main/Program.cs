@@ -7,8 +7,11 @@ namespace LorlaDex.Infrastructures.View.Main
 {
     static class Program
     {
+        /// <summary> 主窗口，引擎注册界面时用 </summary>
+        public static MainForm MainWindow { get; private set; }
+
         /// <summary>
-        /// 盒子启动：环境（配置、日志）→ 引擎注册并建容器 → 启动任务 → 主窗口
+        /// 盒子启动：环境（配置、日志）→ 主窗口 → 引擎注册（含主窗口的界面）并建容器 → 启动任务 → 显示主窗口
         /// </summary>
         [STAThread]
         static void Main()
@@ -16,10 +19,11 @@ namespace LorlaDex.Infrastructures.View.Main
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             EnvironmentInfo.Log.WriteInfoLog("盒子启动");
+            MainWindow = new MainForm();
             ITypeFinder typeFinder = new AppDomainTypeFinder(AppDomain.CurrentDomain.BaseDirectory);
             DependencyManage.Instance().Initialize(typeFinder);
             DependencyManage.Instance().RunStartupTasks(typeFinder);
-            Application.Run(new MainForm());
+            Application.Run(MainWindow);
         }
     }
 }

@@ -2,26 +2,26 @@ namespace LorlaDex.Entities.CredentialManage
 {
     public enum EnumCredentialState
     {
-        正常,
-        已注销,
-        挂失,
         Valid,
         Disable,
         Reported,
-        QuitState,
+        正常 = Valid,
+        已注销 = Disable,
+        QuitState = Disable,
+        挂失 = Reported,
     }
 
     public enum EnumCredentialType
     {
         Car,
-        车牌,
-        未识别,
-        OrdinaryCarNo,
         ManualCarNo,
         NoPlateCar,
         Period,
         PrePayPeriod,
         FinancialCredential,
+        车牌 = Car,
+        OrdinaryCarNo = Car,
+        未识别 = NoPlateCar,
     }
 
     public enum EnumPlateColor

@@ -24,8 +24,6 @@ namespace LorlaDex.Entities.EnterOutManage
     public enum EnumCheckValidationReason
     {
         未登记,
-        过期,
-        凭证状态异常,
         黑名单,
         灰名单,
         无权限,
@@ -34,8 +32,6 @@ namespace LorlaDex.Entities.EnterOutManage
         允许放行,
         临停,
         已过期,
-        已到期,
-        即将过期,
         黑灰名单月租未过期,
         OnlyUnCalc,
         NotNeedBind,
@@ -74,18 +70,22 @@ namespace LorlaDex.Entities.EnterOutManage
         ALotOnNonworkplace,
         VehicleNumberMatch,
         NotFindCredentialNo,
+        凭证状态异常 = CredentialNumberNotExist,
+        过期 = MonthCardExpired,
+        已到期 = MonthCardExpiredAgain,
+        即将过期 = MonthCardDueAgain,
     }
 
     public enum EnumCheckValidationResult
     {
-        有效,
-        拒绝,
-        无效,
         Fail,
         NotPass,
         Uncorrect,
         MatchedIgnoreOpenGate,
         Matched,
+        有效 = Matched,
+        拒绝 = Uncorrect,
+        无效 = MatchedIgnoreOpenGate,
     }
 
     public enum EnumDiscountType
@@ -116,13 +116,13 @@ namespace LorlaDex.Entities.EnterOutManage
         ManualPermit,
         默认,
         月租凭证车牌超长期过期预警,
-        月租凭证车牌超期预警,
-        月租凭证车牌即将到期预警,
-        月租凭证车牌已到期预警,
         Lock428CarIn,
         CredentialTooLong,
         CredentialWillExpired,
         CredentialExpired,
+        月租凭证车牌即将到期预警 = CredentialWillExpired,
+        月租凭证车牌已到期预警 = CredentialExpired,
+        月租凭证车牌超期预警 = CredentialTooLong,
     }
 
     public enum EnumInPortStatus
@@ -144,18 +144,18 @@ namespace LorlaDex.Entities.EnterOutManage
         ExceptionMsg,
         AlarmMsg,
         PopupMsg,
-        错误,
-        警告,
+        错误 = ExceptionMsg,
+        警告 = AlarmMsg,
     }
 
     public enum EnumOpenGateStatus
     {
-        打开,
         关闭,
         NoWayNoPaymentOpenGate,
         OpenGateOk,
-        开闸,
-        不开闸,
+        打开 = OpenGateOk,
+        开闸 = OpenGateOk,
+        不开闸 = 关闭,
     }
 
     public enum EnumParkChargeType

@@ -9,14 +9,14 @@ namespace LorlaDex.Entities.Maintainance
         EnterOut,
         出口机,
         疏导通道,
-        入口机,
         入口脉冲,
+        入口机 = Enter,
     }
 
     public enum EnumOpenBarrierMode
     {
-        确认开闸,
         Manual,
+        确认开闸 = Manual,
     }
 
     public enum EnumPassBarrierOpen
@@ -32,9 +32,9 @@ namespace LorlaDex.Entities.Maintainance
 
     public enum EnumSenseState
     {
-        有车,
         LowLevelSense,
         Trigger,
+        有车 = Trigger,
     }
 
     public enum EnumSetMealType
@@ -82,8 +82,8 @@ namespace LorlaDex.Entities.Maintainance
 
     public enum EnumEnterOutMode
     {
-        多位多车到期续费,
         MultiLap,
+        多位多车到期续费 = MultiLap,
     }
 
 }

@@ -1,21 +1,15 @@
-using FenneTec.QuateRix;
-using LorlaDex.Entities.CredentialManage;
-using LorlaDex.Entities.EnterOutManage;
-using LorlaDex.Entities.EnterOutManage.Trustee;
-using LorlaDex.Entities.EnterOutManage.WebApi;
-using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.OperatorManage;
-using LorlaDex.Entities.Utility;
-using LorlaDex.UseCases.EnterOutManage;
 using System;
-using System.Collections.Generic;
 
 namespace LorlaDex.UseCases.OperatorManage
 {
+    /// <summary>
+    /// 当前值班的操作员，以及托管前的操作员（托管结束时换回）
+    /// </summary>
     public class OperatorManage
     {
-        public OperatorInfo CurrentOperator { get; set; }
-        public OperatorInfo TrusteeBeforeOperator { get; set; }
-    }
+        public OperatorInfo CurrentOperator { get; set; } = new OperatorInfo { OperatorNO = "0", OperatorName = "值班员", FirstLoginTime = DateTime.Now, LoginTime = DateTime.Now };
 
+        public OperatorInfo TrusteeBeforeOperator { get; set; } = new OperatorInfo();
+    }
 }

@@ -1002,7 +1002,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         private void EnterPark(EnterInfo info)
         {
             // 月卡访客车特殊处理，直接开闸
-            if (info.EnterOutType == 3 && info.Credential == null && info.Credential.Type != EnumCredentialType.Period &&
+            if (info.EnterOutType == 3 && info.Credential != null && info.Credential.Type != EnumCredentialType.Period &&
                 info.Credential.Type != EnumCredentialType.PrePayPeriod)
             {
                 return;

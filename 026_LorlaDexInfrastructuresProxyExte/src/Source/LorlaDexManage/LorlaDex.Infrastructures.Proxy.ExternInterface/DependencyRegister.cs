@@ -26,6 +26,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             builder.RegisterType<ParkingControllerProxy>().As<IParkingControllerProxy>()
                 .As<INotifyToParkingControllerProxy>().SingleInstance();
             builder.RegisterType<WebApiProxy>().As<IWebApiProxy>().SingleInstance();
+            builder.RegisterType<SyncProxy>().As<ISyncProxy>().SingleInstance();
             builder.RegisterType<WebApiProxy>().As<IWebApi>().SingleInstance();
             builder.RegisterType<ReceiptPrinter>().As<IReceiptPrinter>().SingleInstance();
             builder.RegisterType<ParkingControllerProxy>().As<ParkingControllerProxy>().SingleInstance();

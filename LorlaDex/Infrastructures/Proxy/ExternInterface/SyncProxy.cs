@@ -1,0 +1,98 @@
+using FenneTec.PRIREBEXHead;
+using FenneTec.PRIREBEXNetParkBox;
+using FenneTec.QuateRix;
+using LorlaDex.Entities.EnterOutManage;
+using LorlaDex.Entities.Utility;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+
+namespace LorlaDex.Infrastructures.Proxy.ExternInterface
+{
+    /// <summary>
+    /// 与中心同步业务：请求内容与应答内容都是 JSON 文本（ContextNew），经设备 SDK 送中心的 9021 端口
+    /// </summary>
+    public class SyncProxy : ISyncProxy
+    {
+        public const ushort ApplyParkLotCmd = 0x8C0;
+        public const ushort AreaParkingPlaceCmd = 0x8C1;
+        public const ushort OnlineCalcCmd = 0x8C2;
+        public const ushort LockCarOutCmd = 0x8C3;
+        public const ushort OnlineBillPayCmd = 0x8C4;
+        public const ushort FacePayCmd = 0x8C5;
+        public const ushort ChangeQrcodeCmd = 0x8C6;
+        public const ushort GetCarNoInfoCmd = 0x8C7;
+        public const ushort UpdateCarNoInfoCmd = 0x8C8;
+
+        private readonly PRIREBEXNetParkBox m_protocol = PRIREBEXNetParkBox.Instance();
+
+        public void ApplyParkLotToCenter(InPortInfo inPortInfo)
+        {
+            Call<object>(ApplyParkLotCmd, inPortInfo);
+        }
+
+        public List<AreaRemainInfo> AreaParkingPlaceRequest(uint deviceId)
+        {
+            return Call<List<AreaRemainInfo>>(AreaParkingPlaceCmd, deviceId);
+        }
+
+        public OnlineCalcSupport CheckSupportOnlineCalc(string credentialNo)
+        {
+            return Call<OnlineCalcSupport>(OnlineCalcCmd, credentialNo);
+        }
+
+        public void NotifyLockCarOut(NotifyLockCarOut notifyLockCarOut)
+        {
+            Call<object>(LockCarOutCmd, notifyLockCarOut);
+        }
+
+        public PayResult OnlineBillPayRequest(UploadOrderParam uploadOrderParam)
+        {
+            return Call<PayResult>(OnlineBillPayCmd, uploadOrderParam);
+        }
+
+        public FacePayReply FacePayRequest(FacePayRequest facePayRequest)
+        {
+            return Call<FacePayReply>(FacePayCmd, facePayRequest);
+        }
+
+        public ChangeQrcodeResponse ChangeQrcodeRequest(ChangeQrcodeRequest request)
+        {
+            return Call<ChangeQrcodeResponse>(ChangeQrcodeCmd, request);
+        }
+
+        public CarNoInfo GetCarNoInfo(string text)
+        {
+            return Call<CarNoInfo>(GetCarNoInfoCmd, text);
+        }
+
+        public bool UpdateCarNoInfo(CarNoInfo carNoInfo)
+        {
+            return Call<object>(UpdateCarNoInfoCmd, carNoInfo, true) != null;
+        }
+
+        /// <summary> 送中心并取应答内容；中心未应答或应答失败时为空 </summary>
+        private T Call<T>(ushort cmd, object content, bool nonNullOnSuccess = false) where T : class
+        {
+            try
+            {
+                CRequest request = new CRequest(PRIREBEXCommonHead.Head(cmd), m_protocol.getServerIP(), EnvironmentInfo.ClientPort9021)
+                {
+                    ContextNew = JsonConvert.SerializeObject(content)
+                };
+                CResponse response = m_protocol.SendToCenter(request);
+                if (response == null || response.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
+                {
+                    return null;
+                }
+                string text = response.ContextNew as string;
+                return string.IsNullOrEmpty(text) ? (nonNullOnSuccess ? (T)(object)"" : null) : JsonConvert.DeserializeObject<T>(text);
+            }
+            catch (Exception ex)
+            {
+                EnvironmentInfo.Log.WriteErrorLog("与中心同步失败:" + cmd.ToString("X"), ex);
+                return null;
+            }
+        }
+    }
+}
