@@ -30,14 +30,6 @@ namespace FenneTec.PRIREBEXNetBase
         public int state { get; set; }
     }
 
-    /// <summary>
-    /// 收到请求时由 SDK 调用的适配器：按 "命令_产品类型"（或 "命令"）名注册在 PRIREBEXGlobalIOCSetting 的容器里
-    /// </summary>
-    public abstract class PRIREBEXAdapterBase
-    {
-        public abstract FenneTec.QuateRix.QuateRix Process(FenneTec.QuateRix.QuateRix request);
-    }
-
     /// <summary> SDK 查找适配器的容器 </summary>
     public class PRIREBEXGlobalIOCSetting
     {
@@ -49,5 +41,17 @@ namespace FenneTec.PRIREBEXNetBase
         }
 
         public IContainer Container { get; set; }
+    }
+}
+
+namespace FenneTec.QuateRix
+{
+    /// <summary>
+    /// 收到请求时由 SDK 调用的适配器：按 "命令_产品类型"（或 "命令"）名注册在 PRIREBEXGlobalIOCSetting 的容器里。
+    /// 调用方（029 的下发适配器）只引用 FenneTec.QuateRix 命名空间，故放在这里
+    /// </summary>
+    public abstract class PRIREBEXAdapterBase
+    {
+        public abstract FenneTec.QuateRix.QuateRix Process(FenneTec.QuateRix.QuateRix request);
     }
 }

@@ -13,8 +13,11 @@ namespace StandIns
                 case "controller":
                     ControllerRole.Run(args);
                     return 0;
+                case "webmaster":
+                    WebMasterRole.Run(args);
+                    return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller");
+                    Console.WriteLine("用法: StandIns.exe controller|webmaster");
                     return 1;
             }
         }

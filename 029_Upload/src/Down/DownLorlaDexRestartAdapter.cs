@@ -11,7 +11,7 @@ namespace ValbeNex.Adapters.WebMaster.Down
             try
             {
                 LogHelper.Warning("接收到网管服务端信息,下发盒子重启指令");
-                var p = System.Diagnostics.Process.GetProcessesByName("LorlaDex.Infrastructures.View.Main");
+                var p = Entities.Comm.MachineHelper.GetProcessesByName("LorlaDex.Infrastructures.View.Main");
                 LogHelper.Warning("接收到网管服务端信息,下发盒子重启指令1");
                 if (p != null && p.Length > 0)
                 {

@@ -11,7 +11,7 @@ namespace ValbeNex.Adapters.WebMaster.Down
     public class DownLorlaDexUpdateAdapter : PRIREBEXAdapterBase
     {
         private readonly string _updateProcessName = "BraroLix.Tools.Updater.exe";
-        private string ConnectString = "Data Source=127.0.0.1;port=10080;Initial Catalog=lorladex;Persist Security Info=True;User ID=test;Password=<db-password>;MAX Pool Size=2000;Min Pool Size=3;Connection Lifetime=30;Connection Timeout=30;Pooling=true;charset=utf8;";
+        private string ConnectString = "Data Source=" + ConfigHelper.GetAppSetting("LorlaDexDbServer") + ";port=" + ConfigHelper.GetAppSetting("LorlaDexDbPort") + ";Initial Catalog=lorladex;Persist Security Info=True;User ID=" + ConfigHelper.GetAppSetting("LorlaDexDbUser") + ";Password=<db-password>;MAX Pool Size=2000;Min Pool Size=3;Connection Lifetime=30;Connection Timeout=30;Pooling=true;charset=utf8;";
         public override QuateRix Process(QuateRix request)
         {
             try
@@ -60,10 +60,10 @@ namespace ValbeNex.Adapters.WebMaster.Down
                     update_stype = "未知"
                 };
 
-                var result = Path.Combine(path, "update\\" + _updateProcessName);
+                var result = Path.Combine(path, "update", _updateProcessName);
                 LogHelper.Debug(result);
 
-                var argsTxt = Path.Combine(path, "update\\args.txt");
+                var argsTxt = Path.Combine(path, "update", "args.txt");
                 var json = JsonConvert.SerializeObject(x);
                 WriteFile(json, argsTxt);
                 LogHelper.Error(result);

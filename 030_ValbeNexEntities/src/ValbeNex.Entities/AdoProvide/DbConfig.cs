@@ -1,5 +1,4 @@
 using NewG3.Framework.Helper;
-using NewG3.Framework.Utility;
 using System;
 
 namespace ValbeNex.Entities.AdoProvide

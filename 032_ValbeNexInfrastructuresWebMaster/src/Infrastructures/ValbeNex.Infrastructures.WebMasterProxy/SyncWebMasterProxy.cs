@@ -25,12 +25,12 @@ namespace ValbeNex.Infrastructures.WebMasterProxy
                     errorResponse.Message = "发送数据为空！";
                     return errorResponse;
                 }
-                LogHelper.Debug("SendToClient:ServiceID=====>"+ JsonHelper.Encode(convertedRequestArgs));
+                LogHelper.Debug("SendToClient:ServiceID=====>"+ NewG3.Framework.Helper.JsonHelper.Encode(convertedRequestArgs));
                 CResponse cResponse = new CResponse();
                 CRequest cRequest = convertedRequestArgs.Value as CRequest;
                 ((FenneTec.QuateRix.QuateRix)cRequest).IP = EnvironmentInfo.JalviTixIP;
                 cResponse = WebMasterService.TcpServer.SendToCenter(cRequest);
-                LogHelper.Debug("SendToClient接收数据: =>ip" + convertedRequestArgs.IP + " 内容：" + JsonHelper.Encode(cResponse));
+                LogHelper.Debug("SendToClient接收数据: =>ip" + convertedRequestArgs.IP + " 内容：" + NewG3.Framework.Helper.JsonHelper.Encode(cResponse));
                 result = work.ClientCallBack(cResponse);
             }
             catch (Exception e)
