@@ -24,7 +24,7 @@ namespace ValbeNex.Host
             switch (arg)
             {
                 case "-s":
-                    Sc("create " + ServiceName + " binPath= \"\\\"" + Process.GetCurrentProcess().MainModule.FileName + "\\\" -service\" start= auto");
+                    Sc("create " + ServiceName + " binPath= \"\\\"" + System.Reflection.Assembly.GetEntryAssembly().Location + "\\\" -service\" start= auto");
                     return Sc("start " + ServiceName);
                 case "-u":
                     Sc("stop " + ServiceName);

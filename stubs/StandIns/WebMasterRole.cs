@@ -100,6 +100,7 @@ namespace StandIns
                         m_thresholds.RemoveAll(t => t.paramType == config.paramType && t.serverType == config.serverType);
                         m_thresholds.Add(config);
                     }
+                    Console.WriteLine("[网管] 持有阈值 {0} {1} {2}", config.paramType, config.value, config.serverType);
                     cmd = 0x7D1;
                     content = config;
                     break;

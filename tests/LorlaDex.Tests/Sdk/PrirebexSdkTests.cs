@@ -58,6 +58,7 @@ namespace LorlaDex.Tests.Sdk
         }
     }
 
+    [Collection("PRIREBEX")]
     public class PrirebexSdkTests : IClassFixture<BoxAndController>
     {
         private readonly BoxAndController m_env;
