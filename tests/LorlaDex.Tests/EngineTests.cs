@@ -9,6 +9,7 @@ using Xunit;
 
 namespace LorlaDex.Tests
 {
+    [Collection("Dependency")]
     public class EngineTests
     {
         internal static readonly List<string> Calls = new List<string>();

@@ -526,6 +526,8 @@ namespace LorlaDex.Entities.EnterOutManage
 
     public class OnlineCalcState
     {
+        /// <summary> 入场记录号 </summary>
+        public string RecordId { get; set; }
         public DateTime EndTime { get; set; }
         public int OnlineCalcType { get; set; }
         public string OutSoundText { get; set; }
@@ -638,6 +640,11 @@ namespace LorlaDex.Entities.EnterOutManage
 
     public class RecordBuffer
     {
+        public string RecordId { get; set; }
+        public uint DeviceId { get; set; }
+        public string Plate { get; set; }
+        /// <summary> 请求的 JSON </summary>
+        public string Json { get; set; }
     }
 
     public class RemoteControlInfo
@@ -667,6 +674,8 @@ namespace LorlaDex.Entities.EnterOutManage
 
     public class SlotBook
     {
+        public int ID { get; set; }
+        public string Plate { get; set; }
         public int Status { get; set; }
     }
 
