@@ -101,7 +101,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     HttpWebResponse response = request.GetResponse() as HttpWebResponse;
                     Stream responseStream = response.GetResponseStream();
                     string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString();
-                    filePath = filePath + "CalcFreeXml\\";
+                    filePath = Path.Combine(filePath, "CalcFreeXml") + Path.DirectorySeparatorChar;
                     if (!Directory.Exists(filePath))
                     {
                         Directory.CreateDirectory(filePath);
