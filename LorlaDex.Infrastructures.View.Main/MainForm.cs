@@ -1,8 +1,10 @@
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;
+using LorlaDex.Entities.EnterOutManage.Trustee;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Infrastructures.View.BaseControl;
 using LorlaDex.UseCases.EnterOutManage;
+using LorlaDex.UseCases.EnterOutManage.IView;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -15,7 +17,7 @@ namespace LorlaDex.Infrastructures.View.Main
     /// <summary>
     /// 主窗口：各视图放在 UCTabControl 的页签里。实现用例要的界面接口：消息与车牌、收费信息、中心连接、车位、设备状态、视频
     /// </summary>
-    public class MainForm : Form, INotifyMsg, INotifyWhenTrustee, INotifyMessage, IShowServerStatus, IShowParkingPlaceView, IDeviceMonitorView, IVideoView
+    public class MainForm : Form, INotifyMsg, INotifyWhenTrustee, INotifyMessage, IShowServerStatus, IShowParkingPlaceView, IDeviceMonitorView, IVideoView, IChargeView, IViewTrustee, IViewCancelTrustee
     {
         private readonly UCTabControl m_tabControl;
 
@@ -114,6 +116,22 @@ namespace LorlaDex.Infrastructures.View.Main
             return 0;
         }
         #endregion
+
+        /// <summary> 收费：应收金额 </summary>
+        public void NotifyChargeForm(AccountReveiveableViewInfo viewInfo)
+        {
+            ShowAccountReceiveableInfo(viewInfo);
+        }
+
+        public void RequestTrusteeConfirm(RequestTrusteeConfirmInfo info)
+        {
+            ShowMsg(EnumMsgType.Info, string.Format("托管请求：{0}（{1}）", info.OperName, info.OperNo));
+        }
+
+        public void CancelTrusteeConfirm(RequestTrusteeConfirmInfo info)
+        {
+            ShowMsg(EnumMsgType.Info, string.Format("取消托管：{0}（{1}）", info.OperName, info.OperNo));
+        }
 
         public void ShowServerStatus(bool status)
         {

@@ -1,6 +1,7 @@
 using Autofac;
 using LorlaDex.Infrastructures.Utility;
 using LorlaDex.UseCases.EnterOutManage;
+using LorlaDex.UseCases.EnterOutManage.IView;
 
 namespace LorlaDex.Infrastructures.View.Main
 {
@@ -11,9 +12,9 @@ namespace LorlaDex.Infrastructures.View.Main
     {
         public void Register(ContainerBuilder builder, ITypeFinder typeFinder)
         {
-            builder.RegisterInstance(Program.MainWindow).Named<INotifyMsg>("lorladex")
+            builder.RegisterInstance(Program.MainWindow).Named<INotifyMsg>("lorladex").As<INotifyMsg>()
                 .As<INotifyWhenTrustee>().As<INotifyMessage>().As<IShowServerStatus>().As<IShowParkingPlaceView>()
-                .As<IDeviceMonitorView>().As<IVideoView>();
+                .As<IDeviceMonitorView>().As<IVideoView>().As<IChargeView>().As<IViewTrustee>().As<IViewCancelTrustee>();
         }
 
         public int Order

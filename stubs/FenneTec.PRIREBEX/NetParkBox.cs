@@ -490,7 +490,7 @@ namespace FenneTec.PRIREBEXNetParkBox
             }
             catch (Exception ex)
             {
-                response = new CResponse { HeadPara = envelope.Request.HeadPara, Result = -1, ResultDescription = ex.Message };
+                response = new CResponse { HeadPara = envelope.Request.HeadPara, Result = -1, ResultDescription = ex.GetBaseException().Message };
             }
             try
             {

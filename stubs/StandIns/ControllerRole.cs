@@ -165,7 +165,7 @@ namespace StandIns
                     content = new comDeviceTime { deviceId = m_id, time = new comUtcTime(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")) };
                     break;
                 case 0x760:
-                    content = new comCapturePhotoName { name = string.Format("{0}_{1:yyyyMMddHHmmssfff}.jpg", m_id, DateTime.Now) };
+                    content = new comCapturePhotoName { name = string.Format("down/pic/{1:yyyyMMdd}/1/{0}/{0}_{1:HHmmssfff}.jpg", m_id, DateTime.Now) };
                     break;
                 case 0x802:
                     m_kept[cmd] = request.Context;

@@ -49,7 +49,8 @@ namespace LorlaDex.Adapters.ParkingController
                 Vehicle = new Vehicle { Plate = plate, OriginalPlate = plate, PlateColor = node.vehicleInfo == null ? 0 : (int)node.vehicleInfo.plateColor, Logo = "", VehicleColor = "" },
                 EventTime = DateTime.Now,
                 EnterOutType = (int)controller.EnterOutType,
-                OpenGateStatus = EnumOpenGateStatus.关闭
+                OpenGateStatus = EnumOpenGateStatus.关闭,
+                ParkEventType = node.entryExitType == 0 ? EnumParkEventType.Enter : default(EnumParkEventType)
             };
             EnvironmentInfo.Log.WriteInfoLog(string.Format("控制机 {0} 车辆{1}：{2}", controller.IP, node.entryExitType == 0 ? "入场" : "出场", plate));
             if (node.entryExitType == 0)

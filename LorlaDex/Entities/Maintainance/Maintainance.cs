@@ -193,7 +193,7 @@ namespace LorlaDex.Entities.Maintainance
         public WeekInfo Week { get; set; }
         public string DefaultName { get; set; }
 
-        /// <summary> 月租类套餐（按月、按期限），其余为临时类 </summary>
+        /// <summary> 月租类套餐（按月、按期限），其余（常时段等）为临时类 </summary>
         public bool IsMonth()
         {
             switch (SetMealType)
@@ -201,7 +201,6 @@ namespace LorlaDex.Entities.Maintainance
                 case EnumSetMealType.某月:
                 case EnumSetMealType.某月某天:
                 case EnumSetMealType.某月某时:
-                case EnumSetMealType.常时段:
                 case EnumSetMealType.NumberMonth:
                 case EnumSetMealType.PeriodStyleCount:
                 case EnumSetMealType.PeriodStyleTime:

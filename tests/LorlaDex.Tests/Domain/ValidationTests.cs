@@ -21,7 +21,9 @@ namespace LorlaDex.Tests.Domain
             meals.Setup(m => m.GetAll()).Returns(new List<SetMealInfo> { new SetMealInfo { ID = 1, SetMealType = EnumSetMealType.WithoutPass } });
             Mock<IAreaParkingPlaceManager> places = new Mock<IAreaParkingPlaceManager>();
             places.Setup(p => p.GetAllStatistics()).Returns(new List<AreaParkingPlaceStatisticsInfo> { new AreaParkingPlaceStatisticsInfo { RemainParkingPlace = remainPlaces } });
-            ICheckValidationManager chain = new VehicleValidation(credentials.Object, meals.Object);
+            Mock<IPersonManager> persons = new Mock<IPersonManager>();
+            persons.Setup(p => p.GetTempPersonnel()).Returns(new PersonnelInfo { No = "TEMP" });
+            ICheckValidationManager chain = new VehicleValidation(credentials.Object, meals.Object, persons.Object);
             chain.Next = new CredentialValidation();
             chain.Next.Next = new SlotValidation(places.Object);
             chain.Next.Next.Next = new PeriodValidation();
@@ -43,6 +45,7 @@ namespace LorlaDex.Tests.Domain
             CheckValidationState temp = Check(null, 5);
             Assert.Equal(EnumCheckValidationResult.有效, temp.Result);
             Assert.Equal(1, temp.SetMealResult.ID);
+            Assert.Equal("TEMP", temp.Credential.Owner.No);
             Assert.Equal(EnumCheckValidationReason.ParkingSlotFull, Check(null, 0).enumReason);
             Assert.Equal(EnumCheckValidationResult.拒绝, Check(null, 0).Result);
 

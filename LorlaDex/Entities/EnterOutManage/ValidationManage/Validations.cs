@@ -7,7 +7,7 @@ using System.Linq;
 namespace LorlaDex.Entities.EnterOutManage.ValidationManage
 {
     /// <summary>
-    /// 通行鉴权的一环：本环通过（Matched）且有下一环时交给下一环
+    /// 通行鉴权的一环：本环通过（Matched）且有下一环时交给下一环；没有车位共享订单的记为非共享
     /// </summary>
     public abstract class CheckValidationBase : ICheckValidationManager
     {
@@ -15,6 +15,7 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
 
         public CheckValidationState Check(CheckValidationState state)
         {
+            state.PlaceShareInfo = state.PlaceShareInfo ?? new PlaceShareInfo { PlaceShareFlag = false };
             state = Validate(state);
             return state.Result == EnumCheckValidationResult.Matched && Next != null ? Next.Check(state) : state;
         }
@@ -31,7 +32,7 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
     }
 
     /// <summary>
-    /// 车辆：按车牌找凭证；找不到为临时车（临时套餐），凭证非正常状态拒绝
+    /// 车辆：按车牌找凭证；找不到为临时车（临时车主的凭证、临时套餐），凭证非正常状态拒绝
     /// </summary>
     public class VehicleValidation : CheckValidationBase
     {
@@ -39,10 +40,13 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
 
         private readonly ISetMealManager m_setMealManager;
 
-        public VehicleValidation(ICredentialManager credentialManager, ISetMealManager setMealManager)
+        private readonly IPersonManager m_personManager;
+
+        public VehicleValidation(ICredentialManager credentialManager, ISetMealManager setMealManager, IPersonManager personManager)
         {
             m_credentialManager = credentialManager;
             m_setMealManager = setMealManager;
+            m_personManager = personManager;
         }
 
         protected override CheckValidationState Validate(CheckValidationState state)
@@ -50,6 +54,11 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
             CredentialInfo credential = state.Credential ?? m_credentialManager.GetCredentialByPlate(state.CredentialNo);
             if (credential == null)
             {
+                state.Credential = new CredentialInfo
+                {
+                    No = state.CredentialNo, Plate = state.CredentialNo, Type = state.CredentialType, State = EnumCredentialState.Valid,
+                    Owner = m_personManager.GetTempPersonnel()
+                };
                 state.SetMealResult = state.SetMealResult ?? (m_setMealManager.GetAll() ?? new List<SetMealInfo>()).FirstOrDefault(s => !s.IsMonth());
                 return Set(state, EnumCheckValidationResult.Matched, EnumCheckValidationReason.临停, "临时车：" + state.CredentialNo);
             }
@@ -91,7 +100,7 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
     }
 
     /// <summary>
-    /// 车位：车场区域已无剩余车位时拒绝临时车进场
+    /// 车位：车场区域已无剩余车位时拒绝临时车（非月租套餐）进场
     /// </summary>
     public class SlotValidation : CheckValidationBase
     {
@@ -104,7 +113,7 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
 
         protected override CheckValidationState Validate(CheckValidationState state)
         {
-            if (state.Credential != null || state.IsSoltFullAllowEnter)
+            if ((state.SetMealResult != null && state.SetMealResult.IsMonth()) || state.IsSoltFullAllowEnter)
             {
                 return state;
             }
