@@ -1,5 +1,4 @@
 using Autofac;
-using FenneTec.PRIREBEXNetBase;
 using FenneTec.QuateRix;
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;

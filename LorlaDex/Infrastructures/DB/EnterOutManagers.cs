@@ -1,7 +1,6 @@
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
-using LorlaDex.Entities.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 
 namespace LorlaDex.Infrastructures.DB

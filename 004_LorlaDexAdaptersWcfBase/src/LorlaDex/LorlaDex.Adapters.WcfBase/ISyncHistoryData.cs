@@ -1,5 +1,4 @@
 using FenneTec.QuateRix;
-using LorlaDex.Entities.Maintainance;
 
 namespace LorlaDex.Adapters.WcfBase
 {
@@ -15,7 +14,7 @@ namespace LorlaDex.Adapters.WcfBase
 
         /// <returns></returns>
 
-        string SendHistoryData(ParkingController Info);
+        string SendHistoryData(LorlaDex.Entities.Maintainance.ParkingController Info);
 
     }
 }

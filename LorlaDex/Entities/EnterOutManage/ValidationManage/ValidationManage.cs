@@ -1,5 +1,4 @@
 using LorlaDex.Entities.Utility;
-using System;
 
 namespace LorlaDex.Entities.EnterOutManage.ValidationManage
 {

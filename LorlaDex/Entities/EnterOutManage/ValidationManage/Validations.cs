@@ -1,6 +1,5 @@
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.Maintainance;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
