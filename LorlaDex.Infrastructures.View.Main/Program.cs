@@ -1,5 +1,6 @@
 using LorlaDex.Entities.Utility;
 using LorlaDex.Infrastructures.Utility;
+using LorlaDex.UseCases.EnterOutManage;
 using System;
 using System.Windows.Forms;
 
@@ -11,7 +12,7 @@ namespace LorlaDex.Infrastructures.View.Main
         public static MainForm MainWindow { get; private set; }
 
         /// <summary>
-        /// 盒子启动：环境（配置、日志）→ 主窗口 → 引擎注册（含主窗口的界面）并建容器 → 启动任务 → 显示主窗口
+        /// 盒子启动：环境（配置、日志）→ 主窗口 → 引擎注册（含主窗口的界面）并建容器 → 设备与视频监控 → 启动任务 → 显示主窗口
         /// </summary>
         [STAThread]
         static void Main()
@@ -22,6 +23,7 @@ namespace LorlaDex.Infrastructures.View.Main
             MainWindow = new MainForm();
             ITypeFinder typeFinder = new AppDomainTypeFinder(AppDomain.CurrentDomain.BaseDirectory);
             DependencyManage.Instance().Initialize(typeFinder);
+            EnvironmentInfo.Dependency.ResolveType<UCMonitor>().Start();
             DependencyManage.Instance().RunStartupTasks(typeFinder);
             Application.Run(MainWindow);
         }

@@ -126,14 +126,14 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
     }
 
     /// <summary>
-    /// 时段：设了星期与时段的套餐，不在时段内不能按套餐通行
+    /// 时段：设了星期与有效时段的套餐，不在时段内不能按套餐通行
     /// </summary>
     public class PeriodValidation : CheckValidationBase
     {
         protected override CheckValidationState Validate(CheckValidationState state)
         {
             SetMealInfo meal = state.SetMealResult;
-            if (meal == null || meal.Week == null || meal.EffectiveTime == null)
+            if (meal == null || meal.Week == null || meal.EffectiveTime == null || meal.EffectiveTime.EndTimeDtm <= meal.EffectiveTime.StartTimeDtm)
             {
                 return state;
             }
