@@ -1,6 +1,5 @@
 using Autofac;
 using LorlaDex.Entities.EnterOutManage;
-using LorlaDex.Entities.EnterOutManage.ValidationManage;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Infrastructures.Utility;
 using LorlaDex.UseCases.EnterOutManage;

@@ -5,7 +5,6 @@ using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.EnterOutManage;
-using NewG3.Framework.Helper;
 using System;
 
 namespace LorlaDex.Adapters.ParkingController
@@ -41,7 +40,7 @@ namespace LorlaDex.Adapters.ParkingController
             string plate = node.vehicleInfo == null ? node.credentialNo : node.vehicleInfo.plateNo;
             VehiclePassInfo passInfo = new VehiclePassInfo
             {
-                SerialNo = StringHelper.GetUniqueId(EnvironmentInfo.BoxID.ToString("X8")),
+                SerialNo = EnvironmentInfo.Dependency.ResolveType<UCEnterOutRecord>().GetRecordID(),
                 CredentialType = EnumCredentialType.车牌,
                 CredentialNo = plate,
                 Controller = controller,

@@ -1,6 +1,6 @@
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;
-using LorlaDex.Entities.EnterOutManage.ValidationManage;
+using LorlaDex.UseCases.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
 using Moq;
 using System;
@@ -26,7 +26,7 @@ namespace LorlaDex.Tests.Domain
             ICheckValidationManager chain = new VehicleValidation(credentials.Object, meals.Object, persons.Object);
             chain.Next = new CredentialValidation();
             chain.Next.Next = new SlotValidation(places.Object);
-            chain.Next.Next.Next = new PeriodValidation();
+            chain.Next.Next.Next = new PeriodValidation(new UCEnterOutUtility());
             return chain.Check(new CheckValidationState { CredentialNo = "京A12345", EventTime = Now });
         }
 

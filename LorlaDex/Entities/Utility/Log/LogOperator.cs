@@ -1,50 +1,39 @@
+using NewG3.Framework.Helper;
 using System;
 using System.IO;
 
 namespace LorlaDex.Entities.Utility.Log
 {
     /// <summary>
-    /// 盒子日志：按日写 yyyyMMdd.log
+    /// 盒子日志：按日写 yyyyMMdd.log；交给框架的 LogHelper 写，盒子里用 LogHelper 的代码（026）与之写同一个文件、同一把锁
     /// </summary>
     public class LogOperator
     {
-        private readonly object m_lock = new object();
-
-        private readonly string m_folder;
-
         public LogOperator(string folder)
         {
-            m_folder = folder;
+            LogHelper.LogFolder = folder;
             Directory.CreateDirectory(folder);
         }
 
         public string LogFile
         {
-            get { return Path.Combine(m_folder, DateTime.Now.ToString("yyyyMMdd") + ".log"); }
+            get { return Path.Combine(LogHelper.LogFolder, DateTime.Now.ToString("yyyyMMdd") + ".log"); }
         }
 
-        public void WriteDebugLog(string msg) { Write("DEBUG", msg); }
+        public void WriteDebugLog(string msg) { LogHelper.Debug(msg); }
 
-        public void WriteInfoLog(string msg) { Write("INFO", msg); }
+        public void WriteInfoLog(string msg) { LogHelper.Info(msg); }
 
-        public void WriteInfoLog(string msg, Exception ex) { Write("INFO", msg + ex); }
+        public void WriteInfoLog(string msg, Exception ex) { LogHelper.Info(msg + ex); }
 
-        public void WriteWarnLog(string msg) { Write("WARN", msg); }
+        public void WriteWarnLog(string msg) { LogHelper.Warning(msg); }
 
-        public void WriteWarnLog(Exception ex) { Write("WARN", ex.ToString()); }
+        public void WriteWarnLog(Exception ex) { LogHelper.Warning(ex.ToString()); }
 
-        public void WriteErrorLog(string msg) { Write("ERROR", msg); }
+        public void WriteErrorLog(string msg) { LogHelper.Error(msg); }
 
-        public void WriteErrorLog(Exception ex) { Write("ERROR", ex.ToString()); }
+        public void WriteErrorLog(Exception ex) { LogHelper.Exception(ex); }
 
-        public void WriteErrorLog(string msg, Exception ex) { Write("ERROR", msg + ex); }
-
-        private void Write(string level, string msg)
-        {
-            lock (m_lock)
-            {
-                File.AppendAllText(LogFile, string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}{3}", DateTime.Now, level, msg, Environment.NewLine));
-            }
-        }
+        public void WriteErrorLog(string msg, Exception ex) { LogHelper.Exception(msg, ex); }
     }
 }

@@ -28,7 +28,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public void ApplyParkLotToCenter(InPortInfo inPortInfo)
         {
-            Call<object>(ApplyParkLotCmd, inPortInfo);
+            Send(ApplyParkLotCmd, inPortInfo);
         }
 
         public List<AreaRemainInfo> AreaParkingPlaceRequest(uint deviceId)
@@ -43,7 +43,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public void NotifyLockCarOut(NotifyLockCarOut notifyLockCarOut)
         {
-            Call<object>(LockCarOutCmd, notifyLockCarOut);
+            Send(LockCarOutCmd, notifyLockCarOut);
         }
 
         public PayResult OnlineBillPayRequest(UploadOrderParam uploadOrderParam)
@@ -68,11 +68,18 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public bool UpdateCarNoInfo(CarNoInfo carNoInfo)
         {
-            return Call<object>(UpdateCarNoInfoCmd, carNoInfo, true) != null;
+            return Send(UpdateCarNoInfoCmd, carNoInfo) != null;
         }
 
         /// <summary> 送中心并取应答内容；中心未应答或应答失败时为空 </summary>
-        private T Call<T>(ushort cmd, object content, bool nonNullOnSuccess = false) where T : class
+        private T Call<T>(ushort cmd, object content) where T : class
+        {
+            string text = Send(cmd, content);
+            return string.IsNullOrEmpty(text) ? null : JsonConvert.DeserializeObject<T>(text);
+        }
+
+        /// <summary> 送中心；成功时为应答的 JSON 文本（可为空串），中心未应答或应答失败时为 null </summary>
+        private string Send(ushort cmd, object content)
         {
             try
             {
@@ -85,8 +92,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 {
                     return null;
                 }
-                string text = response.ContextNew as string;
-                return string.IsNullOrEmpty(text) ? (nonNullOnSuccess ? (T)(object)"" : null) : JsonConvert.DeserializeObject<T>(text);
+                return response.ContextNew as string ?? "";
             }
             catch (Exception ex)
             {

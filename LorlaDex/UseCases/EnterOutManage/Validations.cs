@@ -1,9 +1,10 @@
 using LorlaDex.Entities.CredentialManage;
+using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace LorlaDex.Entities.EnterOutManage.ValidationManage
+namespace LorlaDex.UseCases.EnterOutManage
 {
     /// <summary>
     /// 通行鉴权的一环：本环通过（Matched）且有下一环时交给下一环；没有车位共享订单的记为非共享
@@ -126,10 +127,17 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
     }
 
     /// <summary>
-    /// 时段：设了星期与有效时段的套餐，不在时段内不能按套餐通行
+    /// 时段：设了星期与有效时段的套餐，不在时段内（UCEnterOutUtility.CheckPeriod）不能按套餐通行
     /// </summary>
     public class PeriodValidation : CheckValidationBase
     {
+        private readonly UCEnterOutUtility m_utility;
+
+        public PeriodValidation(UCEnterOutUtility utility)
+        {
+            m_utility = utility;
+        }
+
         protected override CheckValidationState Validate(CheckValidationState state)
         {
             SetMealInfo meal = state.SetMealResult;
@@ -137,8 +145,7 @@ namespace LorlaDex.Entities.EnterOutManage.ValidationManage
             {
                 return state;
             }
-            bool today = meal.Week.GetWeekInfoString().Split(';')[(int)state.EventTime.DayOfWeek] == "True";
-            if (!today || state.EventTime < meal.EffectiveTime.StartTimeDtm || state.EventTime > meal.EffectiveTime.EndTimeDtm)
+            if (!m_utility.CheckPeriod(meal))
             {
                 return Set(state, EnumCheckValidationResult.MatchedIgnoreOpenGate, EnumCheckValidationReason.PeriodCarCanNotEnterOut, "不在套餐的有效时段");
             }
