@@ -17,7 +17,7 @@ namespace LorlaDex.Infrastructures.View.Main
     /// <summary>
     /// 主窗口：各视图放在 UCTabControl 的页签里。实现用例要的界面接口：消息与车牌、收费信息、中心连接、车位、设备状态、视频
     /// </summary>
-    public class MainForm : Form, INotifyMsg, INotifyWhenTrustee, INotifyMessage, IShowServerStatus, IShowParkingPlaceView, IDeviceMonitorView, IVideoView, IChargeView, IViewTrustee, IViewCancelTrustee
+    public partial class MainForm : Form, INotifyMsg, INotifyWhenTrustee, INotifyMessage, IShowServerStatus, IShowParkingPlaceView, IDeviceMonitorView, IVideoView, IChargeView, IViewTrustee, IViewCancelTrustee
     {
         private readonly UCTabControl m_tabControl;
 
