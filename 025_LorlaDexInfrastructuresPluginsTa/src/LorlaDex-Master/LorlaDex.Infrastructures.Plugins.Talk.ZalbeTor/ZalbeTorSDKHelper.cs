@@ -1,4 +1,3 @@
-using LorlaDex.Entities.Utility;
 using System;
 using System.ComponentModel;
 
