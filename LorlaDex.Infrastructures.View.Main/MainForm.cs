@@ -51,6 +51,7 @@ namespace LorlaDex.Infrastructures.View.Main
             monitor.Controls.Add(m_status);
             m_tabControl = new UCTabControl { Dock = DockStyle.Fill };
             m_tabControl.TabPages.Add(monitor);
+            BuildTalkPage();
             Controls.Add(m_tabControl);
             CreateHandle();
             m_context = new WindowsFormsSynchronizationContext();

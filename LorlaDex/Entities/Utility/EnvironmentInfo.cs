@@ -42,6 +42,13 @@ namespace LorlaDex.Entities.Utility
         public static string Singn { get; set; } = Setting("Singn", "");
         #endregion
 
+        #region 对讲
+        /// <summary> 自研对讲的媒体转发网关：地址、端口、运行模式（启动时交给 ZalbeTorSDKTool.InitTalkSDK） </summary>
+        public static string MediaGatewayAddress { get; set; } = Setting("MediaGatewayAddress", "");
+        public static int MediaGatewayPort { get; set; } = Setting("MediaGatewayPort", 0);
+        public static int TalkRunMode { get; set; } = Setting("TalkRunMode", 0);
+        #endregion
+
         #region 业务开关
         public static bool IsEnabledSdk { get; set; } = Setting("IsEnabledSdk", false);
         public static bool EnabledCloudSeat { get; set; } = Setting("EnabledCloudSeat", false);

@@ -297,7 +297,7 @@ namespace LorlaDex.Infrastructures.DB
     {
         private static List<SpeakIdParam> ByTypes(params int[] types)
         {
-            return Query("SELECT DeviceId FROM dev_video_talk WHERE FIND_IN_SET(DeviceType, @types)", new { types = string.Join(",", types) }, r => new SpeakIdParam());
+            return Query("SELECT DeviceId FROM dev_video_talk WHERE FIND_IN_SET(DeviceType, @types)", new { types = string.Join(",", types) }, r => new SpeakIdParam { DeviceId = Str(r, "DeviceId") });
         }
 
         public List<SpeakIdParam> GetControllerSpeakIds()

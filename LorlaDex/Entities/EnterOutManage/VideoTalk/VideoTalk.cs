@@ -15,6 +15,8 @@ namespace LorlaDex.Entities.EnterOutManage.VideoTalk
 
     public class SpeakIdParam
     {
+        /// <summary> 对讲号（dev_video_talk.DeviceId） </summary>
+        public string DeviceId { get; set; }
     }
 
     public class SpeakParam
