@@ -32,6 +32,22 @@ static void event(const char *action, const char *data, const char *render)
     if (g_event) g_event(action, data, render);
 }
 
+/* 内部调用走 static 的实现：pgRender 替身在同一进程里导出同名入口（Stop、StopVideo……），直接互调会调到先加载的库 */
+static void stop_video(void)
+{
+    if (g_video_id < 0) return;
+    if (g_close) g_close(g_camera);
+    if (g_clean) g_clean(g_video_id);
+    g_video_id = -1;
+}
+
+static void stop(void)
+{
+    stop_video();
+    if (g_started) event("Logout", "0", "");
+    g_started = 0;
+}
+
 int getUSBCameraCount(void)
 {
     record("getUSBCameraCount");
@@ -102,10 +118,7 @@ int StartVideo(void)
 void StopVideo(void)
 {
     record("StopVideo");
-    if (g_video_id < 0) return;
-    if (g_close) g_close(g_camera);
-    if (g_clean) g_clean(g_video_id);
-    g_video_id = -1;
+    stop_video();
 }
 
 int StartAudio(void)
@@ -122,15 +135,13 @@ void StopAudio(void)
 void Stop(void)
 {
     record("Stop");
-    StopVideo();
-    if (g_started) event("Logout", "0", "");
-    g_started = 0;
+    stop();
 }
 
 void CleanCaptureNode(void)
 {
     record("CleanCaptureNode");
-    Stop();
+    stop();
     g_init = 0;
 }
 

@@ -38,6 +38,30 @@ static void event(const char *action, const char *data)
     if (g_event) g_event(action, data, g_dev);
 }
 
+/* 内部调用走 static 的实现：pgCapture 替身在同一进程里导出同名入口（Stop、StopVideo……），直接互调会调到先加载的库 */
+static void stop_video(void)
+{
+    if (g_video_id < 0) return;
+    if (g_vclose) g_vclose(0);
+    if (g_vclean) g_vclean(g_video_id);
+    g_video_id = -1;
+}
+
+static void stop_audio(void)
+{
+    if (g_audio_id < 0) return;
+    if (g_aclose) g_aclose(g_audio_id);
+    g_audio_id = -1;
+}
+
+static void stop(void)
+{
+    stop_video();
+    stop_audio();
+    if (g_open) event("Disconnect", g_source);
+    g_open = 0;
+}
+
 void SetVideoOutCallback(video_open_t pOpen, video_close_t pClose, video_image_t pImage, video_clean_t pClean)
 {
     record("SetVideoOutCallback %p %p %p %p", (void *)pOpen, (void *)pClose, (void *)pImage, (void *)pClean);
@@ -97,10 +121,7 @@ int StartVideo(void)
 void StopVideo(void)
 {
     record("StopVideo");
-    if (g_video_id < 0) return;
-    if (g_vclose) g_vclose(0);
-    if (g_vclean) g_vclean(g_video_id);
-    g_video_id = -1;
+    stop_video();
 }
 
 int StartAudio(void)
@@ -114,24 +135,19 @@ int StartAudio(void)
 void StopAudio(void)
 {
     record("StopAudio");
-    if (g_audio_id < 0) return;
-    if (g_aclose) g_aclose(g_audio_id);
-    g_audio_id = -1;
+    stop_audio();
 }
 
 void Stop(void)
 {
     record("Stop");
-    StopVideo();
-    StopAudio();
-    if (g_open) event("Disconnect", g_source);
-    g_open = 0;
+    stop();
 }
 
 void CleanRenderNode(void)
 {
     record("CleanRenderNode");
-    Stop();
+    stop();
     g_init = 0;
 }
 
