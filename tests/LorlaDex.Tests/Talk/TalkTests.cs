@@ -50,6 +50,7 @@ namespace LorlaDex.Tests.Talk
             string speakId = BoxDatabase.Unique("T");
             BoxDatabase.Sql(string.Format("INSERT INTO dev_video_talk (DeviceId, DeviceName, DeviceType) VALUES ('{0}', '入口控制机', 1)", speakId));
             List<SpeakIdParam> ids = new UCVideoTalkIdManager().GetControllerSpeakIds();
+            BoxDatabase.Sql(string.Format("DELETE FROM dev_video_talk WHERE DeviceId='{0}'", speakId));
             Assert.Contains(speakId, ids.Select(x => x.DeviceId));
 
             Assert.Equal(EnumSDKTalkStatus.Success, ZalbeTorSDKTool.StartTalk(speakId, IntPtr.Zero, 0, true, true));
