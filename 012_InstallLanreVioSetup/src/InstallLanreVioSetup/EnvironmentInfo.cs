@@ -65,7 +65,7 @@ namespace Setup
             IpAddr = "127.0.0.1";
             Port = "10080";
             UserName = "dbuser";
-            Password = "<db-password>";
+            Password = "<PASSWORD>";
             DbName = "lorladex";
             DbAction = 0;
         }

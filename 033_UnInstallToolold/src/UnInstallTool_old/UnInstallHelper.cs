@@ -60,6 +60,10 @@ namespace UnInstallToll
                 tmpFileDirHelper.OnDeleteCompleted += new Action(fileDirHelper_OnDeleteCompleted);
                 tmpFileDirHelper.DeleteDirectory(srcDir);
             }
+            else
+            {
+                fileDirHelper_OnDeleteCompleted();
+            }
         }
 
         static void fileDirHelper_OnDeleteCompleted()

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using System.Xml;
 using Newtonsoft.Json;
 using CommonTools;
 
@@ -150,7 +151,7 @@ namespace Setup
             EnvironmentInfo.InstallStep = enumInstallStep.CopyServiceFile;
             CopyFile(_srcDir, _desDir,true);
             System.Threading.Thread.Sleep(4000);
-            CopyFile(_networkpath, _desDir, true);
+            CopyFile(_networkpath, EnvironmentInfo.InstallPath + "\\ValbeNex", true);
             System.Threading.Thread.Sleep(4000);
 
             //安装mysql
@@ -174,8 +175,17 @@ namespace Setup
                 File.Copy(AppDomain.CurrentDomain.BaseDirectory + "firewalldeleterule.bat", EnvironmentInfo.InstallPath + "\\firewalldeleterule.bat", true);
             }
 
+            InstallDataBase(_desDir);
+            System.Threading.Thread.Sleep(2000);
+        }
+
+        /// <summary>
+        /// 数据库：合并 dbscript 的脚本，按所选方式建库执行，再把所选的数据库写进盒子配置的 ConnectString
+        /// </summary>
+        public void InstallDataBase(string desDir)
+        {
             MySqlHelper.SplitJointScript(AppDomain.CurrentDomain.BaseDirectory + "dbscript", string.Format("V{0}", EnvironmentInfo.DisplayVersion));
-            File.Copy(AppDomain.CurrentDomain.BaseDirectory + "dbscript\\total.sql", _desDir + "\\FactoryDB.SQL", true);
+            File.Copy(AppDomain.CurrentDomain.BaseDirectory + "dbscript\\total.sql", desDir + "\\FactoryDB.SQL", true);
             string scriptFile = AppDomain.CurrentDomain.BaseDirectory + "dbscript\\total.sql";
             switch (EnvironmentInfo.DbAction)
             {
@@ -199,14 +209,25 @@ namespace Setup
                     mysqlArgs.Add("database", EnvironmentInfo.DbName);
                     mysqlArgs.Add("port", EnvironmentInfo.Port);
                     mysqlArgs.Add("password", EnvironmentInfo.Password);
-                    string binPath = string.Format("{0}\\bin", EnvironmentInfo.MySqlBinPath);
+                    string binPath = Path.Combine(EnvironmentInfo.MySqlBinPath, "bin");
                     MySqlHelper.CreateDataBase(mysqlArgs, binPath, scriptFile, EnvironmentInfo.LstScripts.Count);
                     MySqlHelper.ExecuteOtherScript(EnvironmentInfo.LstScripts, string.Format("V{0}", EnvironmentInfo.DisplayVersion));
                     break;
                 case 2://不操作数据库
                     break;
             }
-            System.Threading.Thread.Sleep(2000);
+            if (EnvironmentInfo.DbAction != 2)
+                SetBoxConnectString(Path.Combine(desDir, EnvironmentInfo.LstShortCutInfo[0].ExecuteFile + ".config"));
+        }
+
+        private static void SetBoxConnectString(string configFile)
+        {
+            var xmlDoc = new XmlDocument();
+            xmlDoc.Load(configFile);
+            var node = (XmlElement)xmlDoc.SelectSingleNode("configuration/appSettings/add[@key='ConnectString']");
+            node.SetAttribute("value", string.Format("Data Source={0};Port={1};User ID={2};Password={3};Initial Catalog={4};Charset=utf8;",
+                EnvironmentInfo.IpAddr, EnvironmentInfo.Port, EnvironmentInfo.UserName, EnvironmentInfo.Password, EnvironmentInfo.DbName));
+            xmlDoc.Save(configFile);
         }
 
         void _bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

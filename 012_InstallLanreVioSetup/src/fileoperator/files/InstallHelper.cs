@@ -201,9 +201,9 @@ namespace Setup
                 exeFile = EnvironmentInfo.LstShortCutInfo[1].ExecuteFile;
                 LogHelper.Info("正在注册网管系统客户端。");
                 //执行卸载
-                CommonTools.CommandLineHelper.ExecuteExeFileOnCommandLine(_installTopFolder + "\\ValbeNex", new List<string>() { "ValbeNex.Host.exe -u" });
+                CommonTools.CommandLineHelper.ExecuteExeFileOnCommandLine(EnvironmentInfo.InstallPath + "\\ValbeNex", new List<string>() { "ValbeNex.Host.exe -u" });
                 //执行安装
-                CommonTools.CommandLineHelper.ExecuteExeFileOnCommandLine(_installTopFolder + "\\ValbeNex", new List<string>() { "ValbeNex.Host.exe -s" });
+                CommonTools.CommandLineHelper.ExecuteExeFileOnCommandLine(EnvironmentInfo.InstallPath + "\\ValbeNex", new List<string>() { "ValbeNex.Host.exe -s" });
             }
             else
             {
