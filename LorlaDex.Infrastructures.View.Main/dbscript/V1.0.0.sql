@@ -106,3 +106,9 @@ CREATE TABLE IF NOT EXISTS area_device (AreaNo varchar(32) NOT NULL, DeviceID in
 CREATE TABLE IF NOT EXISTS dev_video_source (
   ID int NOT NULL AUTO_INCREMENT PRIMARY KEY, CamreaIp varchar(40), Name varchar(64), IPAddress varchar(40), DisplayIndex int, MasterID int unsigned, Channel int);
 CREATE TABLE IF NOT EXISTS dev_video_talk (DeviceId varchar(40) NOT NULL PRIMARY KEY, DeviceName varchar(64), DeviceType int NOT NULL DEFAULT 0);
+
+-- 代理 ValbeNex 的云平台设置（SysCloudInfoService.GetModel 取第一行；代理的库见其 Config/Settings.ini）
+CREATE TABLE IF NOT EXISTS sys_cloud_info (
+  CGUID varchar(64) NOT NULL PRIMARY KEY, XmppDomain varchar(100), XmppPort int NOT NULL DEFAULT 0, XmppUserName varchar(64), XmppPwd varchar(64),
+  JIDDataUpload varchar(100), JIDFileUpload varchar(100), XmppMode varchar(20), XmppResource varchar(64), PlatformID int NOT NULL DEFAULT 0,
+  PlatformName varchar(100), Url varchar(200), FileMode int NOT NULL DEFAULT 0);
