@@ -54,7 +54,7 @@ namespace BraroLix.Tools.Updater
         {
             var setting = new DataSetting();
             setting.Init(connectString);
-            var cmd = string.Format("mysqldump -h{0} -P{1} -u{2} -p{3} {4} > \"{5}\"",
+            var cmd = string.Format("mysqldump -h{0} -P{1} -u{2} -p\"{3}\" {4} > \"{5}\"",
                 setting.DataSource, setting.Port, setting.User, setting.Password, setting.InitialCatalog, file);
             return StartCmd(string.Empty, cmd) && File.Exists(file);
         }
