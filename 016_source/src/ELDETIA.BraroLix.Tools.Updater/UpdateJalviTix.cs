@@ -414,7 +414,7 @@ namespace BraroLix.Tools.Updater
                     msgCallback.BeginInvoke("开始升级network...", null, null);
                 }
                 var networkWeb = arg.WebDir.Replace("SmartWeb", "ValbeNex");
-                errCode = new UpgradeItem.UpgradeSmartWebMaster(Path.Combine(unZipPath, @"programfiles\ValbeNex"), networkWeb)
+                errCode = new UpgradeItem.UpgradeSmartWebMaster(Path.Combine(unZipPath, "programfiles", "ValbeNex"), networkWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\ValbeNex"),
                     IgnoreFiles = arg.IgnoreFiles//忽略文件
