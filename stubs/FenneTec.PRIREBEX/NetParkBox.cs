@@ -1,6 +1,7 @@
 // 替身：厂家设备网络 SDK 的 FenneTec.PRIREBEXNetParkBox（原库不可得）。
 // 报文（CRequest/CResponse）以一行 JSON 经 TCP 收发：连接建立后双方都可发请求，应答按编号对回。
-// 收到的请求交给 PRIREBEXGlobalIOCSetting 容器里按 "命令_产品类型"（或 "命令"）名注册的适配器，其 Process 的结果即应答。
+// 收到的请求交给 PRIREBEXGlobalIOCSetting 容器里按 "命令_产品类型"（或 "命令"）名注册的适配器，其 Process 的结果即应答；
+// 不带协议头的请求按内容的类型名（如 "prkTicketParam"）找适配器。
 // 设备授权（InitEldetiaPath 目录下的授权文件）替身无法校验：每个设备连接都报告"未授权"。
 using Autofac;
 using FenneTec.PRIREBEXHead;
@@ -200,7 +201,7 @@ namespace FenneTec.PRIREBEXNetParkBox
             CRequest request = new CRequest { HeadPara = PRIREBEXCommonHead.Head(0x701), Timeout = 2 };
             new Thread(() =>
             {
-                List<comRegData> regData = Udp(request, BroadcastEndPoint(), 2).Select(r => r.Context as comRegData).Where(r => r != null).ToList();
+                List<comRegData> regData = Udp(request, BroadcastEndPoint(), 2).Select(r => (r.Context as comResultItemStatus)?.context as comRegData ?? r.Context as comRegData).Where(r => r != null).ToList();
                 if (m_searchCallback != null) m_searchCallback(request.HeadPara, regData, m_localIP);
             }) { IsBackground = true }.Start();
             return 1;
@@ -210,7 +211,8 @@ namespace FenneTec.PRIREBEXNetParkBox
         public static CResponse Dispatch(CRequest request)
         {
             PRIREBEX_HEAD_Para head = request.HeadPara ?? new PRIREBEX_HEAD_Para();
-            string cmd = head.cmd.ToString("X");
+            // 不带协议头的请求按内容的类型名交给适配器
+            string cmd = request.HeadPara == null && request.Context != null ? request.Context.GetType().Name : head.cmd.ToString("X");
             IContainer container = PRIREBEXGlobalIOCSetting.Instance().Container;
             PRIREBEXAdapterBase adapter = null;
             if (container != null)

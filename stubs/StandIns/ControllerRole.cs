@@ -5,6 +5,7 @@ using Autofac;
 using FenneTec.PRIREBEXHead;
 using FenneTec.PRIREBEXNetBase;
 using FenneTec.PRIREBEXNetParkBox;
+using FenneTec.PRIREBEXParkEntities;
 using FenneTec.PRIREBEXParkEntities.ParkTerminal;
 using FenneTec.QuateRix;
 using Newtonsoft.Json;
@@ -49,7 +50,7 @@ namespace StandIns
         /// <summary> 读取命令 → 保存其内容的设置命令 </summary>
         private static readonly Dictionary<ushort, ushort> ReadOf = new Dictionary<ushort, ushort>
         {
-            { 0x730, 0x731 }, { 0x732, 0x733 }, { 0x8A1, 0x800 }, { 0x8A5, 0x802 }
+            { 0x732, 0x733 }, { 0x8A1, 0x800 }, { 0x8A5, 0x802 }
         };
 
         private static readonly ushort[] Handled =
@@ -59,7 +60,19 @@ namespace StandIns
             0x87D, 0x8A1, 0x8A5, 0x8A6, 0xAA0, 0xAA2
         };
 
+        /// <summary> 不带协议头的设置（票据参数、设备参数、设备列表）：SDK 按内容的类型名交来 </summary>
+        private static readonly string[] HandledByType = { "prkTicketParam", "comDeviceParams", "prkDeviceInfoList" };
+
+        private readonly DateTime m_started = DateTime.Now;
+
+        private int m_requests;
+
+        /// <summary> 所设时间与本机时钟之差（719） </summary>
+        private TimeSpan m_clockOffset = TimeSpan.Zero;
+
         private readonly ConcurrentDictionary<ushort, object> m_kept = new ConcurrentDictionary<ushort, object>();
+
+        private readonly ConcurrentDictionary<string, object> m_keptByType = new ConcurrentDictionary<string, object>();
 
         private readonly List<object> m_sealTypes = new List<object>();
 
@@ -95,6 +108,10 @@ namespace StandIns
             {
                 builder.RegisterInstance(this).Named<PRIREBEXAdapterBase>(cmd.ToString("X"));
             }
+            foreach (string type in HandledByType)
+            {
+                builder.RegisterInstance(this).Named<PRIREBEXAdapterBase>(type);
+            }
             PRIREBEXGlobalIOCSetting.Instance().Container = builder.Build();
             PRIREBEXNetParkBox box = PRIREBEXNetParkBox.Instance();
             box.InitTCPIP(false, 0x10, 0x20, "", true, null);
@@ -129,7 +146,16 @@ namespace StandIns
 
         public override FenneTec.QuateRix.QuateRix Process(FenneTec.QuateRix.QuateRix request)
         {
-            ushort cmd = ((CRequest)request).HeadPara.cmd;
+            PRIREBEX_HEAD_Para head = ((CRequest)request).HeadPara;
+            Interlocked.Increment(ref m_requests);
+            if (head == null)
+            {
+                string type = request.Context?.GetType().Name;
+                Console.WriteLine("[控制机] 收到 {0} {1}", type, JsonConvert.SerializeObject(request.Context));
+                m_keptByType[type] = request.Context;
+                return new CResponse { Context = new comResultItemStatus { status = enmRESULT.SUCCESS } };
+            }
+            ushort cmd = head.cmd;
             Console.WriteLine("[控制机] 收到 {0:X} {1}", cmd, JsonConvert.SerializeObject(request.Context));
             string mac = (request.Context as comIpParameter)?.mac ?? (request.Context as comMasterIp)?.mac;
             if (mac != null && mac != m_mac)
@@ -161,15 +187,55 @@ namespace StandIns
                 case 0x723:
                     content = new comDeviceIdInfo { deviceId = m_id, mac = m_mac };
                     break;
+                case 0x719:
+                    m_clockOffset = DateTime.Parse(((comDeviceTime)request.Context).time.time) - DateTime.Now;
+                    break;
                 case 0x724:
-                    content = new comDeviceTime { deviceId = m_id, time = new comUtcTime(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")) };
+                    content = new comDeviceTime { deviceId = m_id, time = new comUtcTime(DateTime.Now.Add(m_clockOffset).ToString("yyyy-MM-dd HH:mm:ss")) };
+                    break;
+                case 0x718:
+                    uint minutes = (uint)(DateTime.Now - m_started).TotalMinutes;
+                    content = new comDeviceHistory
+                    {
+                        deviceId = m_id, startTime = new comUtcTime(m_started.ToString("yyyy-MM-dd HH:mm:ss")), updateTime = new comUtcTime(m_started.ToString("yyyy-MM-dd HH:mm:ss")),
+                        currentCount = (uint)m_requests, totalCount = (uint)m_requests, currentPeriod = minutes, totalPeriod = minutes
+                    };
+                    break;
+                case 0x727:
+                    content = new comDeviceStatusSnap
+                    {
+                        deviceId = m_id, ip = IP, dir = Environment.CurrentDirectory, serverName = "控制机" + m_id, systemType = Environment.OSVersion.ToString(),
+                        cpuInfo = new comCpuStatusSnap { model = "StandIns", nucleus = (uint)Environment.ProcessorCount, percent = "0" },
+                        menInfo = new comRamStatusSnap { total = (uint)(Environment.WorkingSet / 1024), use = (uint)(GC.GetTotalMemory(false) / 1024) },
+                        fdiskInfo = new comStorageStatusSnap[0]
+                    };
+                    break;
+                case 0x730:
+                    // 设备参数（GetDeviceParam 的协议类型 0x80）或控制机全部参数
+                    if (head.protocol_type == 0x80) m_keptByType.TryGetValue("comDeviceParams", out content);
+                    else content = Kept(0x731);
+                    break;
+                case 0xAA0:
+                    comRemoteOperate gate = Kept(0x775) as comRemoteOperate;
+                    pbxGateParam gateParam = new pbxGateParam();
+                    if (gate != null)
+                    {
+                        gateParam.Values["deviceId"] = gate.deviceId;
+                        gateParam.Values["command"] = (int)gate.command;
+                    }
+                    content = gateParam;
+                    break;
+                case 0xAA2:
+                    content = Kept(0x83C);
                     break;
                 case 0x760:
                     content = new comCapturePhotoName { name = string.Format("down/pic/{1:yyyyMMdd}/1/{0}/{0}_{1:HHmmssfff}.jpg", m_id, DateTime.Now) };
                     break;
                 case 0x802:
-                    m_kept[cmd] = request.Context;
-                    content = new prkChargeStandardNo { feeNo = (request.Context as prkChargeStandardParam)?.Values.FirstOrDefault(v => v.Key.Equals("feeNo", StringComparison.OrdinalIgnoreCase)).Value?.ToString() ?? "" };
+                    // 盒子发来的收费标准（ParkBox 或 ParkTerminal 的同名实体）存为 8A5 读出的 ParkTerminal 实体
+                    prkChargeStandardParam standard = new prkChargeStandardParam { Values = ((prkParamGroup)request.Context).Values };
+                    m_kept[cmd] = standard;
+                    content = new prkChargeStandardNo { feeNo = standard.Values.FirstOrDefault(v => v.Key.Equals("feeNo", StringComparison.OrdinalIgnoreCase)).Value?.ToString() ?? "" };
                     break;
                 case 0x851:
                     comParkCardInfo card = (comParkCardInfo)request.Context;
@@ -180,13 +246,14 @@ namespace StandIns
                     if (m_cards.TryGetValue(((comCredentialBaseInfo)request.Context).credentialNo, out kept))
                     {
                         content = new prkParkCardInfo { status = (int)kept.status, hasPermission = kept.hasPermission, startTime = kept.startTime, endTime = kept.endTime };
+                        break;
                     }
-                    break;
+                    return new CResponse { Context = new comResultItemStatus { status = 1 } };
                 case 0x804:
                     lock (m_sealTypes) m_sealTypes.Add(request.Context);
                     break;
                 case 0x8A6:
-                    lock (m_sealTypes) content = m_sealTypes.OfType<prkChargeStandardSealTypeParam>().ToList();
+                    lock (m_sealTypes) content = m_sealTypes.OfType<prkParamGroup>().Select(p => new prkChargeStandardSealTypeParam { Values = p.Values }).ToList();
                     break;
                 case 0x720:
                 case 0x725:

@@ -204,7 +204,7 @@ namespace LorlaDex.Adapters.EntityConvert
 
     public static class CvtCredential
     {
-        /// <summary> 凭证下载（851）：凭证号、类型、有效期、权限，deleteFlag 为 1 时注销 </summary>
+        /// <summary> 凭证下载（851）：凭证号、类型、有效期、权限；状态与 850 的读法一致：1 正常，deleteFlag 为 1 时 4 已退卡（注销） </summary>
         public const ushort CredentialDownLoadCmd = 0x851;
 
         public static CRequest ConvertToProtocol(CredentialInfo info, int deleteFlag, int needPcDeal, bool hasPermission)
@@ -225,7 +225,7 @@ namespace LorlaDex.Adapters.EntityConvert
                     hasPermission = hasPermission && deleteFlag == 0,
                     startTime = new comUtcTime(slot.StartDate.ToString("yyyy-MM-dd HH:mm:ss")),
                     endTime = new comUtcTime(slot.EndDate.ToString("yyyy-MM-dd HH:mm:ss")),
-                    status = (enmCredentialState)(deleteFlag == 1 ? 1 : 0)
+                    status = (enmCredentialState)(deleteFlag == 1 ? 4 : 1)
                 }
             };
         }

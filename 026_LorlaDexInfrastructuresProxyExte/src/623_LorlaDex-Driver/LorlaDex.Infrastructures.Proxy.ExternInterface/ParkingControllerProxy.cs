@@ -378,17 +378,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         {
 
             int result = 1;
-            comDeviceIdInfo comDeviceInfo = cvtParkingController.ConvertTocomDeviceIdInfo(deviceInfo);
+            comDeviceTime comTime = new comDeviceTime { deviceId = deviceInfo.ID, time = new comUtcTime(dateTimeWeek.ToString("yyyy-MM-dd HH:mm:ss")) };
 
-            CRequest creq = cvtProtocol723.cvtToRequest(comDeviceInfo, deviceInfo.IP);
+            CRequest creq = cvtProtocol719.cvtToRequest(comTime, deviceInfo.IP);
             CResponse cres = SendToController(creq, deviceInfo);
-            comDeviceIdInfo comConfigRepeatInfo = cvtProtocol723.cvtFromResponse(cres);
-            if (comConfigRepeatInfo != null)
+            if (CvtCresponseToBool(cres))
             {
-                if (comConfigRepeatInfo.deviceId == deviceInfo.ID)
-                {
-                    result = 0;
-                }
+                result = 0;
             }
             return result;
         }
@@ -550,6 +546,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             tempPRIREBEX.producttype = PRODUCT_TYPE;
             tempPRIREBEX.cmd = 0x802;
             cre.HeadPara = tempPRIREBEX;
+            cre.Context = chargeStandard;
 
             try
             {
@@ -675,11 +672,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
             try
             {
-                this.SendToController(cre, deviceInfo);
-
-
-                deviceParams = null;
-                return 1;
+                CResponse cres = this.SendToController(cre, deviceInfo);
+                deviceParams = (cres.Context as comResultItemStatus)?.context as comDeviceParams;
+                return deviceParams != null ? 0 : 1;
             }
             catch (Exception ex)
             {
@@ -786,8 +781,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public int GetControllerNo(string mac)
         {
-            string temp = mac.Replace("-", "");
-            temp = "0x" + temp.Substring(temp.Length - 1 - 6, 6) + "00";
+            string temp = mac.Replace("-", "").Replace(":", "");
+            temp = "0x" + temp.Substring(temp.Length - 6, 6) + "00";
             return Convert.ToInt32(temp, 16);
         }
 
@@ -1317,6 +1312,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             };
             request = cvtProtocol703.cvtToRequest(intent);
             var response = m_protocol.SendBroadCast(request);
+            if (response == null)
+            {
+                return false;
+            }
             var temp = response.CheckResponseStatus(info.ID);
             return temp == FenneTec.QuateRix.enmRESULT.SUCCESS;
         }
@@ -1332,6 +1331,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             };
             request = cvtProtocol7A2.cvtToRequest(intent);
             var response = m_protocol.SendBroadCast(request);
+            if (response == null)
+            {
+                return false;
+            }
             var temp = response.CheckResponseStatus(info.ID);
             return temp == FenneTec.QuateRix.enmRESULT.SUCCESS;
         }
