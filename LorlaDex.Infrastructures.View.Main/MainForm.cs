@@ -52,6 +52,7 @@ namespace LorlaDex.Infrastructures.View.Main
             m_tabControl = new UCTabControl { Dock = DockStyle.Fill };
             m_tabControl.TabPages.Add(monitor);
             Controls.Add(m_tabControl);
+            BuildDeviceParts();
             CreateHandle();
             m_context = new WindowsFormsSynchronizationContext();
         }
@@ -175,6 +176,7 @@ namespace LorlaDex.Infrastructures.View.Main
 
         public void SetSource(VideoSource source, ParkingController pc)
         {
+            source.DisplayHandler = source.DisplayHandler == IntPtr.Zero ? PaneHandle(source.DisplayIndex) : source.DisplayHandler;
             ShowMsg(EnumMsgType.Info, string.Format("视频 {0}：{1}", pc == null ? "" : pc.Name, source.IPAddress));
         }
 

@@ -7,7 +7,7 @@ using LorlaDex.UseCases.EnterOutManage;
 namespace LorlaDex.UseCases
 {
     /// <summary>
-    /// 用例：所有 UC* 类（单例），设备状态观察者，操作员，通行鉴权链的各环（按名），云坐席的消息通知（"jalvitix"）
+    /// 用例：所有 UC* 类（单例，UCMonitor 也作 IHDMIScreen），设备状态观察者，操作员，通行鉴权链的各环（按名），云坐席的消息通知（"jalvitix"）
     /// </summary>
     public class UseCasesDependencyRegistrar : IDependencyRegistrar
     {
@@ -16,6 +16,7 @@ namespace LorlaDex.UseCases
             builder.RegisterAssemblyTypes(typeof(UseCasesDependencyRegistrar).Assembly)
                 .Where(t => t.Namespace != null && t.Namespace.StartsWith("LorlaDex.UseCases") && t.Name.StartsWith("UC") && t.IsClass && !t.IsAbstract)
                 .AsSelf().SingleInstance();
+            builder.Register(c => c.Resolve<UCMonitor>()).As<IHDMIScreen>();
             builder.RegisterType<StateManager>().SingleInstance();
             builder.RegisterType<OperatorManage.OperatorManage>().SingleInstance().AutoActivate();
             builder.Register(c => c.Resolve<UCCenterTrustee>()).Named<INotifyMsg>("jalvitix");

@@ -39,15 +39,15 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     UserName = userInfo.OperatorName,
                     NewVersion = newVer
                 };
-                string exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update\\" + _updateProcessName);
+                string exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", _updateProcessName);
                 LogHelper.Debug(exePath);
-                string argPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update\\args.txt");
+                string argPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", "args.txt");
                 string argstrs = JsonConvert.SerializeObject(args);
                 WriteFile(argstrs, argPath);
                 LogHelper.Error(exePath);
                 if (!UpdateTools(url, exePath))
                 {
-                    string resultPath = Path.Combine(args.AppDir, "update\\result.txt");
+                    string resultPath = Path.Combine(args.AppDir, "update", "result.txt");
                     var uresult = new
                     {
                         result = 1,
@@ -113,7 +113,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         {
                             string sourceDir = childDirs[0].FullName;
                             string destDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update");
-                            string newTool = Path.Combine(sourceDir, "programfiles\\update");
+                            string newTool = Path.Combine(sourceDir, "programfiles", "update");
                             UpdateHelper.CopyFile(newTool, destDir, true);
                             try
                             {

@@ -3,6 +3,7 @@ using FenneTec.PRIREBEXNetParkBox;
 using FenneTec.QuateRix;
 using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
+using LorlaDex.Entities.OperatorManage;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.EnterOutManage;
 using LorlaDex.UseCases.Task;
@@ -29,6 +30,8 @@ namespace LorlaDex.UseCases.Maintainance
 
     public interface IUpdateServiceProxy
     {
+        /// <summary> 升级到新版本：写 update\args.txt，下载安装包、更新升级程序后启动它 </summary>
+        bool StartUpdate(string newVer, string url, OperatorInfo userInfo);
     }
 
     /// <summary>

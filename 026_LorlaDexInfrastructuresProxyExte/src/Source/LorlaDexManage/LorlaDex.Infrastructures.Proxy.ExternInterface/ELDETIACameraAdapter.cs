@@ -14,7 +14,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         {
             _videoDisabled = LorlaDexConfiguration.Get("VideoDisabled") == "1";
 
-            if (!_videoDisabled)
+            if (_videoDisabled)
                 return;
 
             if (ELDETIARecAPI.JSSTD_CPR_InitNet())
@@ -47,7 +47,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         public static bool Connect(string ipAddressEx, int channelID, IntPtr handler, out int loginID)
         {
             loginID = 0;
-            if (!_videoDisabled)
+            if (_videoDisabled)
                 return true;
 
             //1 初始化
@@ -77,7 +77,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public static bool Close(string ipAddressEx, int channelID, int loginID, IntPtr handler)
         {
-            if (!_videoDisabled)
+            if (_videoDisabled)
                 return true;
             return ELDETIARecAPI.JSSTD_CPR_CloseChannel(loginID, channelID, (int)handler);
         }
@@ -101,7 +101,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         /// <returns></returns>
         public static bool LogOut(int loginID)
         {
-            if (!_videoDisabled)
+            if (_videoDisabled)
                 return true;
             return ELDETIARecAPI.JSSTD_CPR_Logout(loginID);
         }
@@ -111,7 +111,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         /// </summary>
         public static void Dispose()
         {
-            if (!_videoDisabled)
+            if (_videoDisabled)
                 return;
             ELDETIARecAPI.JSSTD_CPR_ReleaseNet();//程序退出时释放网络资源
         }
