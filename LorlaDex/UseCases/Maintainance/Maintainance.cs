@@ -262,7 +262,7 @@ namespace LorlaDex.UseCases.Maintainance
         public void UploadYesterday()
         {
             string day = DateTime.Now.AddDays(-1).ToString("yyyyMMdd");
-            string file = Path.Combine(Path.GetDirectoryName(EnvironmentInfo.Log.LogFile), day + ".log");
+            string file = EnvironmentInfo.Log.LogFileOf(DateTime.Now.AddDays(-1));
             if (m_setting.Get("LastUploadLogDate") == day || !File.Exists(file))
             {
                 return;

@@ -1,4 +1,4 @@
-// 替身：厂家框架 NewG3.Framework 的 LogHelper（原库不可得）：按级别写日志文件 Log\yyyyMMdd.log（程序目录下）。
+// 替身：厂家框架 NewG3.Framework 的 LogHelper（原库不可得）：按级别写日志文件 Log\yyyyMMdd-1.log（程序目录下；日期-序号，盒子上传日志时按 '-' 前取日期）。
 using System;
 using System.IO;
 
@@ -9,6 +9,9 @@ namespace NewG3.Framework.Helper
         private static readonly object m_lock = new object();
 
         public static string LogFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+
+        /// <summary> 某日的日志文件名：日期-序号 </summary>
+        public static string FileName(DateTime day) { return day.ToString("yyyyMMdd") + "-1.log"; }
 
         public static void Debug(string msg) { Write("DEBUG", msg); }
 
@@ -35,7 +38,7 @@ namespace NewG3.Framework.Helper
             lock (m_lock)
             {
                 Directory.CreateDirectory(LogFolder);
-                File.AppendAllText(Path.Combine(LogFolder, DateTime.Now.ToString("yyyyMMdd") + ".log"),
+                File.AppendAllText(Path.Combine(LogFolder, FileName(DateTime.Now)),
                     string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}{3}", DateTime.Now, level, msg, Environment.NewLine));
             }
         }

@@ -32,6 +32,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             if (!string.IsNullOrEmpty(info.ConfigFilePath))
             {
                 result = DownLoadConfigFile(info.ConfigFilePath);
+                if (!result) return false;
             }
             result = m_ChargingStandard.SaveChargingStandard(info);
             return result;

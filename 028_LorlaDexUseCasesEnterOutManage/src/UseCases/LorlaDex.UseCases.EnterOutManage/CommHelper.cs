@@ -213,7 +213,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         m_parkBllLogsManager.DeleteLog(); //定时清空数据库无法上传记录
                     }
                 }
-            }));
+            })) { IsBackground = true };
 
             m_requestManager.DeleteRecord(); //清空请求记录表
             m_picProManager.DeleteTryTimesOver10(); //清空数据库重试次数超过10次的数据

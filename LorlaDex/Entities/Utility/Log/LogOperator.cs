@@ -5,7 +5,7 @@ using System.IO;
 namespace LorlaDex.Entities.Utility.Log
 {
     /// <summary>
-    /// 盒子日志：按日写 yyyyMMdd.log；交给框架的 LogHelper 写，盒子里用 LogHelper 的代码（026）与之写同一个文件、同一把锁
+    /// 盒子日志：按日写 yyyyMMdd-1.log（LogHelper.FileName）；交给框架的 LogHelper 写，盒子里用 LogHelper 的代码（026）与之写同一个文件、同一把锁
     /// </summary>
     public class LogOperator
     {
@@ -17,7 +17,13 @@ namespace LorlaDex.Entities.Utility.Log
 
         public string LogFile
         {
-            get { return Path.Combine(LogHelper.LogFolder, DateTime.Now.ToString("yyyyMMdd") + ".log"); }
+            get { return LogFileOf(DateTime.Now); }
+        }
+
+        /// <summary> 某日的日志文件 </summary>
+        public string LogFileOf(DateTime day)
+        {
+            return Path.Combine(LogHelper.LogFolder, LogHelper.FileName(day));
         }
 
         public void WriteDebugLog(string msg) { LogHelper.Debug(msg); }

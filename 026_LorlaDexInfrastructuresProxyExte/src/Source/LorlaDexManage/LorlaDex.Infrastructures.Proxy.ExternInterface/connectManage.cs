@@ -83,6 +83,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             this._ucAreaParkingPlace.StartRequestCenter();
             this._ucAreaParkingPlace.StartDownLoadThread();
             this._ucUploadlogs.Start();
+            CommHelper.PrintWaterStringWithThread();
             Thread task = new Thread(x => this._ucDebugMode.SetDevicesDebugMode()) { IsBackground = true };
             task.Start();
         }
