@@ -72,7 +72,14 @@ namespace LorlaDex.Tests.Devices
             m_env.VideoView.Setup(v => v.SetSource(It.IsAny<VideoSource>(), It.IsAny<ParkingController>()))
                 .Callback<VideoSource, ParkingController>((s, pc) => s.DisplayHandler = new IntPtr(4240 + s.DisplayIndex));
 
-            EnvironmentInfo.Dependency.ResolveType<IHDMIScreen>().Connect();
+            try
+            {
+                EnvironmentInfo.Dependency.ResolveType<IHDMIScreen>().Connect();
+            }
+            finally
+            {
+                BoxDatabase.Sql("DELETE FROM dev_video_source; DELETE FROM dev_device WHERE ID = 7340032;");
+            }
 
             string calls = File.ReadAllText(record);
             Assert.Contains("login 127.0.0.77 10502 admin", calls);
@@ -125,7 +132,7 @@ namespace LorlaDex.Tests.Devices
             }
             finally
             {
-                if (before != null) manager.SaveChargingStandard(before);
+                if (before != null) manager.SaveChargingStandard(before); else manager.DeleteChargingStandard(manager.Get());
             }
         }
 
