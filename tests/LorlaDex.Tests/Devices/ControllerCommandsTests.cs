@@ -48,6 +48,16 @@ namespace LorlaDex.Tests.Devices
         }
 
         [Fact]
+        public void AnAddressChangeReachesOnlyTheControllerWithThatMac()
+        {
+            DeviceInfo device = new DeviceInfo { IP = "127.0.0.2", Mac = m_controller.Mac, Mask = "255.0.0.0", GateWay = "", Type = "32" };
+            Assert.True(m_proxy.UpdateDeviceIP(device));
+            device.Mac = "00:11:22:00:00:99";
+            Assert.False(m_proxy.UpdateDeviceIP(device));
+            Assert.False(m_proxy.UpdateDeviceMasterIP(device, "127.0.0.1"));
+        }
+
+        [Fact]
         public void TheTimeSetIsTheTimeRead()
         {
             Assert.Equal(0, m_proxy.SetTime(m_controller, new DateTime(2026, 1, 2, 3, 4, 5)));
