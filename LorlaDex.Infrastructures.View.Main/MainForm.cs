@@ -53,6 +53,7 @@ namespace LorlaDex.Infrastructures.View.Main
             m_tabControl.TabPages.Add(monitor);
             BuildTalkPage();
             Controls.Add(m_tabControl);
+            BuildDeviceParts();
             CreateHandle();
             m_context = new WindowsFormsSynchronizationContext();
         }
@@ -176,6 +177,7 @@ namespace LorlaDex.Infrastructures.View.Main
 
         public void SetSource(VideoSource source, ParkingController pc)
         {
+            source.DisplayHandler = source.DisplayHandler == IntPtr.Zero ? PaneHandle(source.DisplayIndex) : source.DisplayHandler;
             ShowMsg(EnumMsgType.Info, string.Format("视频 {0}：{1}", pc == null ? "" : pc.Name, source.IPAddress));
         }
 
