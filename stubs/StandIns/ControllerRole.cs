@@ -1,6 +1,6 @@
 // 替身：停车控制机（现场设备）。在 ControllerIP 的 8021 端口（TCP 与 UDP）和广播端口 19027 上接受盒子的命令，
 // 逐条打印命令号与内容；保存所设的内容（时间、参数、语音与屏显、道闸、车位数……），读取时返回所存的；
-// 输入一行 "enter 车牌" / "out 车牌"，向盒子（BoxIP:8021）发车辆通行事件：协议 8B0，comBizNodeInfo，entryExitType 0 入场、1 出场。
+// 输入一行 "enter 车牌" / "out 车牌"（不带车牌即未认出车牌），向盒子（BoxIP:8021）发车辆通行事件：协议 8B0，comBizNodeInfo，entryExitType 0 入场、1 出场。
 using Autofac;
 using FenneTec.PRIREBEXHead;
 using FenneTec.PRIREBEXNetBase;
@@ -25,17 +25,21 @@ namespace StandIns
     {
         public static void Run(string[] args)
         {
-            ParkingControllerStandIn controller = new ParkingControllerStandIn(ConfigurationManager.AppSettings["ControllerIP"],
-                uint.Parse(ConfigurationManager.AppSettings["ControllerID"]), ConfigurationManager.AppSettings["ControllerMac"]);
+            // controller [IP] [ID]：参数代替设置里的 ControllerIP、ControllerID（MAC 随设备号：00:11:22 加设备号的低 3 字节）
+            string ip = args.Length > 1 ? args[1] : ConfigurationManager.AppSettings["ControllerIP"];
+            uint id = uint.Parse(args.Length > 2 ? args[2] : ConfigurationManager.AppSettings["ControllerID"]);
+            string mac = args.Length > 2 ? string.Format("00:11:22:{0:X2}:{1:X2}:{2:X2}", (id >> 16) & 0xFF, (id >> 8) & 0xFF, id & 0xFF) : ConfigurationManager.AppSettings["ControllerMac"];
+            ParkingControllerStandIn controller = new ParkingControllerStandIn(ip, id, mac);
             controller.Start(ConfigurationManager.AppSettings["BoxIP"]);
-            Console.WriteLine("控制机 {0} 已启动；输入 enter 车牌 / out 车牌 / quit", controller.IP);
+            Console.WriteLine("控制机 {0}（设备号 {1}）已启动；输入 enter 车牌 / out 车牌 / quit", controller.IP, id);
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
                 string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length == 2 && (parts[0] == "enter" || parts[0] == "out"))
+                if (parts.Length > 0 && (parts[0] == "enter" || parts[0] == "out"))
                 {
-                    CResponse response = controller.SendVehicle(parts[1], parts[0] == "enter");
+                    // 不带车牌：控制机没认出车牌，事件里的车牌为空
+                    CResponse response = controller.SendVehicle(parts.Length == 2 ? parts[1] : "", parts[0] == "enter");
                     Console.WriteLine("盒子应答: " + (response == null ? "无" : JsonConvert.SerializeObject(response)));
                 }
             }

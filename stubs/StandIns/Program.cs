@@ -21,7 +21,7 @@ namespace StandIns
                     WebMasterRole.Run(args);
                     return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller | webmaster | update <安装包.zip> <DownloadUrl>");
+                    Console.WriteLine("用法: StandIns.exe controller [IP] [设备号] | webmaster | update <安装包.zip> <DownloadUrl>");
                     return 1;
             }
         }
