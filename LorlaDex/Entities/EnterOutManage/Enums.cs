@@ -288,7 +288,7 @@ namespace LorlaDex.Entities.EnterOutManage
 
     public enum enumOffLineFlag
     {
-        OffLine,
+        OffLine = 1,
     }
 
     public enum enumPlaceShareEvent

@@ -1,15 +1,19 @@
 namespace LorlaDex.Entities.Maintainance
 {
+    /// <summary>
+    /// 车道（控制机）类型：其值即该车道的记录类型（8B0 适配器把它交给 VehiclePassInfo.EnterOutType）：大入 1、大出 2、小入 3、小出 4；
+    /// 入口一类为奇数、出口一类为偶数（UCNotMotorVehicle 按 % 2 判断进出）。一台入口控制机配 1（Enter/入口机/大入口），一台出口控制机配 2（出口机）
+    /// </summary>
     public enum EnumDeviceEntryType
     {
-        小入口 = 1,
-        大入口 = 2,
-        Enter,
-        BothEnterOut,
-        EnterOut,
-        出口机,
-        疏导通道,
-        入口脉冲,
+        小入口 = 3,
+        大入口 = 1,
+        Enter = 大入口,
+        BothEnterOut = 7,
+        EnterOut = 5,
+        出口机 = 2,
+        疏导通道 = 6,
+        入口脉冲 = 9,
         入口机 = Enter,
     }
 

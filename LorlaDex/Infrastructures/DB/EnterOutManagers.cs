@@ -85,7 +85,13 @@ namespace LorlaDex.Infrastructures.DB
             }
             List<EnterInfo> list = QueryData<EnterInfo>(Select + "WasGone=0 AND EnterOutType=@type AND EnterTime<=@outTime ORDER BY EnterTime DESC",
                 new { type = ioType == 1 ? EnumDeviceEntryType.大入口 : EnumDeviceEntryType.小入口, outTime });
-            return list.Where(x => plates.Contains(x.Plate) || (x.Credential != null && plates.Contains(x.Credential.No))).ToList();
+            return list.Where(x => plates.Any(p => IsLike(x.Plate, p) || (x.Credential != null && IsLike(x.Credential.No, p)))).ToList();
+        }
+
+        /// <summary> 车牌与模糊车牌相符：等长，"_" 处任意一个字符 </summary>
+        private static bool IsLike(string plate, string fuzzy)
+        {
+            return plate != null && plate.Length == fuzzy.Length && plate.Zip(fuzzy, (c, f) => f == '_' || f == c).All(x => x);
         }
 
         public List<EnterInfo> GetNoPlate()
