@@ -51,6 +51,7 @@ namespace LorlaDex.Infrastructures.View.Main
             monitor.Controls.Add(m_status);
             m_tabControl = new UCTabControl { Dock = DockStyle.Fill };
             m_tabControl.TabPages.Add(monitor);
+            m_tabControl.TabPages.Add(BuildCashierPage());
             Controls.Add(m_tabControl);
             CreateHandle();
             m_context = new WindowsFormsSynchronizationContext();
@@ -75,6 +76,7 @@ namespace LorlaDex.Infrastructures.View.Main
         public void ShowAccountReceiveableInfo(AccountReveiveableViewInfo viewInfo)
         {
             ShowMsg(EnumMsgType.Info, string.Format("车牌 {0} 应收 {1:0.00} 元", viewInfo.Plate, viewInfo.AccountReceivable));
+            ShowWaiting(viewInfo);
         }
 
         public void ShowRecordSafety(MonitorInterfaceInfo interfaceInfo)

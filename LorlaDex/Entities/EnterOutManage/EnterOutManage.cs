@@ -552,7 +552,8 @@ namespace LorlaDex.Entities.EnterOutManage
         public string ID { get; set; }
         public bool IsLock { get; set; }
         public bool IsManual { get; set; }
-        public bool IsNeedSendOpenGateCmd { get; set; }
+        /// <summary> 开闸时是否向控制机发开闸命令；代码只在取消时置 false，故默认发 </summary>
+        public bool IsNeedSendOpenGateCmd { get; set; } = true;
         public bool IsOnlineReqeust { get; set; }
         public string Logo { get; set; }
         public bool NeedSendValidationResult { get; set; }

@@ -56,9 +56,10 @@ namespace LorlaDex.Entities.Maintainance
         VisitorCar,
     }
 
+    /// <summary> 比对失败的处理方式；0 为没有（出场记录不设它时不算比对失败） </summary>
     public enum enumCompareFailMode
     {
-        绿灯放行,
+        绿灯放行 = 1,
         套餐计费,
         FixedCharge,
     }
