@@ -2,7 +2,6 @@ using Autofac;
 using FenneTec.PRIREBEXHead;
 using FenneTec.PRIREBEXNetBase;
 using FenneTec.QuateRix;
-using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
 using LorlaDex.Infrastructures.Utility;
