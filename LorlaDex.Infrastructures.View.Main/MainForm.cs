@@ -51,6 +51,7 @@ namespace LorlaDex.Infrastructures.View.Main
             monitor.Controls.Add(m_status);
             m_tabControl = new UCTabControl { Dock = DockStyle.Fill };
             m_tabControl.TabPages.Add(monitor);
+            m_tabControl.TabPages.Add(BuildCashierPage());
             BuildTalkPage();
             Controls.Add(m_tabControl);
             BuildDeviceParts();
@@ -77,6 +78,7 @@ namespace LorlaDex.Infrastructures.View.Main
         public void ShowAccountReceiveableInfo(AccountReveiveableViewInfo viewInfo)
         {
             ShowMsg(EnumMsgType.Info, string.Format("车牌 {0} 应收 {1:0.00} 元", viewInfo.Plate, viewInfo.AccountReceivable));
+            ShowWaiting(viewInfo);
         }
 
         public void ShowRecordSafety(MonitorInterfaceInfo interfaceInfo)

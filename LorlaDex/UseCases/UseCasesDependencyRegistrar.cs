@@ -18,7 +18,7 @@ namespace LorlaDex.UseCases
                 .AsSelf().SingleInstance();
             builder.Register(c => c.Resolve<UCMonitor>()).As<IHDMIScreen>();
             builder.RegisterType<StateManager>().SingleInstance();
-            builder.RegisterType<OperatorManage.OperatorManage>().SingleInstance().AutoActivate();
+            builder.RegisterType<OperatorManage.OperatorManage>().AsSelf().SingleInstance().AutoActivate();
             builder.Register(c => c.Resolve<UCCenterTrustee>()).Named<INotifyMsg>("jalvitix");
             builder.RegisterType<VehicleValidation>().Named<ICheckValidationManager>("VehicleValidation");
             builder.RegisterType<CredentialValidation>().Named<ICheckValidationManager>("CredentialValidation");

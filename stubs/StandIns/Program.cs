@@ -24,7 +24,7 @@ namespace StandIns
                     WebMasterRole.Run(args);
                     return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller | webmaster | update <安装包.zip> <DownloadUrl> | upload <目录> <UploadUrl> [DownloadUrl]");
+                    Console.WriteLine("用法: StandIns.exe controller [IP] [设备号] | webmaster | update <安装包.zip> <DownloadUrl> | upload <目录> <UploadUrl> [DownloadUrl]");
                     return 1;
             }
         }
