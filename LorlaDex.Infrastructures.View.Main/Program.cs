@@ -24,6 +24,8 @@ namespace LorlaDex.Infrastructures.View.Main
             ITypeFinder typeFinder = new AppDomainTypeFinder(AppDomain.CurrentDomain.BaseDirectory);
             DependencyManage.Instance().Initialize(typeFinder);
             EnvironmentInfo.Dependency.ResolveType<UCMonitor>().Start();
+            EnvironmentInfo.Dependency.ResolveType<UCMonitorComm>().Start();
+            EnvironmentInfo.Dependency.ResolveType<UCTrustee>().GetTrusteeInfoFromDB();
             DependencyManage.Instance().RunStartupTasks(typeFinder);
             Application.Run(MainWindow);
         }

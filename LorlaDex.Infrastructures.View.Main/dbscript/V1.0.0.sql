@@ -106,3 +106,7 @@ CREATE TABLE IF NOT EXISTS area_device (AreaNo varchar(32) NOT NULL, DeviceID in
 CREATE TABLE IF NOT EXISTS dev_video_source (
   ID int NOT NULL AUTO_INCREMENT PRIMARY KEY, CamreaIp varchar(40), Name varchar(64), IPAddress varchar(40), DisplayIndex int, MasterID int unsigned, Channel int);
 CREATE TABLE IF NOT EXISTS dev_video_talk (DeviceId varchar(40) NOT NULL PRIMARY KEY, DeviceName varchar(64), DeviceType int NOT NULL DEFAULT 0);
+
+-- 中心（issue 13）：中心地址（CommunicationManager 以 9021/9023 连它）与中心的算费接口地址（WebApiProxy）
+INSERT IGNORE INTO sys_key_value_setting (KeyType, KeyID, KeyName, ValueText, Remark) VALUES
+  ('0', 'CenterIP', 'CenterIP', '127.0.0.1', '中心地址'), ('0', 'CalFeeUrl', 'CalFeeUrl', 'http://127.0.0.1:8090/', '中心算费接口地址');

@@ -29,14 +29,14 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             comDebugModeState resp = new comDebugModeState { state = mode };
             CRequest request = cvtProtocol721.cvtToRequest(resp, _centerIp);
             CResponse res = _proxy.SendToCenter(request);
-            if (res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
+            if (res == null || res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
             {
                 string binStr = "";
                 request.SerializationToBinary(out binStr);
                 _task.AddData(binStr, "721_UP", "", 0);
             }
 
-            return res.Result == (int)JSIPNTResult.JSIPNT_RET_SUCCESS;
+            return res != null && res.Result == (int)JSIPNTResult.JSIPNT_RET_SUCCESS;
         }
 
 
@@ -71,13 +71,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
             CRequest request = cvtProtocol712.cvtToRequest(updateInfo, _centerIp);
             CResponse res = _proxy.UdpSend(request);
-            if (res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
+            if (res == null || res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
             {
                 string binStr = "";
                 request.SerializationToBinary(out binStr);
                 _task.AddData(binStr, "712_UP", deviceId.ToString(), 0);
             }
-            return res.Result == (int)JSIPNTResult.JSIPNT_RET_SUCCESS;
+            return res != null && res.Result == (int)JSIPNTResult.JSIPNT_RET_SUCCESS;
         }
 
 

@@ -25,6 +25,10 @@ namespace LorlaDex.UseCases.Maintainance
     public interface INotifyToCenterProxy
     {
         bool NotifyChangeDebugModeResult(int mode);
+
+        bool NotifyUpdateResult(uint deviceId, UpdateEvent updateEvent);
+
+        NeedUpdateNotify CheckNewVersion(DeviceInfo devInfo);
     }
 
     public interface IUpdateServiceProxy
@@ -219,6 +223,8 @@ namespace LorlaDex.UseCases.Maintainance
                 int result = m_proxy.SetDebugMode(controller, debugMode);
                 EnvironmentInfo.Log.WriteInfoLog(string.Format("控制机 {0} 调试模式 {1}：{2}", controller.IP, debugMode, result == 0 ? "成功" : "失败，已记入同步"));
             }
+            // 结果报中心（0 进入调试，1 退出调试）；未送达的记入同步任务，由上传线程重发
+            EnvironmentInfo.Dependency.ResolveType<INotifyToCenterProxy>().NotifyChangeDebugModeResult(debugMode ? 0 : 1);
         }
     }
 

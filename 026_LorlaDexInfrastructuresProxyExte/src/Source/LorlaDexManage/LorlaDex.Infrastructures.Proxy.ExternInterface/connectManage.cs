@@ -51,6 +51,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 {
                     UCDeviceRegister.UpLoadDeviceAskOnLine();
                 }
+                else
+                {
+                    ReconnectCenter();
+                }
             });
             this._thread.IsBackground = true;
         }
@@ -232,6 +236,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     UCDeviceStatus.ConnectCenter = false;
                     UCDeviceStatus.SendLogin = true;
                     UpLoadManager.Instance.Stop();
+                    if (port == EnvironmentInfo.ClientPort9021)
+                    {
+                        new Thread(ReconnectCenter) { IsBackground = true }.Start();
+                    }
                 }
             }
             else
