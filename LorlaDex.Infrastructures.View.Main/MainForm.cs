@@ -52,6 +52,7 @@ namespace LorlaDex.Infrastructures.View.Main
             m_tabControl = new UCTabControl { Dock = DockStyle.Fill };
             m_tabControl.TabPages.Add(monitor);
             Controls.Add(m_tabControl);
+            BuildCentrePage();
             CreateHandle();
             m_context = new WindowsFormsSynchronizationContext();
         }
