@@ -17,7 +17,7 @@ namespace LorlaDex.UseCases
                 .Where(t => t.Namespace != null && t.Namespace.StartsWith("LorlaDex.UseCases") && t.Name.StartsWith("UC") && t.IsClass && !t.IsAbstract)
                 .AsSelf().SingleInstance();
             builder.RegisterType<StateManager>().SingleInstance();
-            builder.RegisterType<OperatorManage.OperatorManage>().SingleInstance().AutoActivate();
+            builder.RegisterType<OperatorManage.OperatorManage>().AsSelf().SingleInstance().AutoActivate();
             builder.Register(c => c.Resolve<UCCenterTrustee>()).Named<INotifyMsg>("jalvitix");
             builder.RegisterType<VehicleValidation>().Named<ICheckValidationManager>("VehicleValidation");
             builder.RegisterType<CredentialValidation>().Named<ICheckValidationManager>("CredentialValidation");

@@ -126,12 +126,12 @@ namespace LorlaDex.Adapters.CenterService
         }
     }
 
-    /// <summary> 坐席确认托管 </summary>
+    /// <summary> 坐席确认托管（用例返回 true 表示托管申请已超时，未处理） </summary>
     public class TrusteeConfirmAdapter : CenterNoticeAdapter<RequestTrusteeConfirmInfo>
     {
         protected override bool Handle(RequestTrusteeConfirmInfo data)
         {
-            return UseCase<UCTrustee>().RequestTrusteeConfirm(data);
+            return !UseCase<UCTrustee>().RequestTrusteeConfirm(data);
         }
     }
 
