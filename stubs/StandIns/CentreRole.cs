@@ -30,7 +30,7 @@ namespace StandIns
         public const string Help = "输入：EnterOpen|OutOpen 车牌 [状态] / PadEnterOpen 车牌 / VisitOpen 车牌 设备号 / PlateOpen|TraceColudBill 车牌 设备号 / " +
             "OpenGateByPersonFromCenter|CorrectPlate 设备号 车牌 / open 设备号 / trustee 工号 姓名 [结果] / untrustee 工号 姓名 / appointment 车牌 [预约号] / " +
             "book 车牌 / unbook 编号 / withhold 入场记录号 签约号 / share 订单号 开始 结束 / places 区域 车位数 / inport 车牌 设备号 状态 / " +
-            "onlinecalc 入场记录号 类型 / discount 车牌 金额 / pay 车牌 金额 / unlock 任务号 车牌 设备号 / vip 设备号 车牌 / standard 收费标准号 文件 / quit";
+            "onlinecalc 入场记录号 类型 / discount 车牌 金额 / pay 车牌 金额 / unlock 任务号 车牌 设备号 / vip 设备号 车牌 / refuse 车牌 / standard 收费标准号 文件 / quit";
 
         public static void Run(string[] args)
         {
@@ -87,6 +87,9 @@ namespace StandIns
 
         /// <summary> 收费标准文件名 → 内容 </summary>
         private readonly ConcurrentDictionary<string, byte[]> m_standards = new ConcurrentDictionary<string, byte[]>();
+
+        /// <summary> 鉴权（868）不通过的车牌 </summary>
+        private readonly ConcurrentDictionary<string, bool> m_refused = new ConcurrentDictionary<string, bool>();
 
         private readonly List<UdpClient> m_udps = new List<UdpClient>();
 
@@ -185,14 +188,26 @@ namespace StandIns
                     m_discounts.AddOrUpdate(p[1], new List<prkDiscount> { discount }, (k, l) => { lock (l) l.Add(discount); return l; });
                     return Notice(0x8DA, new { Plate = p[1], discount.discountNo, Value = discount.value });
                 case "pay":
+                    // 云支付：账单推给盒子（8DB），再请出口反查云账单（771 TraceColudBill）
+                    JObject waiting = Task(p[1]) ?? new JObject { ["Plate"] = p[1] };
                     m_payments.AddOrUpdate(p[1], Cents(p[2]), (k, v) => v + Cents(p[2]));
-                    JObject paid = Task(p[1]);
-                    Console.WriteLine("[中心] 持有 {0} 云支付 {1}", p[1], p[2]);
-                    return paid == null ? null : Trustee("OutOpen", new JObject(paid) { ["Status"] = 0, ["OperatorNo"] = "admin" }.ToString(Formatting.None));
+                    decimal money = decimal.Parse(p[2]);
+                    CResponse saved = Notice(0x8DB, new
+                    {
+                        ID = "C" + DateTime.Now.ToString("yyMMddHHmmssfff"), CredentialNo = p[1], CreateTime = DateTime.Now, Fees = money,
+                        EnterInfo = new { ID = (string)waiting["EnterRecordId"] },
+                        Payment = new { ActualPaid = money, PayTime = DateTime.Now, PayType = new { ID = 30, Name = "云支付", IsCloudPay = true } }
+                    });
+                    Console.WriteLine("[中心] 云支付账单: " + JsonConvert.SerializeObject(saved));
+                    return Trustee("TraceColudBill", Json(new { RecordId = (string)waiting["EnterRecordId"] ?? "", Plate = p[1], DeviceId = (int?)waiting["DeviceId"] ?? 0 }));
                 case "unlock":
                     return Notice(0x8DC, new { TaskID = p[1], LockInfo = new { Plate = p[2], DeviceId = uint.Parse(p[3]), Status = 2 } });
                 case "vip":
                     return Notice(0x8DD, new { DeviceId = uint.Parse(p[1]), Plate = p[2] });
+                case "refuse":
+                    m_refused[p[1]] = true;
+                    Console.WriteLine("[中心] 持有拒绝通行的车牌 " + p[1]);
+                    return null;
                 case "standard":
                     m_standards[Path.GetFileName(p[2])] = File.ReadAllBytes(p[2]);
                     return Notice(0x8DE, new { FeeNO = p[1], ConfigFilePath = m_feeUrl + "chargestandard/" + Path.GetFileName(p[2]) });
@@ -238,7 +253,8 @@ namespace StandIns
                     break;
                 case 0x868:
                     prkRequestAuthentication auth = (prkRequestAuthentication)req.Context;
-                    content = new prkAuthenticationResult { transactionId = auth.transactionId, status = 0, openFlag = 1, message = "中心允许通行", timestamp = auth.timestamp };
+                    bool refused = m_refused.ContainsKey(auth.carNo ?? "");
+                    content = new prkAuthenticationResult { transactionId = auth.transactionId, status = refused ? 1 : 0, openFlag = refused ? 0 : 1, message = refused ? "中心拒绝通行" : "中心允许通行", timestamp = auth.timestamp };
                     result = 20299;
                     break;
                 case 0x726:
@@ -404,6 +420,10 @@ namespace StandIns
                     List<prkDiscount> discounts;
                     return new { code = 0, msg = "", data = m_discounts.TryGetValue(plate, out discounts) ? discounts : new List<prkDiscount>() };
                 case "get_third_payqrcode":
+                    // 出口等待缴费：记下任务（出场记录号即任务号），坐席的 OutOpen、云支付按它处理
+                    m_tasks[plate] = new JObject { ["BussinessType"] = "OutOpen", ["TaskID"] = param["outRecordId"], ["Plate"] = plate, ["EnterRecordId"] = param["enterRecordId"],
+                        ["DeviceId"] = param["chargeDeviceID"], ["AccountReceivable"] = (decimal)(param["charge"] ?? 0) / 100 };
+                    Console.WriteLine("[中心] 出口待缴费 {0} {1:0.00} 元（任务 {2}）", plate, (decimal)(param["charge"] ?? 0) / 100, param["outRecordId"]);
                     return new { code = 0, msg = "", data = m_feeUrl + "pay?orderNo=" + (string)param["orderNo"] + "&paid=" + (m_payments.TryGetValue(plate, out cents) ? cents : 0) };
                 default:
                     return new { code = 0, msg = "", data = "" };

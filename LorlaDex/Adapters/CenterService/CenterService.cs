@@ -32,6 +32,7 @@ namespace LorlaDex.Adapters.CenterService
             builder.RegisterType<InPortResultAdapter>().Named<PRIREBEXAdapterBase>("8D8");
             builder.RegisterType<OnlineCalcStateAdapter>().Named<PRIREBEXAdapterBase>("8D9");
             builder.RegisterType<CloudDiscountAdapter>().Named<PRIREBEXAdapterBase>("8DA");
+            builder.RegisterType<CloudPaymentAdapter>().Named<PRIREBEXAdapterBase>("8DB");
             builder.RegisterType<PlateUnLockAdapter>().Named<PRIREBEXAdapterBase>("8DC");
             builder.RegisterType<VIPPassAdapter>().Named<PRIREBEXAdapterBase>("8DD");
             builder.RegisterType<ChargingStandardAdapter>().Named<PRIREBEXAdapterBase>("8DE");
@@ -225,6 +226,15 @@ namespace LorlaDex.Adapters.CenterService
         protected override bool Handle(CloudDiscount data)
         {
             return UseCase<UCCloudDiscount>().AddDiscountRec(data);
+        }
+    }
+
+    /// <summary> 云支付：中心收到的缴费记为已同步的云支付账单，出口等待缴费时反查（TraceCloudBill）到它 </summary>
+    public class CloudPaymentAdapter : CenterNoticeAdapter<Bill>
+    {
+        protected override bool Handle(Bill data)
+        {
+            return UseCase<UCEnterOutRecord>().SaveSyncChargeRecord(data);
         }
     }
 
