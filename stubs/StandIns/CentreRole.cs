@@ -167,7 +167,11 @@ namespace StandIns
                 case "untrustee":
                     return Notice(0x8D1, new { OperNo = p[1], OperName = p[2], OperTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
                 case "appointment":
-                    return Notice(0x8D2, new { AppointmentNo = p.Length > 2 ? p[2] : Guid.NewGuid().ToString("N").Substring(0, 8), Plate = p[1], CredentialNo = p[1], VisitorName = "访客", OperatorNo = "admin" });
+                    return Notice(0x8D2, new
+                    {
+                        AppointmentNo = p.Length > 2 ? p[2] : Guid.NewGuid().ToString("N").Substring(0, 8), Plate = p[1], CredentialNo = p[1], CredentialType = 0,
+                        VisitorName = "访客", OperatorNo = "admin", SetMeal = new { ID = 54, NickName = "访客" }, Week = new { IsPeriod = false }
+                    });
                 case "book":
                     return Notice(0x8D3, new { Plate = p[1], Status = 0 });
                 case "unbook":

@@ -51,7 +51,13 @@ namespace LorlaDex.Adapters.ParkingController
                 ParkEventType = node.entryExitType == 0 ? EnumParkEventType.Enter : default(EnumParkEventType)
             };
             EnvironmentInfo.Log.WriteInfoLog(string.Format("控制机 {0} 车辆{1}：{2}", controller.IP, node.entryExitType == 0 ? "入场" : "出场", plate));
-            if (node.entryExitType == 0)
+            VisitorAppointmentInfo appointment = node.entryExitType == 0 ? EnvironmentInfo.Dependency.ResolveType<UCVisitorAppointment>().GetAppointmentByCarNO(plate) : null;
+            if (appointment != null)
+            {
+                // 中心推来预约的访客车：按预约访客入场
+                EnvironmentInfo.Dependency.ResolveType<UCRequestEnter>().AppVisitorRequestEnter(appointment, controller);
+            }
+            else if (node.entryExitType == 0)
             {
                 EnvironmentInfo.Dependency.ResolveType<UCRequestEnter>().EventInvokor(passInfo);
             }
