@@ -113,8 +113,16 @@ namespace LorlaDex.Adapters.CenterService
     {
         public override QuateRix Process(QuateRix request)
         {
-            T data = JsonConvert.DeserializeObject<T>(request.ContextNew as string ?? "");
-            bool result = data != null && Handle(data);
+            bool result = false;
+            try
+            {
+                T data = JsonConvert.DeserializeObject<T>(request.ContextNew as string ?? "");
+                result = data != null && Handle(data);
+            }
+            catch (Exception ex)
+            {
+                EnvironmentInfo.Log.WriteErrorLog(ex);
+            }
             EnvironmentInfo.Log.WriteInfoLog(string.Format("中心通知 {0}：{1}", GetType().Name, result ? "成功" : "失败"));
             return new CResponse { Result = result ? (int)JSIPNTResult.JSIPNT_RET_SUCCESS : -1, Context = new comResultItemStatus { status = result ? enmRESULT.SUCCESS : -1 } };
         }
@@ -269,6 +277,7 @@ namespace LorlaDex.Adapters.CenterService
             Entities.Maintainance.ParkingController controller = UseCase<IDeviceInfoManager>().GetAllParkingControllers().Find(x => x.ID == data.DeviceId);
             return controller != null && UseCase<UCVIPVehicleRequestPass>().VIPVehicleRequestPass(new VehiclePassInfo
             {
+                SerialNo = UseCase<UCEnterOutRecord>().GetRecordID(),
                 Controller = controller,
                 CredentialNo = data.Plate,
                 CredentialType = EnumCredentialType.车牌,
