@@ -109,4 +109,4 @@ CREATE TABLE IF NOT EXISTS dev_video_talk (DeviceId varchar(40) NOT NULL PRIMARY
 
 -- 中心（issue 13）：中心地址（CommunicationManager 以 9021/9023 连它）与中心的算费接口地址（WebApiProxy）
 INSERT IGNORE INTO sys_key_value_setting (KeyType, KeyID, KeyName, ValueText, Remark) VALUES
-  ('0', 'CenterIP', 'CenterIP', '127.0.0.1', '中心地址'), ('0', 'CalFeeUrl', 'CalFeeUrl', 'http://127.0.0.1:8090/', '中心算费接口地址');
+  ('0', 'CenterIP', 'CenterIP', '127.0.0.1', '中心地址'), ('0', 'CalFeeUrl', 'CalFeeUrl', 'http://127.0.0.1:8092/', '中心算费接口地址');
