@@ -23,6 +23,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         public bool Save(EventInfo Info)
         {
             bool isSave = m_Manager.Save(Info);
+            EnvironmentInfo.Dependency.ResolveType<ISyncProxy>().UploadEvent(Info);
 
             StringBuilder strMsg = new StringBuilder();
             strMsg.Append("上送事件:");

@@ -461,6 +461,7 @@ namespace LorlaDex.Entities.EnterOutManage
         List<AreaRemainInfo> AreaParkingPlaceRequest(uint deviceId);
         ChangeQrcodeResponse ChangeQrcodeRequest(ChangeQrcodeRequest request);
         OnlineCalcSupport CheckSupportOnlineCalc(string credentialNo);
+        void UploadEvent(EventInfo eventInfo);
     }
 
     public interface ISystemEvent

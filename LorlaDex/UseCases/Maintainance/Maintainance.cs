@@ -6,6 +6,7 @@ using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.EnterOutManage;
 using LorlaDex.UseCases.Task;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -301,6 +302,39 @@ namespace LorlaDex.UseCases.Maintainance
             bool online = response != null && response.Result == (int)JSIPNTResult.JSIPNT_RET_SUCCESS;
             UCDeviceStatus.SendLogin = !online;
             EnvironmentInfo.Log.WriteInfoLog("向中心请求上线：" + (online ? "成功" : "失败"));
+        }
+    }
+
+    /// <summary>
+    /// 升级结果：升级程序写下的 update\result.txt 在盒子启动后报中心（712，送不到的记入同步任务），报过的改名为 result.reported.txt
+    /// </summary>
+    public static class UCUpdateResult
+    {
+        public static void ReportLastUpdate()
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", "result.txt");
+            if (!File.Exists(file))
+            {
+                return;
+            }
+            JObject result = JObject.Parse(File.ReadAllText(file));
+            DateTime endTime;
+            UpdateEvent updateEvent = new UpdateEvent
+            {
+                Result = (int)result["result"],
+                Version = (string)result["tagVersion"],
+                OldVersion = (string)result["cerVersion"],
+                CompileTime = (string)result["version"],
+                OrderId = (string)result["orderId"],
+                Customer = (string)result["customer"],
+                Reason = (string)result["reason"],
+                Eventtime = DateTime.TryParse((string)result["endTime"], out endTime) ? endTime : DateTime.Now
+            };
+            bool sent = EnvironmentInfo.Dependency.ResolveType<INotifyToCenterProxy>().NotifyUpdateResult(EnvironmentInfo.BoxID, updateEvent);
+            EnvironmentInfo.Log.WriteInfoLog(string.Format("升级结果报中心：{0} {1}", updateEvent.Version, sent ? "成功" : "失败，已记入同步"));
+            string reported = Path.Combine(Path.GetDirectoryName(file), "result.reported.txt");
+            File.Delete(reported);
+            File.Move(file, reported);
         }
     }
 }

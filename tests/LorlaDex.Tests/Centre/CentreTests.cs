@@ -17,6 +17,7 @@ using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -116,6 +117,12 @@ namespace LorlaDex.Tests.Centre
             return EnvironmentInfo.Dependency.ResolveType<UCTrustee>().RequestTrustee(new TrusteeInfo { TrusteeNo = EnvironmentInfo.BoxID.ToString(), Reason = "测试" });
         }
 
+        /// <summary> 一条事件经 UCEvent 存下 </summary>
+        public bool SaveEvent(string credentialNo)
+        {
+            return EnvironmentInfo.Dependency.ResolveType<UCEvent>().Save(new EventInfo { EventID = credentialNo, CredentialNo = credentialNo, EventTime = DateTime.Now, EventContent = "测试事件" });
+        }
+
         public bool TrusteeStatus()
         {
             return EnvironmentInfo.Dependency.ResolveType<UCTrustee>().GetTrusteeInfo().TrusteeStatus;
@@ -139,6 +146,8 @@ namespace LorlaDex.Tests.Centre
 
         public readonly CentreBox Box;
 
+        public readonly string UpdateResult = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", "result.txt");
+
         public readonly StandInProcess Controller;
 
         public readonly StandInProcess Centre;
@@ -153,6 +162,9 @@ namespace LorlaDex.Tests.Centre
             Sql("DELETE FROM sys_key_value_setting WHERE KeyID='TrusteeInfo'");
             Sql("INSERT INTO area_parking_place (AreaNo, RemainParkingPlace) VALUES ('" + Area + "', 0)");
             Sql("INSERT INTO area_device VALUES ('" + Area + "', " + EntryId + ")");
+            // 上次升级的结果（升级程序写下的），盒子启动后报中心
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update"));
+            File.WriteAllText(UpdateResult, "{\"result\":0,\"cerVersion\":\"V1.0.0\",\"tagVersion\":\"V1.0.1\",\"endTime\":\"2026-01-01 08:00:00\",\"reason\":\"\"}");
             Controller = new StandInProcess("controller", "已启动");
             m_domain = AppDomain.CreateDomain("box", null, new AppDomainSetup
             {
@@ -237,10 +249,22 @@ namespace LorlaDex.Tests.Centre
         }
 
         [Fact]
-        public void NoticeQueuedWhileTheCentreWasDown_IsSentWhenItIsBack()
+        public void NoticesQueuedWhileTheCentreWasDown_AreSentWhenItIsBack()
         {
             Assert.True(m_env.Centre.WaitFor("收到 721"));
-            Assert.True(CentreFixture.Until(() => m_env.Count("SELECT COUNT(1) FROM task_data WHERE BusinessType='721_UP' AND CreateTime>=@start AND Processed=0") == 0));
+            Assert.True(m_env.Centre.WaitFor("收到 712"));
+            Assert.Contains("\"version\":\"V1.0.1\"", m_env.Centre.Output);
+            Assert.False(File.Exists(m_env.UpdateResult));
+            Assert.True(CentreFixture.Until(() => m_env.Count("SELECT COUNT(1) FROM task_data WHERE BusinessType IN ('721_UP', '712_UP') AND CreateTime>=@start AND Processed=0") == 0));
+        }
+
+        [Fact]
+        public void SavedEvent_IsUploadedToTheCentre()
+        {
+            string plate = BoxDatabase.Unique("京E").Substring(0, 7);
+            Assert.True(m_env.Box.SaveEvent(plate));
+            Assert.True(m_env.Centre.WaitFor("收到 8C9"));
+            Assert.Contains(plate, m_env.Centre.Output);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using FenneTec.PRIREBEXHead;
 using FenneTec.PRIREBEXNetParkBox;
 using FenneTec.QuateRix;
 using LorlaDex.Entities.EnterOutManage;
+using LorlaDex.Entities.Task;
 using LorlaDex.Entities.Utility;
 using Newtonsoft.Json;
 using System;
@@ -23,6 +24,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         public const ushort ChangeQrcodeCmd = 0x8C6;
         public const ushort GetCarNoInfoCmd = 0x8C7;
         public const ushort UpdateCarNoInfoCmd = 0x8C8;
+        public const ushort UploadEventCmd = 0x8C9;
 
         private readonly PRIREBEXNetParkBox m_protocol = PRIREBEXNetParkBox.Instance();
 
@@ -71,6 +73,18 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             return Send(UpdateCarNoInfoCmd, carNoInfo) != null;
         }
 
+        /// <summary> 事件上传（rec_event）；送不到的记入同步任务，由上传线程重发 </summary>
+        public void UploadEvent(EventInfo eventInfo)
+        {
+            CRequest request = Request(UploadEventCmd, eventInfo);
+            if (Send(request) == null)
+            {
+                string req;
+                request.SerializationToBinary(out req);
+                EnvironmentInfo.Dependency.ResolveType<ITaskDataManager>().AddData(req, "Event_UP", eventInfo.EventID, 0);
+            }
+        }
+
         /// <summary> 送中心并取应答内容；中心未应答或应答失败时为空 </summary>
         private T Call<T>(ushort cmd, object content) where T : class
         {
@@ -81,12 +95,21 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         /// <summary> 送中心；成功时为应答的 JSON 文本（可为空串），中心未应答或应答失败时为 null </summary>
         private string Send(ushort cmd, object content)
         {
+            return Send(Request(cmd, content));
+        }
+
+        private CRequest Request(ushort cmd, object content)
+        {
+            return new CRequest(PRIREBEXCommonHead.Head(cmd), m_protocol.getServerIP(), EnvironmentInfo.ClientPort9021)
+            {
+                ContextNew = JsonConvert.SerializeObject(content)
+            };
+        }
+
+        private string Send(CRequest request)
+        {
             try
             {
-                CRequest request = new CRequest(PRIREBEXCommonHead.Head(cmd), m_protocol.getServerIP(), EnvironmentInfo.ClientPort9021)
-                {
-                    ContextNew = JsonConvert.SerializeObject(content)
-                };
                 CResponse response = m_protocol.SendToCenter(request);
                 if (response == null || response.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
                 {
@@ -96,7 +119,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             }
             catch (Exception ex)
             {
-                EnvironmentInfo.Log.WriteErrorLog("与中心同步失败:" + cmd.ToString("X"), ex);
+                EnvironmentInfo.Log.WriteErrorLog("与中心同步失败:" + request.HeadPara.cmd.ToString("X"), ex);
                 return null;
             }
         }

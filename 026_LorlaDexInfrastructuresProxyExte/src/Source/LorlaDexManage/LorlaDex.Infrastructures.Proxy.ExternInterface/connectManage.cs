@@ -89,6 +89,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             this._ucUploadlogs.Start();
             Thread task = new Thread(x => this._ucDebugMode.SetDevicesDebugMode()) { IsBackground = true };
             task.Start();
+            new Thread(UCUpdateResult.ReportLastUpdate) { IsBackground = true }.Start();
         }
 
         private void AuthorizeCallback(string ip, bool bPass)
