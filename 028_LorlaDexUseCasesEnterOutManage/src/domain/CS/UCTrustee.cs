@@ -120,6 +120,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             if (!String.IsNullOrEmpty(strTrusteeInfo))
             {
                 m_trusteeInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<TrusteeInfo>(strTrusteeInfo);
+                m_operatorNo = m_trusteeInfo.OperNo;//托管前的操作员，解除托管时换回
             }
         }
         private void UpdateTrusteeInfo()
