@@ -55,6 +55,7 @@ namespace LorlaDex.Infrastructures.View.Main
             BuildTalkPage();
             Controls.Add(m_tabControl);
             BuildDeviceParts();
+            BuildCentrePage();
             CreateHandle();
             m_context = new WindowsFormsSynchronizationContext();
         }

@@ -112,3 +112,6 @@ CREATE TABLE IF NOT EXISTS sys_cloud_info (
   CGUID varchar(64) NOT NULL PRIMARY KEY, XmppDomain varchar(100), XmppPort int NOT NULL DEFAULT 0, XmppUserName varchar(64), XmppPwd varchar(64),
   JIDDataUpload varchar(100), JIDFileUpload varchar(100), XmppMode varchar(20), XmppResource varchar(64), PlatformID int NOT NULL DEFAULT 0,
   PlatformName varchar(100), Url varchar(200), FileMode int NOT NULL DEFAULT 0);
+-- 中心（issue 13）：中心地址（CommunicationManager 以 9021/9023 连它）与中心的算费接口地址（WebApiProxy）
+INSERT IGNORE INTO sys_key_value_setting (KeyType, KeyID, KeyName, ValueText, Remark) VALUES
+  ('0', 'CenterIP', 'CenterIP', '127.0.0.1', '中心地址'), ('0', 'CalFeeUrl', 'CalFeeUrl', 'http://127.0.0.1:8092/', '中心算费接口地址');

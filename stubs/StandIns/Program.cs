@@ -20,11 +20,14 @@ namespace StandIns
                 case "upload":
                     UploadServerRole.Run(args.Skip(1).ToArray());
                     return 0;
+                case "centre":
+                    CentreRole.Run(args);
+                    return 0;
                 case "webmaster":
                     WebMasterRole.Run(args);
                     return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller [IP] [设备号] | webmaster | update <安装包.zip> <DownloadUrl> | upload <目录> <UploadUrl> [DownloadUrl]");
+                    Console.WriteLine("用法: StandIns.exe controller [IP] [设备号] | centre [CenterIP] [CalFeeUrl] | webmaster | update <安装包.zip> <DownloadUrl> | upload <目录> <UploadUrl> [DownloadUrl]");
                     return 1;
             }
         }

@@ -51,6 +51,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 {
                     UCDeviceRegister.UpLoadDeviceAskOnLine();
                 }
+                else
+                {
+                    ReconnectCenter();
+                }
             });
             this._thread.IsBackground = true;
         }
@@ -86,6 +90,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             CommHelper.PrintWaterStringWithThread();
             Thread task = new Thread(x => this._ucDebugMode.SetDevicesDebugMode()) { IsBackground = true };
             task.Start();
+            new Thread(UCUpdateResult.ReportLastUpdate) { IsBackground = true }.Start();
         }
 
         private void AuthorizeCallback(string ip, bool bPass)
@@ -233,6 +238,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     UCDeviceStatus.ConnectCenter = false;
                     UCDeviceStatus.SendLogin = true;
                     UpLoadManager.Instance.Stop();
+                    if (port == EnvironmentInfo.ClientPort9021)
+                    {
+                        new Thread(ReconnectCenter) { IsBackground = true }.Start();
+                    }
                 }
             }
             else
