@@ -1,4 +1,3 @@
-using LorlaDex.Entities.EnterOutManage.Estate;
 using LorlaDex.Entities.EnterOutManage.Screen;
 using System;
 using System.Collections.Generic;
