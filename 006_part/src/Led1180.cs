@@ -70,7 +70,7 @@ namespace Led1180NetSDK
             }
             if (ipar == null)
             {
-                ipar = IPAddress.Parse("192.168.207.179");
+                ipar = IPAddress.Any;
             }
             if (udp == null)
             {

@@ -17,11 +17,14 @@ namespace StandIns
                 case "update":
                     UpdateServerRole.Run(args.Skip(1).ToArray());
                     return 0;
+                case "led":
+                    LedRole.Run(args);
+                    return 0;
                 case "webmaster":
                     WebMasterRole.Run(args);
                     return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller | webmaster | update <安装包.zip> <DownloadUrl>");
+                    Console.WriteLine("用法: StandIns.exe controller | webmaster | led [IP] [串口 …] | update <安装包.zip> <DownloadUrl>");
                     return 1;
             }
         }

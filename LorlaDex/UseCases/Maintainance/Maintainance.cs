@@ -2,6 +2,7 @@ using FenneTec.PRIREBEXHead;
 using FenneTec.PRIREBEXNetParkBox;
 using FenneTec.QuateRix;
 using LorlaDex.Entities.EnterOutManage;
+using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.EnterOutManage;
@@ -113,25 +114,31 @@ namespace LorlaDex.UseCases.Maintainance
 
         private readonly UCDisplayAndSoundData m_data;
 
-        public UCDisplayAndSound(IParkingControllerProxy proxy, UCDisplayAndSoundData data)
+        private readonly LedScreenManager m_screens;
+
+        public UCDisplayAndSound(IParkingControllerProxy proxy, UCDisplayAndSoundData data, LedScreenManager screens)
         {
             m_proxy = proxy;
             m_data = data;
+            m_screens = screens;
         }
 
         public void SoundSimpleIn(EnumSound sound, VehiclePassInfo info)
         {
-            Send(info.Controller, Data(sound, info));
+            Send(info.Controller, Data(sound, info), info.SetMealInfo);
         }
 
         public void SoundSimpleOut(EnumSound sound, VehiclePassInfo info)
         {
-            Send(info.Controller, Data(sound, info));
+            Send(info.Controller, Data(sound, info), info.SetMealInfo);
         }
 
+        /// <summary> 控制机的两行屏显示"车牌欢迎光临"，车道的屏同样 </summary>
         public void SoundWelcomeIn(EnterInfo info)
         {
             m_proxy.SoundWelcome(info.ParkingController, info.Plate);
+            string text = info.Plate + "欢迎光临";
+            Show(info.ParkingController, EnumSound.None, info.SetMeal, text, text, "");
         }
 
         /// <summary> 出口缴费：按"请缴费"的配置播报金额，未配置时播报应收金额 </summary>
@@ -152,25 +159,32 @@ namespace LorlaDex.UseCases.Maintainance
             if (string.IsNullOrEmpty(data.Sound))
             {
                 m_proxy.NotifyAccountReceivableInfo(info.ParkingController, info.Bill.AccountReceivable);
+                string text = string.Format("请交费 {0} 元", info.Bill.AccountReceivable);
+                Show(info.ParkingController, EnumSound.请缴费, info.SetMeal, text, text, "");
                 return;
             }
             m_proxy.Sound(info.ParkingController, data);
+            Show(info.ParkingController, data, info.SetMeal);
         }
 
         public void SoundByeBye(OutInfo info)
         {
             m_proxy.SoundByeBye(info.ParkingController, info.Plate);
+            string text = info.Plate + "一路顺风";
+            Show(info.ParkingController, EnumSound.None, info.SetMeal, text, text, "");
         }
 
         public void SoundCustom(ParkingController controller, string sound, string led1, string led2, string led3)
         {
             m_proxy.SoundCustom(controller, sound, led1, led2, led3);
+            Show(controller, EnumSound.None, null, led1, led2, led3);
         }
 
         /// <summary> 重播上一次的内容 </summary>
         public void ReSound(ParkingController controller, DisplayAndSoundData data)
         {
             m_proxy.Sound(controller, data);
+            Show(controller, data, null);
         }
 
         private static DisplayAndSoundData Data(EnumSound sound, VehiclePassInfo info)
@@ -186,10 +200,49 @@ namespace LorlaDex.UseCases.Maintainance
             };
         }
 
-        private void Send(ParkingController controller, DisplayAndSoundData data)
+        private void Send(ParkingController controller, DisplayAndSoundData data, SetMealInfo setMeal)
         {
             m_data.FillDisplayAndSoundData(data);
             m_proxy.Sound(controller, data);
+            Show(controller, data, setMeal);
+        }
+
+        private void Show(ParkingController controller, DisplayAndSoundData data, SetMealInfo setMeal)
+        {
+            Show(controller, data.ChangingId, setMeal, data.Led1DisplayData, data.Led2DisplayData, data.Led3DisplayData);
+        }
+
+        /// <summary>
+        /// 车道的屏显示这几行：出口机为出口提示、其余为入口提示，车位已满时为车满；车的类别按提示与套餐（月租类为包时车）
+        /// </summary>
+        private void Show(ParkingController controller, EnumSound sound, SetMealInfo setMeal, params string[] lines)
+        {
+            if (controller == null)
+            {
+                return;
+            }
+            bool full = sound == EnumSound.NoVacancy || sound == EnumSound.SlotFullApplySlot;
+            enumShowType showType = controller.EnterOutType == EnumDeviceEntryType.出口机
+                ? (full ? enumShowType.OutFull : enumShowType.Out)
+                : (full ? enumShowType.EnterFull : enumShowType.Enter);
+            enumSpecifiedCondition condition = enumSpecifiedCondition.Temp;
+            if (sound == EnumSound.黑名单车辆)
+            {
+                condition = enumSpecifiedCondition.BlackList;
+            }
+            else if (sound == EnumSound.入场免费车 || sound == EnumSound.出场免费车)
+            {
+                condition = enumSpecifiedCondition.Free;
+            }
+            else if (sound == EnumSound.CarVip)
+            {
+                condition = enumSpecifiedCondition.Special;
+            }
+            else if (setMeal != null && setMeal.IsMonth())
+            {
+                condition = enumSpecifiedCondition.TimePackage;
+            }
+            m_screens.Show(controller, lines.Select(l => l ?? "").ToList(), showType, condition);
         }
     }
 

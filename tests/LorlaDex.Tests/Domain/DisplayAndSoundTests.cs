@@ -1,5 +1,6 @@
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;
+using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.UseCases.EnterOutManage;
 using LorlaDex.UseCases.Maintainance;
@@ -31,7 +32,7 @@ namespace LorlaDex.Tests.Domain
             data.Setup(d => d.GetAllExtendCard()).Returns(new List<OfflineDisplayAndSoundDataExtendCard>());
             m_proxy.Setup(p => p.Sound(It.IsAny<ParkingController>(), It.IsAny<DisplayAndSoundData>()))
                 .Callback<ParkingController, DisplayAndSoundData>((c, d) => m_sent.Add(d)).Returns(true);
-            m_sound = new UCDisplayAndSound(m_proxy.Object, new UCDisplayAndSoundData(data.Object, new Mock<ISetMealManager>().Object));
+            m_sound = new UCDisplayAndSound(m_proxy.Object, new UCDisplayAndSoundData(data.Object, new Mock<ISetMealManager>().Object), new LedScreenManager(null, null));
         }
 
         private static DisplayAndSoundData Configured(EnumSound id, string sound, string led)
@@ -64,7 +65,7 @@ namespace LorlaDex.Tests.Domain
 
             Mock<IDisplayAndSoundDataManager> empty = new Mock<IDisplayAndSoundDataManager>();
             empty.Setup(d => d.GetAllBasicData(It.IsAny<bool>())).Returns(new List<DisplayAndSoundData>());
-            new UCDisplayAndSound(m_proxy.Object, new UCDisplayAndSoundData(empty.Object, new Mock<ISetMealManager>().Object)).SoundCharge(outInfo);
+            new UCDisplayAndSound(m_proxy.Object, new UCDisplayAndSoundData(empty.Object, new Mock<ISetMealManager>().Object), new LedScreenManager(null, null)).SoundCharge(outInfo);
             m_proxy.Verify(p => p.NotifyAccountReceivableInfo(m_lane, 15.00m));
         }
     }

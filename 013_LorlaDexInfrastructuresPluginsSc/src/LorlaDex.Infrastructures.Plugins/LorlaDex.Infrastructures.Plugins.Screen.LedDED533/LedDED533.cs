@@ -36,6 +36,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         {
             if (_SerialPort.IsOpen)
                 _SerialPort.Close();
+            _SharedPort.Remove((this.Params as LedDED533Params).COMIP.ToLower());
         }
 
         public override void Show(List<string> rows, enumShowType showType, enumSpecifiedCondition condition)

@@ -64,6 +64,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             {
                 _SerialPort.Close();
             }
+            _SharedPort.Remove((this.Params as Led1159BParams).COMIP.ToLower());
         }
 
         /// <summary>
