@@ -1,3 +1,4 @@
+using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Entities.Utility;
 using LorlaDex.Infrastructures.Utility;
 using LorlaDex.UseCases.EnterOutManage;
@@ -26,6 +27,7 @@ namespace LorlaDex.Infrastructures.View.Main
             EnvironmentInfo.Dependency.ResolveType<UCMonitor>().Start();
             DependencyManage.Instance().RunStartupTasks(typeFinder);
             Application.Run(MainWindow);
+            EnvironmentInfo.Dependency.ResolveType<LedScreenManager>().Close();
         }
     }
 }

@@ -1,13 +1,12 @@
 // 替身：车道的 LED 屏（现场设备）。mono StandIns.exe led [IP] [串口 …]
 // 在 IP（默认 LedIP）的 UDP 9090 端口收颜色科技网络控制卡（Led1180Net）的报文；每个串口名用 socat 建一对 pty：
-// 串口名这一端给盒子的屏（屏参数的 COMIP），"串口名.led" 这一端由替身读，收 DED533 与 1159B 的报文（1159B 回 3 字节：版本、状态）。
+// 串口名这一端给盒子的屏（屏参数的 COMIP；Mono 下盒子要预加载 libptyserial.so 才能把 pty 当串口打开），"串口名.led" 这一端由替身读，收 DED533 与 1159B 的报文（1159B 回 3 字节：版本、状态）。
 // 逐条打印每块屏会显示的内容与报文；quit 退出。用 DLL 的屏（中泰、仰邦、XP110）由 stubs/native 的替身把调用记入 LORLADEX_LED_LOG。
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -35,8 +34,7 @@ namespace StandIns
             {
                 socats.Add(Process.Start(new ProcessStartInfo("socat", string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={0}.led", port)) { UseShellExecute = false }));
                 for (int i = 0; i < 50 && !File.Exists(port + ".led"); i++) Thread.Sleep(100);
-                SerialPort serial = new SerialPort(port + ".led", 9600);
-                serial.Open();
+                FileStream serial = new FileStream(port + ".led", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
                 new Thread(() => ReceiveSerial(serial)) { IsBackground = true }.Start();
             }
             Console.WriteLine("LED 屏已启动：UDP {0}:{1}，串口 {2}", ip, UdpPort, string.Join(" ", args.Skip(2)));
@@ -72,11 +70,17 @@ namespace StandIns
         }
 
         /// <summary> 串口屏：1159B 为 AA 开头的 9 字节（数字为 BCD，末字节为第 2–7 字节的异或），DED533 为 00 开头、0D 结尾的 15 字节（数字为 ASCII） </summary>
-        private static void ReceiveSerial(SerialPort serial)
+        private static void ReceiveSerial(FileStream serial)
         {
             while (true)
             {
-                byte first = (byte)serial.ReadByte();
+                int read = serial.ReadByte();
+                if (read < 0)
+                {
+                    Thread.Sleep(100);
+                    continue;
+                }
+                byte first = (byte)read;
                 if (first == 0xAA)
                 {
                     byte[] d = Read(serial, first, 9);
@@ -86,6 +90,7 @@ namespace StandIns
                     Arrows.TryGetValue(d[3], out arrow);
                     Print(string.Format("1159B 机号{0} 箭头{1} 剩余车位 {2:X2}{3:X2} 校验{4}", d[1], arrow ?? d[3].ToString("X2"), d[6], d[7], check == d[8] ? "对" : "错"), d);
                     serial.Write(new byte[] { 0x01, 0x00, 0x00 }, 0, 3);
+                    serial.Flush();
                 }
                 else if (first == 0x00)
                 {
@@ -99,7 +104,7 @@ namespace StandIns
             }
         }
 
-        private static byte[] Read(SerialPort serial, byte first, int length)
+        private static byte[] Read(FileStream serial, byte first, int length)
         {
             byte[] d = new byte[length];
             d[0] = first;
