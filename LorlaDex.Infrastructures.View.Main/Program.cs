@@ -1,3 +1,4 @@
+using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Entities.Utility;
 using LorlaDex.Infrastructures.Utility;
 using LorlaDex.UseCases.EnterOutManage;
@@ -28,6 +29,7 @@ namespace LorlaDex.Infrastructures.View.Main
             EnvironmentInfo.Dependency.ResolveType<UCTrustee>().GetTrusteeInfoFromDB();
             DependencyManage.Instance().RunStartupTasks(typeFinder);
             Application.Run(MainWindow);
+            EnvironmentInfo.Dependency.ResolveType<LedScreenManager>().Close();
         }
     }
 }

@@ -23,11 +23,14 @@ namespace StandIns
                 case "centre":
                     CentreRole.Run(args);
                     return 0;
+                case "led":
+                    LedRole.Run(args);
+                    return 0;
                 case "webmaster":
                     WebMasterRole.Run(args);
                     return 0;
                 default:
-                    Console.WriteLine("用法: StandIns.exe controller [IP] [设备号] | centre [CenterIP] [CalFeeUrl] | webmaster | update <安装包.zip> <DownloadUrl> | upload <目录> <UploadUrl> [DownloadUrl]");
+                    Console.WriteLine("用法: StandIns.exe controller [IP] [设备号] | centre [CenterIP] [CalFeeUrl] | webmaster | led [IP] [串口 …] | update <安装包.zip> <DownloadUrl> | upload <目录> <UploadUrl> [DownloadUrl]");
                     return 1;
             }
         }
