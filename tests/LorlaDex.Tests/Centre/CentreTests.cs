@@ -2,6 +2,7 @@ using FenneTec.PRIREBEXHead;
 using FenneTec.PRIREBEXNetParkBox;
 using FenneTec.QuateRix;
 using LorlaDex.Entities.EnterOutManage;
+using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Entities.EnterOutManage.Trustee;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
@@ -39,7 +40,7 @@ namespace LorlaDex.Tests.Centre
             public IEnumerable<Type> FindClassesOfType<T>()
             {
                 return new[] { typeof(DBDependencyRegistrar), typeof(ParkingBIZProcessRegistrar), typeof(DependencyRegistrar), typeof(UseCasesDependencyRegistrar),
-                    typeof(ViewRegistrar), typeof(CommunicationManager) }.Where(t => typeof(T).IsAssignableFrom(t));
+                    typeof(ViewRegistrar), typeof(ScreenDependencyRegistrar), typeof(CommunicationManager) }.Where(t => typeof(T).IsAssignableFrom(t));
             }
         }
 

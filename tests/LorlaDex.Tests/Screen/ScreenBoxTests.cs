@@ -35,7 +35,7 @@ namespace LorlaDex.Tests.Screen
             using (LedStandIn device = new LedStandIn("127.0.0.8"))
             {
                 BoxDatabase.Use();
-                BoxDatabase.Sql(string.Format("REPLACE INTO dev_device (ID, Name, IP, DeviceType, EnterOutType, IsParkingControll) VALUES ({0}, '屏测试入口', '127.0.0.9', 32, 2, 1);"
+                BoxDatabase.Sql(string.Format("REPLACE INTO dev_device (ID, Name, IP, DeviceType, EnterOutType, IsParkingControll) VALUES ({0}, '屏测试入口', '127.0.0.9', 32, 1, 1);"
                     + "REPLACE INTO sys_key_value_setting (KeyType, KeyID, ValueText) VALUES ('0', 'Led_{0}', '{1}')", LaneId, Screens));
                 try
                 {
