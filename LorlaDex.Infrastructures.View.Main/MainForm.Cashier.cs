@@ -25,6 +25,8 @@ namespace LorlaDex.Infrastructures.View.Main
 
         private readonly TextBox m_plateBox = new TextBox { Width = 110 };
 
+        private readonly TextBox m_couponBox = new TextBox { Width = 110 };
+
         private readonly DateTimePicker m_logDate = new DateTimePicker { Width = 110, Format = DateTimePickerFormat.Short };
 
         private readonly ComboBox m_logType = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 60 };
@@ -46,7 +48,8 @@ namespace LorlaDex.Infrastructures.View.Main
         {
             m_logType.Items.AddRange(new object[] { "入场", "出场" });
             m_logType.SelectedIndex = 0;
-            FlowLayoutPanel charge = Row(NewButton("确认收费", Confirm), NewButton("免费放行", Free), NewButton("取消", CancelWaiting));
+            FlowLayoutPanel charge = Row(NewButton("确认收费", Confirm), NewButton("免费放行", Free), NewButton("取消", CancelWaiting),
+                new Label { Text = "优惠券号", AutoSize = true }, m_couponBox, NewButton("使用优惠券", UseCoupon));
             FlowLayoutPanel wall = Row(new Label { Text = "图片墙", AutoSize = true }, NewButton("按车牌查入场记录", QueryRecords), NewButton("选定入场记录", ChooseRecord));
             FlowLayoutPanel lane = Row(new Label { Text = "车道", AutoSize = true }, m_lanes, new Label { Text = "车牌", AutoSize = true }, m_plateBox,
                 NewButton("入场", () => RequestBySoftware(true)), NewButton("出场", () => RequestBySoftware(false)), NewButton("非机动车放行", NotMotorPass), NewButton("凭证查询", QueryCredential));
@@ -190,6 +193,17 @@ namespace LorlaDex.Infrastructures.View.Main
             {
                 m_ucRequestOut.Cancel(view.TaskID);
             }
+        }
+
+        /// <summary> 待确认的出场用优惠券：向中心查券（865），查到就加进账单重新算费，刷新应收 </summary>
+        private void UseCoupon()
+        {
+            AccountReveiveableViewInfo view = Selected();
+            if (view == null || view.EnterFlag || view.IsFuzzyMatch) return;
+            string no = m_couponBox.Text.Trim();
+            Discount ticket = m_ucRequestOut.GetTicketStatus(view.TaskID, no, "");
+            bool used = !string.IsNullOrEmpty(ticket.TicketNO) && m_ucRequestOut.UseCoupon(ticket, view.TaskID, no, RefreshWaiting);
+            m_result.Text = string.Format("优惠券 {0}：{1}", no, used ? "已用，抵扣 " + ticket.DiscountValue.ToString("0.00") : "不能用 " + ticket.Remark);
         }
         #endregion
 

@@ -203,12 +203,8 @@ namespace FenneTec.PRIREBEXParkEntities.ParkBox
     /// <summary> 查询优惠券 </summary>
     public class prkQueryDiscountRequest : prkParamGroup { }
 
-    /// <summary> 优惠券状态 </summary>
-    public class prkDiscountTicketState : EntityBase
-    {
-        public string discountNo { get; set; }
-        public int state { get; set; }
-    }
+    /// <summary> 优惠券状态（及券的金额、类型，同 prkDiscount） </summary>
+    public class prkDiscountTicketState : prkDiscount { }
 
     /// <summary> 向中心请求通行验证 </summary>
     public class prkRequestAuthentication : EntityBase

@@ -190,6 +190,7 @@ namespace StandIns
                 case "discount":
                     prkDiscount discount = new prkDiscount { discountNo = "D" + DateTime.Now.ToString("HHmmssfff"), value = Cents(p[2]), way = 0, state = 0, type = 0 };
                     m_discounts.AddOrUpdate(p[1], new List<prkDiscount> { discount }, (k, l) => { lock (l) l.Add(discount); return l; });
+                    Console.WriteLine("[中心] 优惠券 {0}：{1} 抵扣 {2} 元", discount.discountNo, p[1], p[2]);
                     return Notice(0x8DA, new { Plate = p[1], discount.discountNo, Value = discount.value });
                 case "pay":
                     // 云支付：账单推给盒子（8DB），再请出口反查云账单（771 TraceColudBill）
@@ -252,7 +253,7 @@ namespace StandIns
                 case 0x865:
                     JObject query = JObject.FromObject(req.Context);
                     prkDiscount held = m_discounts.Values.SelectMany(l => l).FirstOrDefault(d => query.ToString().Contains(d.discountNo));
-                    content = held == null ? null : new prkDiscountTicketState { discountNo = held.discountNo, state = held.state };
+                    content = held == null ? null : new prkDiscountTicketState { discountNo = held.discountNo, state = held.state, value = held.value, way = held.way, type = held.type };
                     result = 20299;
                     break;
                 case 0x868:

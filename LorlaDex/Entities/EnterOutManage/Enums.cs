@@ -88,8 +88,10 @@ namespace LorlaDex.Entities.EnterOutManage
         无效 = MatchedIgnoreOpenGate,
     }
 
+    /// <summary> 优惠类型，值同中心的优惠券类型（0 抵扣金额，1 抵扣时间） </summary>
     public enum EnumDiscountType
     {
+        金额减免,
         时间减免,
     }
 

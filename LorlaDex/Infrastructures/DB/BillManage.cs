@@ -71,7 +71,9 @@ namespace LorlaDex.Infrastructures.DB
             decimal minutes = (bill.Discounts ?? new List<Discount>()).Where(x => x.DiscountType == EnumDiscountType.时间减免).Sum(x => x.DiscountValue);
             DateTime reducedEnd = bill.FeesTime.AddMinutes(-(double)minutes);
             decimal reduced = minutes <= 0 ? bill.Fees : reducedEnd <= enterTime ? 0 : Fee(sealId, enterTime, reducedEnd, out details);
-            bill.Benefit = bill.AllBenefit = Math.Max(0, bill.Fees - Math.Max(0, reduced));
+            // 金额减免：直接抵扣，不超过费用
+            decimal money = (bill.Discounts ?? new List<Discount>()).Where(x => x.DiscountType == EnumDiscountType.金额减免).Sum(x => x.DiscountValue);
+            bill.Benefit = bill.AllBenefit = Math.Min(bill.Fees, Math.Max(0, bill.Fees - Math.Max(0, reduced)) + money);
             bill.Paid = PaidAmount(bill.EnterInfo.ID, bill.ID, false);
             bill.AllPaid = Math.Max(0, bill.Fees - bill.Benefit - bill.Derate);
             bill.AccountReceivable = Math.Max(0, bill.AllPaid - bill.FreeMoney - bill.Paid);

@@ -24,6 +24,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 discount.TicketNO = prk.discountNo;
                 discount.State = prk.state;
+                discount.DiscountValue = prk.value / 100M;
+                discount.DiscountType = (EnumDiscountType)prk.type;
                 return 0;
             }
             else
