@@ -35,6 +35,8 @@ namespace LorlaDex.Tests.Centre
     {
         private static readonly ConcurrentQueue<string> m_viewCalls = new ConcurrentQueue<string>();
 
+        private static readonly BlockingCollection<AccountReveiveableViewInfo> m_waiting = new BlockingCollection<AccountReveiveableViewInfo>();
+
         public class BoxTypeFinder : ITypeFinder
         {
             public IEnumerable<Type> FindClassesOfType<T>()
@@ -50,6 +52,7 @@ namespace LorlaDex.Tests.Centre
             public void Register(ContainerBuilder builder, ITypeFinder typeFinder)
             {
                 Mock<INotifyMsg> view = new Mock<INotifyMsg>();
+                view.Setup(v => v.ShowAccountReceiveableInfo(It.IsAny<AccountReveiveableViewInfo>())).Callback<AccountReveiveableViewInfo>(m_waiting.Add);
                 view.As<IShowServerStatus>().Setup(v => v.ShowServerStatus(It.IsAny<bool>())).Callback<bool>(s => m_viewCalls.Enqueue("ShowServerStatus " + s));
                 view.As<IShowParkingPlaceView>().Setup(v => v.ShowParkingPlace(It.IsAny<AreaParkingPlaceStatisticsInfo>()))
                     .Callback<AreaParkingPlaceStatisticsInfo>(a => m_viewCalls.Enqueue("ShowParkingPlace " + a.AreaInfo.No + " " + a.RemainParkingPlace));
@@ -97,11 +100,11 @@ namespace LorlaDex.Tests.Centre
         }
 
         /// <summary> 控制机报来一辆车（8B0），交给注册的适配器 </summary>
-        public int VehicleArrives(string plate, uint deviceId)
+        public int VehicleArrives(string plate, uint deviceId, int entryExitType = 0)
         {
             CRequest request = new CRequest(PRIREBEXCommonHead.Head(0x8B0), "", 0)
             {
-                Context = new comBizNodeInfo { deviceId = deviceId, credentialNo = plate, vehicleInfo = new comVehicleInfo { plateNo = plate }, entryExitType = 0 }
+                Context = new comBizNodeInfo { deviceId = deviceId, credentialNo = plate, vehicleInfo = new comVehicleInfo { plateNo = plate }, entryExitType = entryExitType }
             };
             return PRIREBEXNetParkBox.Dispatch(request).Result;
         }
@@ -122,6 +125,18 @@ namespace LorlaDex.Tests.Centre
         public bool SaveEvent(string credentialNo)
         {
             return EnvironmentInfo.Dependency.ResolveType<UCEvent>().Save(new EventInfo { EventID = credentialNo, CredentialNo = credentialNo, EventTime = DateTime.Now, EventContent = "测试事件" });
+        }
+
+        /// <summary> 收费员给待确认的出场用优惠券（查券 865、UseCoupon），再按收现金确认：返回用券前、后的应收 </summary>
+        public decimal[] UseCouponAndConfirm(string plate, string couponNo)
+        {
+            AccountReveiveableViewInfo view;
+            while (m_waiting.TryTake(out view, TimeSpan.FromSeconds(10)) && view.Plate != plate) { }
+            UCRequestOut ucOut = EnvironmentInfo.Dependency.ResolveType<UCRequestOut>();
+            AccountReveiveableViewInfo after = view;
+            ucOut.UseCoupon(ucOut.GetTicketStatus(view.TaskID, couponNo, ""), view.TaskID, couponNo, (v, clear) => after = v);
+            ucOut.OK(view.TaskID, new PayMent { PayTime = DateTime.Now, PayType = ucOut.GetSupportPayTypes().Find(x => !x.IsCloudPay) });
+            return new[] { view.AccountReceivable, after.AccountReceivable };
         }
 
         public bool TrusteeStatus()
@@ -153,13 +168,18 @@ namespace LorlaDex.Tests.Centre
 
         public readonly StandInProcess Centre;
 
+        public readonly StandInProcess ExitController;
+
         private readonly AppDomain m_domain;
 
         public CentreFixture()
         {
             Sql(string.Format("REPLACE INTO dev_device (ID, Name, IP, Mac, DeviceType, EnterOutType, IsParkingControll) VALUES ({0}, '入口控制机', '127.0.0.2', '00:11:22:12:34:56', 32, {1}, 1), " +
                 "({2}, '出口控制机', '127.0.0.3', '00:11:22:12:34:57', 32, {3}, 1)", EntryId, (int)EnumDeviceEntryType.Enter, ExitId, (int)EnumDeviceEntryType.出口机));
-            Sql("REPLACE INTO dev_open_barrier_mode VALUES (" + EntryId + ", 54, 1)");
+            Sql("REPLACE INTO dev_open_barrier_mode VALUES (" + EntryId + ", 54, 1), (" + ExitId + ", 54, 0); REPLACE INTO par_charging_standard VALUES ('1', 'std.xml')");
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CalcFreeXml"));
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CalcFreeXml", "std.xml"),
+                "<ChargeStandard><Rule SealId=\"54\" FreeMinutes=\"15\" UnitMinutes=\"30\" UnitPrice=\"2.00\" DayCap=\"20.00\"/></ChargeStandard>");
             Sql("DELETE FROM sys_key_value_setting WHERE KeyID='TrusteeInfo'");
             Sql("INSERT INTO area_parking_place (AreaNo, RemainParkingPlace) VALUES ('" + Area + "', 0)");
             Sql("INSERT INTO area_device VALUES ('" + Area + "', " + EntryId + ")");
@@ -167,6 +187,7 @@ namespace LorlaDex.Tests.Centre
             Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update"));
             File.WriteAllText(UpdateResult, "{\"result\":0,\"cerVersion\":\"V1.0.0\",\"tagVersion\":\"V1.0.1\",\"endTime\":\"2026-01-01 08:00:00\",\"reason\":\"\"}");
             Controller = new StandInProcess("controller", "已启动");
+            ExitController = new StandInProcess("controller 127.0.0.3 " + ExitId, "已启动");
             m_domain = AppDomain.CreateDomain("box", null, new AppDomainSetup
             {
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
@@ -210,6 +231,7 @@ namespace LorlaDex.Tests.Centre
         {
             Centre.Dispose();
             Controller.Dispose();
+            ExitController.Dispose();
             Sql("DELETE FROM area_device WHERE AreaNo='" + Area + "'");
             Sql("DELETE FROM area_parking_place WHERE AreaNo='" + Area + "'");
             try
@@ -318,6 +340,21 @@ namespace LorlaDex.Tests.Centre
             string plate = BoxDatabase.Unique("京P").Substring(0, 7);
             m_env.Type("pay " + plate + " 12.50");
             Assert.True(CentreFixture.Until(() => m_env.Count("SELECT COUNT(1) FROM rec_charge WHERE CredentialNo='" + plate + "' AND IsCloudPay=1 AND ActualPaid=12.50") == 1));
+        }
+
+        [Fact]
+        public void CloudCouponAtTheCashier_LowersTheWaitingExitsBill()
+        {
+            string plate = BoxDatabase.Unique("京D").Substring(0, 7);
+            m_env.Type("discount " + plate + " 5.00");
+            string no = Regex.Match(m_env.Centre.Output, @"优惠券 (D\d+)：" + plate).Groups[1].Value;
+            m_env.Box.VehicleArrives(plate, CentreFixture.EntryId);
+            m_env.Sql("UPDATE rec_enter SET Data=JSON_SET(Data, '$.EnterTime', DATE_FORMAT(EnterTime - INTERVAL 260 MINUTE, '%Y-%m-%dT%H:%i:%s')), " +
+                "EnterTime=EnterTime - INTERVAL 260 MINUTE WHERE Plate='" + plate + "' AND WasGone=0");
+            m_env.Box.VehicleArrives(plate, CentreFixture.ExitId, 1);
+            Assert.Equal(new[] { 18.00M, 13.00M }, m_env.Box.UseCouponAndConfirm(plate, no));
+            Assert.True(m_env.Centre.WaitFor("收到 865"));
+            Assert.Equal(1, m_env.Count("SELECT COUNT(1) FROM rec_charge WHERE CredentialNo='" + plate + "' AND Fees=18.00 AND ActualPaid=13.00"));
         }
 
         [Fact]
