@@ -345,10 +345,12 @@ namespace LorlaDex.Tests.Centre
         [Fact]
         public void CloudCouponAtTheCashier_LowersTheWaitingExitsBill()
         {
-            string plate = BoxDatabase.Unique("京D").Substring(0, 7);
+            string plate = Cashier.LaneBox.Plate("京D");
+            m_env.Type("places " + m_env.Area + " 37");   // 入口所在区域有空位
             m_env.Type("discount " + plate + " 5.00");
             string no = Regex.Match(m_env.Centre.Output, @"优惠券 (D\d+)：" + plate).Groups[1].Value;
             m_env.Box.VehicleArrives(plate, CentreFixture.EntryId);
+            Assert.True(CentreFixture.Until(() => m_env.Count("SELECT COUNT(1) FROM rec_enter WHERE Plate='" + plate + "'") == 1));
             m_env.Sql("UPDATE rec_enter SET Data=JSON_SET(Data, '$.EnterTime', DATE_FORMAT(EnterTime - INTERVAL 260 MINUTE, '%Y-%m-%dT%H:%i:%s')), " +
                 "EnterTime=EnterTime - INTERVAL 260 MINUTE WHERE Plate='" + plate + "' AND WasGone=0");
             m_env.Box.VehicleArrives(plate, CentreFixture.ExitId, 1);
