@@ -1,16 +1,14 @@
 /*
  * 替身：厂家的相机网络库 EldetiaNetAPI.dll（026 ELDETIARecAPI 的 22 个入口，ELDETIACameraAdapter 与 VideoSourceProxy 经它
  * 登录相机、在窗口句柄上播放/停止通道），在 Mono 下作为 libEldetiaNetAPI.so 加载。没有相机也不解码视频：
- * 每次调用记一行到环境变量 ELDETIA_NET_LOG 指定的文件（未设置则不记），如 "login 127.0.0.2 10502 admin id=1"、
+ * 每次调用记一行到环境变量 ELDETIA_NET_LOG 指定的文件（未设置时写到标准错误，见 record.h），如 "login 127.0.0.2 10502 admin id=1"、
  * "play id=1 channel=0 wnd=12345"、"stop id=1 channel=0 wnd=12345"；登录按次序给出 ID（通道数 4）；回调只接收不调用（没有识别结果与视频数据），其余入口照实应答。
  * 字符串参数是 BSTR（Marshal.StringToBSTR，UTF-16）。
  */
-#include <stdarg.h>
 #include <stdint.h>
-#include <stdio.h>
-#include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include "record.h"
 
 typedef struct { int32_t year, month, day, hour, minute, second; } tag_time_t;
 typedef struct { int32_t ip, mask, gateway; } tag_network_t;
@@ -20,19 +18,7 @@ static int32_t g_next_login;
 static int32_t g_last_error;
 static int g_inited;
 
-static void record(const char *format, ...)
-{
-    const char *path = getenv("ELDETIA_NET_LOG");
-    FILE *f;
-    va_list args;
-    if (path == NULL || *path == 0 || (f = fopen(path, "a")) == NULL)
-        return;
-    va_start(args, format);
-    vfprintf(f, format, args);
-    va_end(args);
-    fputc('\n', f);
-    fclose(f);
-}
+#define record(...) record_to("ELDETIA_NET_LOG", __VA_ARGS__)
 
 /* BSTR（UTF-16）转 UTF-8 */
 static void bstr_to_utf8(const uint16_t *s, char *out, size_t size)
