@@ -76,7 +76,7 @@ namespace LorlaDex.Adapters.CenterService
                 case "CorrectPlate":
                     OpenGateByPersonFromCenter open = JsonConvert.DeserializeObject<OpenGateByPersonFromCenter>(info.Data.ToString());
                     Entities.Maintainance.ParkingController controller = open == null ? null
-                        : EnvironmentInfo.Dependency.ResolveType<IDeviceInfoManager>().GetAllParkingControllers().Find(x => x.ID == open.DeviceId);
+                        : EnvironmentInfo.Dependency.ResolveType<IDeviceInfoManager>().GetByDeviceId(open.DeviceId);
                     return controller != null && (controller.EnterOutType == EnumDeviceEntryType.Enter || controller.EnterOutType == EnumDeviceEntryType.BothEnterOut);
                 default:
                     return false;
@@ -274,7 +274,7 @@ namespace LorlaDex.Adapters.CenterService
 
         protected override bool Handle(VIPPassNotice data)
         {
-            Entities.Maintainance.ParkingController controller = UseCase<IDeviceInfoManager>().GetAllParkingControllers().Find(x => x.ID == data.DeviceId);
+            Entities.Maintainance.ParkingController controller = UseCase<IDeviceInfoManager>().GetByDeviceId(data.DeviceId);
             return controller != null && UseCase<UCVIPVehicleRequestPass>().VIPVehicleRequestPass(new VehiclePassInfo
             {
                 SerialNo = UseCase<UCEnterOutRecord>().GetRecordID(),

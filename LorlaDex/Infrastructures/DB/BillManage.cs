@@ -68,11 +68,12 @@ namespace LorlaDex.Infrastructures.DB
                 return bill;
             }
             // 时间减免：按减去的分钟重算，差额为优惠
-            decimal minutes = (bill.Discounts ?? new List<Discount>()).Where(x => x.DiscountType == EnumDiscountType.时间减免).Sum(x => x.DiscountValue);
+            List<Discount> discounts = bill.Discounts ?? new List<Discount>();
+            decimal minutes = discounts.Where(x => x.DiscountType == EnumDiscountType.时间减免).Sum(x => x.DiscountValue);
             DateTime reducedEnd = bill.FeesTime.AddMinutes(-(double)minutes);
             decimal reduced = minutes <= 0 ? bill.Fees : reducedEnd <= enterTime ? 0 : Fee(sealId, enterTime, reducedEnd, out details);
             // 金额减免：直接抵扣，不超过费用
-            decimal money = (bill.Discounts ?? new List<Discount>()).Where(x => x.DiscountType == EnumDiscountType.金额减免).Sum(x => x.DiscountValue);
+            decimal money = discounts.Where(x => x.DiscountType == EnumDiscountType.金额减免).Sum(x => x.DiscountValue);
             bill.Benefit = bill.AllBenefit = Math.Min(bill.Fees, Math.Max(0, bill.Fees - Math.Max(0, reduced)) + money);
             bill.Paid = PaidAmount(bill.EnterInfo.ID, bill.ID, false);
             bill.AllPaid = Math.Max(0, bill.Fees - bill.Benefit - bill.Derate);

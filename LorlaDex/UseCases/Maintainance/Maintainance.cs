@@ -321,8 +321,9 @@ namespace LorlaDex.UseCases.Maintainance
 
         public void UploadYesterday()
         {
-            string day = DateTime.Now.AddDays(-1).ToString("yyyyMMdd");
-            string file = EnvironmentInfo.Log.LogFileOf(DateTime.Now.AddDays(-1));
+            DateTime yesterday = DateTime.Now.AddDays(-1);
+            string day = yesterday.ToString("yyyyMMdd");
+            string file = EnvironmentInfo.Log.LogFileOf(yesterday);
             if (m_setting.Get("LastUploadLogDate") == day || !File.Exists(file))
             {
                 return;
