@@ -122,10 +122,11 @@ namespace LorlaDex.Infrastructures.DB
             return list;
         }
 
-        /// <summary> flag 为 0 时不限状态，否则只取正常状态的凭证 </summary>
+        /// <summary> flag 为 0 时不限状态，否则只取正常状态的凭证；没有登记的，以该号为凭证、临时车主为车主（同访客车） </summary>
         public CredentialInfo GetCredential(EnumCredentialType type, string no, int flag)
         {
-            return Get("No=@no AND Type=@type" + (flag == 0 ? "" : " AND State=@state"), new { no, type, state = EnumCredentialState.正常 }).FirstOrDefault();
+            return Get("No=@no AND Type=@type" + (flag == 0 ? "" : " AND State=@state"), new { no, type, state = EnumCredentialState.正常 }).FirstOrDefault()
+                ?? new CredentialInfo { No = no, Type = type, State = EnumCredentialState.正常, Owner = new PersonManager().GetTempPersonnel() };
         }
 
         public CredentialInfo GetCredentialByPlate(string plate)

@@ -360,6 +360,15 @@ namespace LorlaDex.Tests.Centre
         }
 
         [Fact]
+        public void VipPassOfASpecialVehicleWithNoCredential_OpensTheGateAndIsAnsweredSuccess()
+        {
+            string plate = BoxDatabase.Unique("京W").Substring(0, 7);
+            m_env.Sql("INSERT INTO crd_special_vehicle (Plate) VALUES ('" + plate + "')");
+            Assert.Contains("\"Result\":0", m_env.Type("vip " + CentreFixture.EntryId + " " + plate));
+            Assert.Equal(1, m_env.Count("SELECT COUNT(1) FROM rec_vip_pass WHERE Plate='" + plate + "'"));
+        }
+
+        [Fact]
         public void Notice_TheUseCaseCannotTake_IsAnsweredAsFailure()
         {
             Assert.Equal(-1, m_env.Box.Notice(0x8DD, "{\"DeviceId\":999,\"Plate\":\"京X00000\"}"));

@@ -8,12 +8,12 @@ using System;
 namespace LorlaDex.Tests.DB
 {
     /// <summary>
-    /// 盒子的库 lorladex：本机 MariaDB 上已执行 dbscript/V1.0.0.sql（CI 与 README 的准备步骤），
-    /// 连接串取环境变量 LORLADEX_CONNECT，没有时用与盒子 App.config 相同的本机设置；容器只含数据库层的注册
+    /// 测试用的库 lorladex_test：本机 MariaDB 上已执行 dbscript/V1.0.0.sql（CI 与 README 的准备步骤），不碰盒子的库 lorladex；
+    /// 连接串取环境变量 LORLADEX_CONNECT，没有时用盒子 App.config 的本机设置、库换成 lorladex_test；容器只含数据库层的注册
     /// </summary>
     public static class BoxDatabase
     {
-        public const string DefaultConnect = "Data Source=127.0.0.1;Port=3306;User ID=lorladex;Password=lorladex;Initial Catalog=lorladex;Charset=utf8;";
+        public const string DefaultConnect = "Data Source=127.0.0.1;Port=3306;User ID=lorladex;Password=lorladex;Initial Catalog=lorladex_test;Charset=utf8;";
 
         public static void Use()
         {

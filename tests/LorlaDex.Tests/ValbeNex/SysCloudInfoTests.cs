@@ -1,9 +1,13 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using LorlaDex.Tests.DB;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ValbeNex.Entities.AdoProvide;
+using ValbeNex.Entities.Common;
 using ValbeNex.Entities.Core;
 using ValbeNex.UserCases.Interfaces;
 using Xunit;
@@ -11,7 +15,8 @@ using Xunit;
 namespace LorlaDex.Tests.ValbeNex
 {
     /// <summary>
-    /// 代理的云平台设置：代理的库（Config/Settings.ini 的 [Release] DataConnectionString，即 README 准备的 lorladex 与账号）里的 sys_cloud_info。
+    /// 代理的云平台设置：代理的库（Config/Settings.ini 的 [Release] DataConnectionString）里的 sys_cloud_info。
+    /// 测试程序目录里的 Settings.ini 改指测试的库（与 BoxDatabase 同一连接串，DES 加密同 README），不碰盒子的库。
     /// 代理按“程序目录 + Config/Settings.ini”找设置，程序目录要以分隔符结尾，故在这样的应用程序域里运行代理的引擎
     /// </summary>
     public class SysCloudInfoTests
@@ -43,6 +48,9 @@ namespace LorlaDex.Tests.ValbeNex
 
         private static void GetModelInTheAgent()
         {
+            byte[] key = Encoding.ASCII.GetBytes("NewG3.Fw"), plain = Encoding.UTF8.GetBytes(Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? BoxDatabase.DefaultConnect);
+            using (var des = new DESCryptoServiceProvider { Key = key, IV = key })
+                EnvironmentInfo.iNIOperator.Update("Release", "DataConnectionString", Convert.ToBase64String(des.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length)));
             string connect = DbConfig.MainConnectionString;
             MySqlHelper.ExecuteNonQuery(connect, "DELETE FROM sys_cloud_info; INSERT INTO sys_cloud_info (CGUID, XmppDomain, XmppPort, XmppUserName, PlatformID, PlatformName, FileMode) " +
                 "VALUES ('cloud-1', 'xmpp.lorladex.local', 5222, 'box01', 7, '云平台', 1)");
