@@ -40,7 +40,7 @@ namespace LorlaDex.Tests.Cashier
 
         public LaneBox()
         {
-            EnvironmentInfo.ConnectString = Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? BoxDatabase.DefaultConnect;
+            EnvironmentInfo.ConnectString = BoxDatabase.Connect;
             // 图片地址同盒子的设置（LorlaDex.Infrastructures.View.Main.exe.config）
             EnvironmentInfo.DownloadUrl = "http://127.0.0.1:8090/";
             EnvironmentInfo.UploadUrl = "http://127.0.0.1:8091";

@@ -154,7 +154,7 @@ namespace LorlaDex.Tests.Centre
 
         public const uint ExitId = 1193047;
 
-        public readonly string ConnectString = Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? BoxDatabase.DefaultConnect;
+        public readonly string ConnectString = BoxDatabase.Connect;
 
         public readonly string Area = BoxDatabase.Unique("A");
 

@@ -15,9 +15,15 @@ namespace LorlaDex.Tests.DB
     {
         public const string DefaultConnect = "Data Source=127.0.0.1;Port=3306;User ID=lorladex;Password=lorladex;Initial Catalog=lorladex_test;Charset=utf8;";
 
+        /// <summary> 测试用的连接串：环境变量 LORLADEX_CONNECT，没有时 DefaultConnect </summary>
+        public static string Connect
+        {
+            get { return Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? DefaultConnect; }
+        }
+
         public static void Use()
         {
-            EnvironmentInfo.ConnectString = Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? DefaultConnect;
+            EnvironmentInfo.ConnectString = Connect;
             ContainerBuilder builder = new ContainerBuilder();
             new DBDependencyRegistrar().Register(builder, null);
             EnvironmentInfo.Dependency = new ContainerManager(builder.Build());

@@ -34,7 +34,7 @@ namespace LorlaDex.Tests.Devices
 
         public BoxWithUploadServer()
         {
-            EnvironmentInfo.ConnectString = Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? BoxDatabase.DefaultConnect;
+            EnvironmentInfo.ConnectString = BoxDatabase.Connect;
             ContainerBuilder builder = new ContainerBuilder();
             new DBDependencyRegistrar().Register(builder, null);
             new DependencyRegistrar().Register(builder, null);

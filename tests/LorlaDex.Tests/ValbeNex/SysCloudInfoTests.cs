@@ -48,7 +48,7 @@ namespace LorlaDex.Tests.ValbeNex
 
         private static void GetModelInTheAgent()
         {
-            byte[] key = Encoding.ASCII.GetBytes("NewG3.Fw"), plain = Encoding.UTF8.GetBytes(Environment.GetEnvironmentVariable("LORLADEX_CONNECT") ?? BoxDatabase.DefaultConnect);
+            byte[] key = Encoding.ASCII.GetBytes("NewG3.Fw"), plain = Encoding.UTF8.GetBytes(BoxDatabase.Connect);
             using (var des = new DESCryptoServiceProvider { Key = key, IV = key })
                 EnvironmentInfo.iNIOperator.Update("Release", "DataConnectionString", Convert.ToBase64String(des.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length)));
             string connect = DbConfig.MainConnectionString;
