@@ -105,6 +105,21 @@ namespace LorlaDex.Tests.Updater
         }
 
         [Fact]
+        public void ExtractZip_KeepsFilesInsideTheTargetFolder()
+        {
+            Directory.CreateDirectory(m_root);
+            var zip = Path.Combine(m_root, "package.zip");
+            using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+            {
+                archive.CreateEntry("V2.1.0/VersionConfig.json");
+                archive.CreateEntry("V2.1.0/../../readme.txt");
+            }
+
+            Assert.False(CommHelper.ExtractZip(zip, Path.Combine(m_root, "temp", "V2.1.0")));
+            Assert.False(File.Exists(Path.Combine(m_root, "temp", "readme.txt")));
+        }
+
+        [Fact]
         public void VersionChecks_CompareByVersionParts_AndPatchesNeedTheSameBaseline()
         {
             Assert.True(CommHelper.CheckVersion("V1.10.0", "V2.0.0"));

@@ -494,8 +494,13 @@ namespace BraroLix.Tools.Updater
                             continue;
                         }
 
-                        String directoryName = targetDirectory + @"/" + theEntry.Name;
+                        String directoryName = Path.GetFullPath(targetDirectory + @"/" + theEntry.Name);
                         String fileName = Path.GetDirectoryName(directoryName);
+                        //文件须在解压目录内
+                        if (!directoryName.StartsWith(Path.GetFullPath(targetDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                        {
+                            return false;
+                        }
 
                         if (!string.IsNullOrEmpty(fileName))
                         {
