@@ -120,6 +120,18 @@ namespace LorlaDex.Tests.Updater
         }
 
         [Fact]
+        public void Backup_PassesAPasswordWithAQuote()
+        {
+            var database = "update_" + Guid.NewGuid().ToString("N");
+            MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(m_db.ConnectString("information_schema"), "CREATE DATABASE " + database);
+            Directory.CreateDirectory(m_root);
+            var file = Path.Combine(m_root, "back.sql");
+
+            Assert.True(DBUpdate.Backup(m_db.ConnectString(database).Replace("Password=" + LocalMariaDb.Password, "Password=te\"st"), file));
+            Assert.Contains(database, File.ReadAllText(file));
+        }
+
+        [Fact]
         public void VersionChecks_CompareByVersionParts_AndPatchesNeedTheSameBaseline()
         {
             Assert.True(CommHelper.CheckVersion("V1.10.0", "V2.0.0"));

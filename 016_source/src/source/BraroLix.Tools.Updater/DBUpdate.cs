@@ -54,9 +54,28 @@ namespace BraroLix.Tools.Updater
         {
             var setting = new DataSetting();
             setting.Init(connectString);
-            var cmd = string.Format("mysqldump -h{0} -P{1} -u{2} -p\"{3}\" {4} > \"{5}\"",
-                setting.DataSource, setting.Port, setting.User, setting.Password, setting.InitialCatalog, file);
-            return StartCmd(string.Empty, cmd) && File.Exists(file);
+            //不经命令行解释器，参数逐个传给 mysqldump；密码经环境变量 MYSQL_PWD 传递，不出现在命令行上
+            var psi = new ProcessStartInfo("mysqldump", string.Format("-h\"{0}\" -P\"{1}\" -u\"{2}\" -r\"{4}\" \"{3}\"",
+                setting.DataSource, setting.Port, setting.User, setting.InitialCatalog, file))
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true
+            };
+            psi.EnvironmentVariables["MYSQL_PWD"] = setting.Password;
+            try
+            {
+                using (var p = Process.Start(psi))
+                {
+                    p.WaitForExit();
+                    LogHelper.Info(string.Format("执行命令：mysqldump {0}，退出码：{1}", psi.Arguments, p.ExitCode));
+                    return p.ExitCode == 0 && File.Exists(file);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Exception("执行命令失败：mysqldump " + psi.Arguments, ex);
+                return false;
+            }
         }
 
         /// <summary>
