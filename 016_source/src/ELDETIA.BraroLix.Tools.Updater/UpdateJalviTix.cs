@@ -272,6 +272,8 @@ namespace BraroLix.Tools.Updater
                     if (string.IsNullOrEmpty(arg.CurrentVersion))
                     {
                         setMsg("传入当前版本为空值，无法升级...");
+                        WriteResult(null, arg, 1, "传入当前版本为空值，无法升级数据库");
+                        CommHelper.StartJalviTixService();
                         return EnumErrorType.UpdateDbErr;
                     }
                     var dbScriptBaseDir = Path.Combine(unZipPath, "dbscript");
@@ -289,7 +291,9 @@ namespace BraroLix.Tools.Updater
                         setMsg("开始比对数据库升级结果...");
                         if (!DBUpdate.CheckUpdateResult(Path.Combine(unZipPath, @"DbInitScript"), arg.ConnectString))
                         {
+                            WriteResult(null, arg, 1, "升级数据库脚本失败,数据结构不一致");
                             LogHelper.Info("升级数据库脚本失败,数据结构不一致......");
+                            CommHelper.StartJalviTixService();
                             return EnumErrorType.UpdateDbErr;
                         }
                     }
@@ -463,6 +467,8 @@ namespace BraroLix.Tools.Updater
             {
                 LogHelper.Exception(ex);
                 msgCallback?.BeginInvoke(ex.Message, null, null);
+                CommHelper.StartJalviTixService();
+                WriteResult(null, inputArgs, 1, ex.Message);
                 return EnumErrorType.SetupErr;
             }
             return EnumErrorType.Success;

@@ -104,6 +104,30 @@ namespace LorlaDex.Tests.Updater
             Assert.Equal(1, (int)Result()["result"]);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartUpdate_AFailureAfterTheFilesAreReplaced_WritesAFailedResult(bool tableMissingAfterScripts)
+        {
+            var args = Prepare("V2.1.0");
+            if (tableMissingAfterScripts)
+            {
+                // 安装包的 DbInitScript 有一张升级脚本没建的表：比对不一致
+                using (var archive = ZipFile.Open(new Uri(args.DownloadUrl).LocalPath, ZipArchiveMode.Update))
+                using (var writer = new StreamWriter(archive.CreateEntry("JSMC1102/DbInitScript/init.sql").Open()))
+                    writer.Write("CREATE TABLE upgrade_new (a int);");
+            }
+            else
+            {
+                // 不执行脚本，库里没有 sys_key_value_setting：写版本号时出错
+                args.IsUpdateDB = false;
+            }
+
+            Assert.NotEqual(EnumErrorType.Success, UpdateJalviTix.StartUpdate(args, null));
+
+            Assert.Equal(1, (int)Result()["result"]);
+        }
+
         [Fact]
         public void ExtractZip_KeepsFilesInsideTheTargetFolder()
         {
