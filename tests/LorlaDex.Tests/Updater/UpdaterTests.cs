@@ -144,6 +144,25 @@ namespace LorlaDex.Tests.Updater
         }
 
         [Fact]
+        public void CopyDirs_ReportAFileThatCannotBeWritten_AlsoInASubfolder()
+        {
+            var source = Path.Combine(m_root, "source");
+            var target = Path.Combine(m_root, "target");
+            Directory.CreateDirectory(Path.Combine(source, "bin"));
+            Directory.CreateDirectory(Path.Combine(target, "bin"));
+            File.WriteAllText(Path.Combine(source, "bin", "LorlaDex.Module.dll"), "new");
+            File.WriteAllText(Path.Combine(target, "bin", "LorlaDex.Module.dll"), "old");
+
+            // 目标文件被占用
+            using (new FileStream(Path.Combine(target, "bin", "LorlaDex.Module.dll"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.False(CommHelper.CopyDir(source, target, new System.Collections.Generic.List<string>()));
+                Assert.False(CommHelper.CopyDirWeb(source, target, null));
+                Assert.False(CommHelper.CopyAllDir(source, target));
+            }
+        }
+
+        [Fact]
         public void Backup_PassesAPasswordWithAQuote()
         {
             var database = "update_" + Guid.NewGuid().ToString("N");

@@ -123,6 +123,7 @@ namespace BraroLix.Tools.Updater
 
         public static bool CopyAllDir(string sourcePath, string dstPath)
         {
+            var result = true;
             try
             {
                 if (!Directory.Exists(sourcePath))
@@ -146,7 +147,7 @@ namespace BraroLix.Tools.Updater
                 listDir.ForEach(x =>
                         {
                             var newDir = Path.Combine(dstPath, Path.GetFileName(x));
-                            CopyAllDir(x, newDir);
+                            result = CopyAllDir(x, newDir) && result;
                         });
             }
             catch (Exception ex)
@@ -155,7 +156,7 @@ namespace BraroLix.Tools.Updater
                 LogHelper.DbLog.Exception(ex);
                 return false;
             }
-            return true;
+            return result;
         }
 
         /// <summary>
@@ -167,6 +168,7 @@ namespace BraroLix.Tools.Updater
         /// <returns></returns>
         public static bool CopyDir(string sourcePath, string dstPath, List<string> ignores)
         {
+            var result = true;
             try
             {
                 if (!Directory.Exists(sourcePath))
@@ -201,6 +203,7 @@ namespace BraroLix.Tools.Updater
                                             LogHelper.Debug(string.Format("复制文件：源：{0} 目标:{1}出现异常", x, filePath));
                                             LogHelper.Exception(ex);
                                             LogHelper.DbLog.Exception("复制文件：源：{0} 目标:{1}出现异常", ex);
+                                            result = false;
                                         }
                                     }
                                     else
@@ -219,7 +222,7 @@ namespace BraroLix.Tools.Updater
                                   dirName.Equals("logs") || dirName.Equals("package") || dirName.Equals("download")))
                             {
                                 var newDir = Path.Combine(dstPath, Path.GetFileName(x));
-                                CopyDir(x, newDir, ignores);
+                                result = CopyDir(x, newDir, ignores) && result;
                             }
                         });
             }
@@ -230,7 +233,7 @@ namespace BraroLix.Tools.Updater
                 LogHelper.DbLog.Exception("CopyDir出现异常", ex);
                 return false;
             }
-            return true;
+            return result;
         }
 
         /// <summary>
@@ -242,6 +245,7 @@ namespace BraroLix.Tools.Updater
         /// <returns></returns>
         public static bool CopyDirWeb(string sourcePath, string dstPath, List<string> ignores)
         {
+            var result = true;
             try
             {
                 ignores = new List<string>();//web重载config文件
@@ -278,6 +282,7 @@ namespace BraroLix.Tools.Updater
                                                 LogHelper.Debug(string.Format("复制文件：源：{0} 目标:{1}出现异常", x, filePath));
                                                 LogHelper.Exception(ex);
                                                 LogHelper.DbLog.Exception("复制文件：源：{0} 目标:{1}出现异常", ex);
+                                                result = false;
                                             }
                                         }
 
@@ -294,7 +299,7 @@ namespace BraroLix.Tools.Updater
                             if (!(dirName.Equals("log") || dirName.Equals("config") || dirName.Equals("logs") || dirName.Equals("package") || dirName.Equals("download")))
                             {
                                 var newDir = Path.Combine(dstPath, Path.GetFileName(x));
-                                CopyDirWeb(x, newDir, ignores);
+                                result = CopyDirWeb(x, newDir, ignores) && result;
                             }
                         });
             }
@@ -303,7 +308,7 @@ namespace BraroLix.Tools.Updater
                 LogHelper.Exception("CopyDirWeb执行异常", ex);
                 return false;
             }
-            return true;
+            return result;
         }
 
         /// <summary>
