@@ -175,6 +175,20 @@ namespace LorlaDex.Tests.Updater
         }
 
         [Fact]
+        public void AppSettingsNode_IsAddedOnceBesideTheOthers()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<configuration><appSettings><add key=\"ParkName\" value=\"一号车场\" /><add key=\"CenterIP\" value=\"127.0.0.1\" /></appSettings></configuration>");
+            var node = doc.CreateElement("add");
+            node.SetAttribute("key", "UploadInterval");
+
+            ConfigUpdate.CompareAppSettingsNodes(doc, node, doc.SelectNodes("configuration/appSettings/add"));
+            ConfigUpdate.CompareAppSettingsNodes(doc, node, doc.SelectNodes("configuration/appSettings/add"));
+
+            Assert.Equal(3, doc.SelectNodes("configuration/appSettings/add").Count);
+        }
+
+        [Fact]
         public void VersionChecks_CompareByVersionParts_AndPatchesNeedTheSameBaseline()
         {
             Assert.True(CommHelper.CheckVersion("V1.10.0", "V2.0.0"));

@@ -82,10 +82,14 @@ namespace BraroLix.Tools.Updater
             {
                 foreach (XmlNode item in nodeList)
                 {
-                    if (item.Attributes["key"].Value != node.Attributes["key"].Value)
+                    if (item.Attributes["key"].Value == node.Attributes["key"].Value)
                     {
-                        item.AppendChild(node);
+                        return;//已有同名配置项
                     }
+                }
+                if (nodeList.Count > 0)
+                {
+                    nodeList[0].ParentNode.AppendChild(node);
                 }
             }
             catch (Exception ex)
