@@ -163,14 +163,18 @@ namespace LorlaDex.Tests.Updater
         }
 
         [Fact]
-        public void Backup_PassesAPasswordWithAQuote()
+        public void Backup_PassesThePasswordAsWritten()
         {
             var database = "update_" + Guid.NewGuid().ToString("N");
             MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(m_db.ConnectString("information_schema"), "CREATE DATABASE " + database);
             Directory.CreateDirectory(m_root);
             var file = Path.Combine(m_root, "back.sql");
+            var connect = m_db.ConnectString(database).Replace("Password=" + LocalMariaDb.Password, "Password=te\"s=t");
+            var setting = new DataSetting();
+            setting.Init(connect);
 
-            Assert.True(DBUpdate.Backup(m_db.ConnectString(database).Replace("Password=" + LocalMariaDb.Password, "Password=te\"st"), file));
+            Assert.Equal("te\"s=t", setting.Password);
+            Assert.True(DBUpdate.Backup(connect, file));
             Assert.Contains(database, File.ReadAllText(file));
         }
 

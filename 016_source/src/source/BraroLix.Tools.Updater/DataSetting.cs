@@ -14,7 +14,7 @@ namespace BraroLix.Tools.Updater
         {
             foreach (var item in connectionString.Split(new[] { ';' }))
             {
-                var pair = item.Split(new[] { '=' });
+                var pair = item.Split(new[] { '=' }, 2);
                 switch (pair[0].ToLower())
                 {
                     case "data source":
