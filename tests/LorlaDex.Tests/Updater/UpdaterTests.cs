@@ -104,6 +104,94 @@ namespace LorlaDex.Tests.Updater
             Assert.Equal(1, (int)Result()["result"]);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartUpdate_AFailureAfterTheFilesAreReplaced_WritesAFailedResult(bool tableMissingAfterScripts)
+        {
+            var args = Prepare("V2.1.0");
+            if (tableMissingAfterScripts)
+            {
+                // 安装包的 DbInitScript 有一张升级脚本没建的表：比对不一致
+                using (var archive = ZipFile.Open(new Uri(args.DownloadUrl).LocalPath, ZipArchiveMode.Update))
+                using (var writer = new StreamWriter(archive.CreateEntry("JSMC1102/DbInitScript/init.sql").Open()))
+                    writer.Write("CREATE TABLE upgrade_new (a int);");
+            }
+            else
+            {
+                // 不执行脚本，库里没有 sys_key_value_setting：写版本号时出错
+                args.IsUpdateDB = false;
+            }
+
+            Assert.NotEqual(EnumErrorType.Success, UpdateJalviTix.StartUpdate(args, null));
+
+            Assert.Equal(1, (int)Result()["result"]);
+        }
+
+        [Fact]
+        public void ExtractZip_KeepsFilesInsideTheTargetFolder()
+        {
+            Directory.CreateDirectory(m_root);
+            var zip = Path.Combine(m_root, "package.zip");
+            using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+            {
+                archive.CreateEntry("V2.1.0/VersionConfig.json");
+                archive.CreateEntry("V2.1.0/../../readme.txt");
+            }
+
+            Assert.False(CommHelper.ExtractZip(zip, Path.Combine(m_root, "temp", "V2.1.0")));
+            Assert.False(File.Exists(Path.Combine(m_root, "temp", "readme.txt")));
+        }
+
+        [Fact]
+        public void CopyDirs_ReportAFileThatCannotBeWritten_AlsoInASubfolder()
+        {
+            var source = Path.Combine(m_root, "source");
+            var target = Path.Combine(m_root, "target");
+            Directory.CreateDirectory(Path.Combine(source, "bin"));
+            Directory.CreateDirectory(Path.Combine(target, "bin"));
+            File.WriteAllText(Path.Combine(source, "bin", "LorlaDex.Module.dll"), "new");
+            File.WriteAllText(Path.Combine(target, "bin", "LorlaDex.Module.dll"), "old");
+
+            // 目标文件被占用
+            using (new FileStream(Path.Combine(target, "bin", "LorlaDex.Module.dll"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.False(CommHelper.CopyDir(source, target, new System.Collections.Generic.List<string>()));
+                Assert.False(CommHelper.CopyDirWeb(source, target, null));
+                Assert.False(CommHelper.CopyAllDir(source, target));
+            }
+        }
+
+        [Fact]
+        public void Backup_PassesThePasswordAsWritten()
+        {
+            var database = "update_" + Guid.NewGuid().ToString("N");
+            MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(m_db.ConnectString("information_schema"), "CREATE DATABASE " + database);
+            Directory.CreateDirectory(m_root);
+            var file = Path.Combine(m_root, "back.sql");
+            var connect = m_db.ConnectString(database).Replace("Password=" + LocalMariaDb.Password, "Password=te\"s=t");
+            var setting = new DataSetting();
+            setting.Init(connect);
+
+            Assert.Equal("te\"s=t", setting.Password);
+            Assert.True(DBUpdate.Backup(connect, file));
+            Assert.Contains(database, File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void AppSettingsNode_IsAddedOnceBesideTheOthers()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<configuration><appSettings><add key=\"ParkName\" value=\"一号车场\" /><add key=\"CenterIP\" value=\"127.0.0.1\" /></appSettings></configuration>");
+            var node = doc.CreateElement("add");
+            node.SetAttribute("key", "UploadInterval");
+
+            ConfigUpdate.CompareAppSettingsNodes(doc, node, doc.SelectNodes("configuration/appSettings/add"));
+            ConfigUpdate.CompareAppSettingsNodes(doc, node, doc.SelectNodes("configuration/appSettings/add"));
+
+            Assert.Equal(3, doc.SelectNodes("configuration/appSettings/add").Count);
+        }
+
         [Fact]
         public void VersionChecks_CompareByVersionParts_AndPatchesNeedTheSameBaseline()
         {
