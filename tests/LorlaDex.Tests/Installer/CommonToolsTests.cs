@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using CommonTools;
 using CommonTools.Common;
 using Xunit;
@@ -50,6 +51,14 @@ namespace LorlaDex.Tests.Installer
             // 其后的补充脚本在同一个服务上执行并写入版本
             MySqlHelper.ExecuteOtherScript(new List<string> { script }, "V1.0.0");
             Assert.Equal("V1.0.0", MySql.Data.MySqlClient.MySqlHelper.ExecuteScalar(m_db.ConnectString("lorladex"), version));
+        }
+
+        [Fact]
+        public void CommandLine_Ends_WhenTheLastProgramReadsTheInput()
+        {
+            var dir = TempDir();
+            var run = Task.Run(() => CommandLineHelper.ExecuteExeFileOnCommandLine(dir, new List<string> { "cat > seen.txt" }));
+            Assert.True(run.Wait(10000));
         }
 
         [Fact]

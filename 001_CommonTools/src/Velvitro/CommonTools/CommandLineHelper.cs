@@ -41,6 +41,7 @@ namespace CommonTools
                         p.StandardInput.WriteLine(cmd);
                     }
                     p.StandardInput.WriteLine("exit");
+                    p.StandardInput.Close();
                     p.WaitForExit();
                     LogHelper.Info(string.Format("命令行执行完成，目录：{0}，退出码：{1}", dir, p.ExitCode));
                 }
