@@ -72,11 +72,12 @@ namespace Setup
                 ProcessStatus.GetInstance().ProcessMessage = "正在安装.net framework 4.5.1，请等待...";
                 Thread t2 = new Thread(new ThreadStart(() =>
                 {
+                    int polls = 0;
                     do
                     {
                         Thread.Sleep(4000);
                     }
-                    while (!CommandLineHelper.ExistsExeProcess("Microsoft .NET Framework"));
+                    while (!CommandLineHelper.ExistsExeProcess("Microsoft .NET Framework") && ++polls < 45);//安装程序没能启动或已退出时，至多等3分钟后重新验证
                     m_waitRunSingle.Set();
 
                 }));
