@@ -2,6 +2,9 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Win32;
 using MySql.Data.MySqlClient;
 using Xunit;
 
@@ -51,6 +54,32 @@ namespace LorlaDex.Tests.Installer
             {
                 MySqlHelper.ExecuteNonQuery(server, "DROP DATABASE IF EXISTS lorladex");
             }
+        }
+
+        [Fact]
+        public void ACopyStepThatFails_IsShownAsAFailure_NotAsCompleted()
+        {
+            // 本机装有 .net framework 4.8，安装直接开始复制；要复制的目录不在
+            const string dotNet = @"SOFTWARE\Microsoft\NET Framework Setup";
+            using (var key = Registry.LocalMachine.CreateSubKey(dotNet + @"\NDP\v4\Full"))
+                key.SetValue("Release", 528040);
+            var missing = Path.Combine(Path.GetTempPath(), "lorladex-setup-" + Guid.NewGuid().ToString("N"));
+            var helper = new Setup.FileDirHelper();
+            var completed = false;
+            helper.OnCopyCompleted += () => completed = true;
+            try
+            {
+                Task.Run(() => helper.CopyDirectory(missing, missing, Path.Combine(missing, "LorlaDex"))).Wait();
+                for (var i = 0; i < 100 && !completed && !(CommonTools.ProcessStatus.GetInstance().ProcessMessage ?? "").StartsWith("安装失败"); i++)
+                    Thread.Sleep(100);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(dotNet, false);
+            }
+
+            Assert.False(completed);
+            Assert.StartsWith("安装失败", CommonTools.ProcessStatus.GetInstance().ProcessMessage);
         }
 
         /// <summary>

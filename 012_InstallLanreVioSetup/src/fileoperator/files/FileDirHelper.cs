@@ -234,6 +234,12 @@ namespace Setup
         void _bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             System.Threading.Thread.Sleep(1000);
+            if (e.Error != null)
+            {
+                //复制、数据库或配置出错：停在这一步显示原因，不报完成
+                ProcessStatus.GetInstance().ProcessMessage = string.Format("安装失败：{0}", e.Error.Message);
+                return;
+            }
             ProcessStatus.GetInstance().ProcessValue = 100;
             ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 100); 
             if (OnCopyCompleted != null)
