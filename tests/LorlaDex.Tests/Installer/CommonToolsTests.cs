@@ -51,6 +51,11 @@ namespace LorlaDex.Tests.Installer
             // 其后的补充脚本在同一个服务上执行并写入版本
             MySqlHelper.ExecuteOtherScript(new List<string> { script }, "V1.0.0");
             Assert.Equal("V1.0.0", MySql.Data.MySqlClient.MySqlHelper.ExecuteScalar(m_db.ConnectString("lorladex"), version));
+
+            // 再次安装到同一个服务（库已在）：建库一步不中断安装，补充脚本照常执行
+            MySqlHelper.CreateDataBase(conn, "/usr/bin", script, 0);
+            MySqlHelper.ExecuteOtherScript(new List<string> { script }, "V1.1.0");
+            Assert.Equal("V1.1.0", MySql.Data.MySqlClient.MySqlHelper.ExecuteScalar(m_db.ConnectString("lorladex"), version));
         }
 
         [Fact]

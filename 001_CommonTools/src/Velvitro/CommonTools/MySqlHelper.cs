@@ -114,8 +114,16 @@ namespace CommonTools
             int count1 = 10;
             do
             {
-
-                if (MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(connStr, "CREATE DATABASE lorladex DEFAULT CHARACTER SET utf8 COLLATE utf8_general_ci") > 0)
+                int created = 0;
+                try
+                {
+                    created = MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(connStr, "CREATE DATABASE lorladex DEFAULT CHARACTER SET utf8 COLLATE utf8_general_ci");
+                }
+                catch (MySqlException)
+                {
+                    //服务尚未就绪或库已存在（如卸载时保留了 MySQL）时不中断安装，稍后重试
+                }
+                if (created > 0)
                 {
                     var cmds = new List<string>()
                     {
