@@ -57,6 +57,13 @@ namespace LorlaDex.Tests.Installer
         }
 
         [Fact]
+        public void TryGetSoftwarePath_OfSoftwareNotRegistered_IsFalse()
+        {
+            Assert.False(Setup.InstallHelper.TryGetSoftwarePath("LorlaDexTests" + Guid.NewGuid().ToString("N"), out string path));
+            Assert.Null(path);
+        }
+
+        [Fact]
         public void ACopyStepThatFails_IsShownAsAFailure_NotAsCompleted()
         {
             // 本机装有 .net framework 4.8，安装直接开始复制；要复制的目录不在

@@ -35,8 +35,8 @@ namespace Setup
                 currentMachineKey = Registry.LocalMachine;
                 key = currentMachineKey.OpenSubKey(registryPath + softName + ".exe");
 
-                obj = key.GetValue(field_InstallPath);
-                if (key.GetValueKind(field_InstallPath) == RegistryValueKind.String)
+                obj = key?.GetValue(field_InstallPath);
+                if (obj != null && key.GetValueKind(field_InstallPath) == RegistryValueKind.String)
                 {
                     outPath = obj.ToString();
                 }
