@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using CommonTools;
 using CommonTools.Common;
+using Microsoft.Win32;
 using Xunit;
 
 namespace LorlaDex.Tests.Installer
@@ -64,6 +65,24 @@ namespace LorlaDex.Tests.Installer
             var dir = TempDir();
             var run = Task.Run(() => CommandLineHelper.ExecuteExeFileOnCommandLine(dir, new List<string> { "cat > seen.txt" }));
             Assert.True(run.Wait(10000));
+        }
+
+        [Fact]
+        public void GetMySqlInstallPath_OfAQuotedServicePath_IsThePlainFolder()
+        {
+            var service = @"SYSTEM\CurrentControlSet\services\LorlaDexTests" + Guid.NewGuid().ToString("N");
+            using (var key = Registry.LocalMachine.CreateSubKey(service))
+            {
+                key.SetValue("ImagePath", @"""C:\Program Files\MySQL\bin\mysqld"" --defaults-file=""C:\Program Files\MySQL\my.ini"" MySQL");
+            }
+            try
+            {
+                Assert.Equal(@"C:\Program Files\MySQL", MySqlHelper.GetMySqlInstallPath());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(service, false);
+            }
         }
 
         [Fact]

@@ -422,7 +422,7 @@ namespace CommonTools
                         if (mySqlPath.ToLower().Contains(@"bin\mysqld") || mySqlPath.ToLower().Contains(@"bin\mysqld.exe "))
                         {
                             int index = mySqlPath.ToLower().IndexOf(@"bin\mysqld");
-                            return mySqlPath.Substring(0, index - 1); ;
+                            return mySqlPath.Substring(0, index - 1).Trim(new char[] { '"' }); ;
                         }
                     }
                 }
