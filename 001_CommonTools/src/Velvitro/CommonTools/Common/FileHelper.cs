@@ -8,7 +8,7 @@ namespace CommonTools.Common
     public static class FileHelper
     {
         /// <summary>
-        /// 给安装目录加上 Everyone 完全控制（子目录和文件继承），程序以普通用户运行时也能写日志和配置
+        /// 给安装目录加上 Everyone 读取和执行（子目录和文件继承），不给写入，免得任何用户都能替换程序和配置
         /// </summary>
         public static void AddSecurityControll2File(string path)
         {
@@ -17,7 +17,7 @@ namespace CommonTools.Common
                 var dir = new DirectoryInfo(path);
                 var security = dir.GetAccessControl();
                 security.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
-                    FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    FileSystemRights.ReadAndExecute, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                     PropagationFlags.None, AccessControlType.Allow));
                 dir.SetAccessControl(security);
             }
