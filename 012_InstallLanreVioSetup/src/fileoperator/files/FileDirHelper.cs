@@ -113,9 +113,8 @@ namespace Setup
 
                                     t4.Start();
                                     Thread.Sleep(2000);
-                                    Environment.Exit(0);
                                 }
-                                return;
+                                Environment.Exit(0);//关闭提示框也退出安装
                             }
                             m_single.Set();
                             break;
