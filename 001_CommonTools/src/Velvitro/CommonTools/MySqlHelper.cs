@@ -88,6 +88,7 @@ namespace CommonTools
                 System.Threading.Thread.Sleep(1000);
                 time--;
             } while (time > 0);
+            coon.Close();
 
             CreateDataBase(new Dictionary<string, string>()
                 {
