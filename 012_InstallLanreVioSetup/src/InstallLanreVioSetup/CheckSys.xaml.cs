@@ -78,14 +78,13 @@ namespace Setup
 
                 info.AppendLine("CPU 信息:" + SystemInfo.GetCPU());
                 info.AppendLine("磁盘情况:" + SystemInfo.GetDiskInfo());
+                string dotnetVersion = SystemInfo.GetDotNetVersion();
+                info.AppendLine(".Net版本:" + dotnetVersion);
 
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     para.Inlines.Add(new Run() { Text = info.ToString() });
                 }));
-
-                string dotnetVersion = SystemInfo.GetDotNetVersion();
-                info.AppendLine(".Net版本:" + dotnetVersion);
 
                 List<KeyValuePair<int, int>> uses = SystemInfo.PortInUseInfo(new List<int>() { 3306, 8021, 8022, 8023, 8025 }.Distinct().ToArray());
                 uses.ForEach(item =>
@@ -98,8 +97,16 @@ namespace Setup
                         }
                         else
                         {
-                            var process = System.Diagnostics.Process.GetProcessById(item.Value);
-                            para.Inlines.Add(new Run(string.Format("端口 {0}:被进程{1}/{2}占用{3}", item.Key, process.ProcessName, item.Value, Environment.NewLine)) { Foreground = Brushes.DarkOrange });
+                            string processName = "";
+                            try
+                            {
+                                processName = System.Diagnostics.Process.GetProcessById(item.Value).ProcessName;
+                            }
+                            catch (Exception)
+                            {
+                                //占用端口的进程已退出或无权访问
+                            }
+                            para.Inlines.Add(new Run(string.Format("端口 {0}:被进程{1}/{2}占用{3}", item.Key, processName, item.Value, Environment.NewLine)) { Foreground = Brushes.DarkOrange });
                         }
                     }));
                 });
