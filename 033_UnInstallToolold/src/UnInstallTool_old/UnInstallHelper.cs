@@ -21,7 +21,8 @@ namespace UnInstallToll
             RegistryKey iis = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("software\\microsoft\\inetstp");
             if (iis != null)
             {
-                return Single.Parse(iis.GetValue("VersionString", 0.0).ToString().Replace("Version", "").Trim());
+                using (iis)
+                    return Single.Parse(iis.GetValue("VersionString", 0.0).ToString().Replace("Version", "").Trim(), System.Globalization.CultureInfo.InvariantCulture);
             }
             return 0.0f;
         }
