@@ -55,6 +55,12 @@ namespace UnInstallToll
         void _bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             Thread.Sleep(1000);
+            if (e.Error != null)
+            {
+                //删除出错（如 MySQL 的文件被占用）：停在这一步显示原因，不报完成
+                CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("卸载失败：{0}", e.Error.Message);
+                return;
+            }
             if (OnDeleteCompleted != null)
                 OnDeleteCompleted();
         }
