@@ -5,8 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using CommonTools;
 using CommonTools.Common;
+using Microsoft.Win32;
 using Xunit;
 
 namespace LorlaDex.Tests.Installer
@@ -50,6 +52,37 @@ namespace LorlaDex.Tests.Installer
             // 其后的补充脚本在同一个服务上执行并写入版本
             MySqlHelper.ExecuteOtherScript(new List<string> { script }, "V1.0.0");
             Assert.Equal("V1.0.0", MySql.Data.MySqlClient.MySqlHelper.ExecuteScalar(m_db.ConnectString("lorladex"), version));
+
+            // 再次安装到同一个服务（库已在）：建库一步不中断安装，补充脚本照常执行
+            MySqlHelper.CreateDataBase(conn, "/usr/bin", script, 0);
+            MySqlHelper.ExecuteOtherScript(new List<string> { script }, "V1.1.0");
+            Assert.Equal("V1.1.0", MySql.Data.MySqlClient.MySqlHelper.ExecuteScalar(m_db.ConnectString("lorladex"), version));
+        }
+
+        [Fact]
+        public void CommandLine_Ends_WhenTheLastProgramReadsTheInput()
+        {
+            var dir = TempDir();
+            var run = Task.Run(() => CommandLineHelper.ExecuteExeFileOnCommandLine(dir, new List<string> { "cat > seen.txt" }));
+            Assert.True(run.Wait(10000));
+        }
+
+        [Fact]
+        public void GetMySqlInstallPath_OfAQuotedServicePath_IsThePlainFolder()
+        {
+            var service = @"SYSTEM\CurrentControlSet\services\LorlaDexTests" + Guid.NewGuid().ToString("N");
+            using (var key = Registry.LocalMachine.CreateSubKey(service))
+            {
+                key.SetValue("ImagePath", @"""C:\Program Files\MySQL\bin\mysqld"" --defaults-file=""C:\Program Files\MySQL\my.ini"" MySQL");
+            }
+            try
+            {
+                Assert.Equal(@"C:\Program Files\MySQL", MySqlHelper.GetMySqlInstallPath());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(service, false);
+            }
         }
 
         [Fact]

@@ -88,6 +88,7 @@ namespace CommonTools
                 System.Threading.Thread.Sleep(1000);
                 time--;
             } while (time > 0);
+            coon.Close();
 
             CreateDataBase(new Dictionary<string, string>()
                 {
@@ -114,8 +115,16 @@ namespace CommonTools
             int count1 = 10;
             do
             {
-
-                if (MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(connStr, "CREATE DATABASE lorladex DEFAULT CHARACTER SET utf8 COLLATE utf8_general_ci") > 0)
+                int created = 0;
+                try
+                {
+                    created = MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(connStr, "CREATE DATABASE lorladex DEFAULT CHARACTER SET utf8 COLLATE utf8_general_ci");
+                }
+                catch (MySqlException)
+                {
+                    //服务尚未就绪或库已存在（如卸载时保留了 MySQL）时不中断安装，稍后重试
+                }
+                if (created > 0)
                 {
                     var cmds = new List<string>()
                     {
@@ -414,7 +423,7 @@ namespace CommonTools
                         if (mySqlPath.ToLower().Contains(@"bin\mysqld") || mySqlPath.ToLower().Contains(@"bin\mysqld.exe "))
                         {
                             int index = mySqlPath.ToLower().IndexOf(@"bin\mysqld");
-                            return mySqlPath.Substring(0, index - 1); ;
+                            return mySqlPath.Substring(0, index - 1).Trim(new char[] { '"' }); ;
                         }
                     }
                 }

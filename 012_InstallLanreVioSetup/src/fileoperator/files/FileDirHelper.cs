@@ -72,11 +72,12 @@ namespace Setup
                 ProcessStatus.GetInstance().ProcessMessage = "正在安装.net framework 4.5.1，请等待...";
                 Thread t2 = new Thread(new ThreadStart(() =>
                 {
+                    int polls = 0;
                     do
                     {
                         Thread.Sleep(4000);
                     }
-                    while (!CommandLineHelper.ExistsExeProcess("Microsoft .NET Framework"));
+                    while (!CommandLineHelper.ExistsExeProcess("Microsoft .NET Framework") && ++polls < 45);//安装程序没能启动或已退出时，至多等3分钟后重新验证
                     m_waitRunSingle.Set();
 
                 }));
@@ -112,9 +113,8 @@ namespace Setup
 
                                     t4.Start();
                                     Thread.Sleep(2000);
-                                    Environment.Exit(0);
                                 }
-                                return;
+                                Environment.Exit(0);//关闭提示框也退出安装
                             }
                             m_single.Set();
                             break;
@@ -233,6 +233,12 @@ namespace Setup
         void _bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             System.Threading.Thread.Sleep(1000);
+            if (e.Error != null)
+            {
+                //复制、数据库或配置出错：停在这一步显示原因，不报完成
+                ProcessStatus.GetInstance().ProcessMessage = string.Format("安装失败：{0}", e.Error.Message);
+                return;
+            }
             ProcessStatus.GetInstance().ProcessValue = 100;
             ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 100); 
             if (OnCopyCompleted != null)
