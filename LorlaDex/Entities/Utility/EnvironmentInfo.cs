@@ -42,6 +42,12 @@ namespace LorlaDex.Entities.Utility
         public static string Singn { get; set; } = Setting("Singn", "");
         #endregion
 
+        #region 相机
+        /// <summary> 相机网络库（EldetiaNetAPI）登录相机的账号、密码 </summary>
+        public static string CameraUser { get; set; } = Setting("CameraUser", "");
+        public static string CameraPassword { get; set; } = Setting("CameraPassword", "");
+        #endregion
+
         #region 对讲
         /// <summary> 自研对讲的媒体转发网关：地址、端口、运行模式（启动时交给 ZalbeTorSDKTool.InitTalkSDK） </summary>
         public static string MediaGatewayAddress { get; set; } = Setting("MediaGatewayAddress", "");

@@ -67,6 +67,8 @@ namespace LorlaDex.Tests.Devices
         {
             string record = Path.Combine(m_env.Folder, "camera.log");
             Environment.SetEnvironmentVariable("ELDETIA_NET_LOG", record);
+            EnvironmentInfo.CameraUser = "admin";
+            EnvironmentInfo.CameraPassword = "12345";
             BoxDatabase.Sql("REPLACE INTO dev_device (ID, Name, IP, Mac, DeviceType, EnterOutType, IsParkingControll) VALUES (7340032, '视频控制机', '127.0.0.77', '00:11:22:70:00:00', 32, 2, 1);" +
                 "DELETE FROM dev_video_source; INSERT INTO dev_video_source (CamreaIp, Name, IPAddress, DisplayIndex, MasterID, Channel) VALUES ('127.0.0.78', '入口相机', '127.0.0.77', 2, 7340032, 0);");
             m_env.VideoView.Setup(v => v.SetSource(It.IsAny<VideoSource>(), It.IsAny<ParkingController>()))

@@ -54,8 +54,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             int loginIDD = 0;
             int nUserData = 0;
 
-            //2 登录
-            if (!ELDETIARecAPI.JSSTD_CPR_Login(1, Marshal.StringToBSTR(ipAddressEx), 10502, Marshal.StringToBSTR("admin"), Marshal.StringToBSTR("12345"), out loginIDD, out nUserData))
+            //2 登录（账号、密码取设置 CameraUser、CameraPassword）
+            IntPtr ip = Marshal.StringToBSTR(ipAddressEx), user = Marshal.StringToBSTR(EnvironmentInfo.CameraUser), password = Marshal.StringToBSTR(EnvironmentInfo.CameraPassword);
+            bool logined = ELDETIARecAPI.JSSTD_CPR_Login(1, ip, 10502, user, password, out loginIDD, out nUserData);
+            Marshal.FreeBSTR(ip); Marshal.FreeBSTR(user); Marshal.FreeBSTR(password);
+            if (!logined)
             { return false; }
             loginID = loginIDD;
             tagCprParam tagCprParam = new tagCprParam();
