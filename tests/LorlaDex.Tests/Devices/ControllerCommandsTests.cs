@@ -82,7 +82,7 @@ namespace LorlaDex.Tests.Devices
             Assert.True(m_proxy.OpenGate(m_controller, EnumPassBarrierOpen.Front));
             Assert.Contains("\"command\":" + (int)enmAction.frontstart, m_proxy.GetGateParam(m_controller.ID, m_controller));
 
-            m_proxy.SetDeviceParam(m_controller, new DeviceParams { HTTPParam = new HTTPServerInfo { LogDir = "log7" }, LoadSpeakParam = new LoadSpeakerParam { TalkID1 = "3" } });
+            Assert.Equal(0, m_proxy.SetDeviceParam(m_controller, new DeviceParams { HTTPParam = new HTTPServerInfo { LogDir = "log7" }, LoadSpeakParam = new LoadSpeakerParam { TalkID1 = "3" } }));
             comDeviceParams deviceParams;
             Assert.Equal(0, m_proxy.GetDeviceParam(m_controller, out deviceParams));
             Assert.Equal("log7", deviceParams.httpParam.logDir);
@@ -93,7 +93,7 @@ namespace LorlaDex.Tests.Devices
         {
             ParkBox.prkChargeStandardParam standard = new ParkBox.prkChargeStandardParam();
             standard.Values["feeNO"] = "F12";
-            m_proxy.SetChargeStandard(m_controller, standard);
+            Assert.Equal(0, m_proxy.SetChargeStandard(m_controller, standard));
             ChargingStandardInfo info = null;
             Assert.Equal(0, m_proxy.GetChargingStandardInfo(m_controller, ref info));
             Assert.Equal("F12", info.FeeNO);
@@ -102,6 +102,16 @@ namespace LorlaDex.Tests.Devices
             List<ChargeStandardSealTypeParam> sealTypes = null;
             Assert.Equal(0, m_proxy.GetChargeStandardSealTypeParam(m_controller, ref sealTypes));
             Assert.Contains(sealTypes, s => s.SealID == 54);
+        }
+
+        [Fact]
+        public void SettingsSentToAControllerThatDoesNotAnswerFail()
+        {
+            ParkingController silent = new ParkingController { ID = 1193049, IP = "127.0.0.9", Name = "无应答控制机", Mac = "00:11:22:12:34:59", Type = "32" };
+            Assert.Equal(1, m_proxy.SetChargeStandard(silent, new ParkBox.prkChargeStandardParam()));
+            Assert.Equal(1, m_proxy.SetTicketParam(silent, new TicketParam { MasterTitle = "停车票" }));
+            Assert.Equal(1, m_proxy.SetDeviceParam(silent, new DeviceParams { HTTPParam = new HTTPServerInfo(), LoadSpeakParam = new LoadSpeakerParam() }));
+            Assert.Equal(1, m_proxy.SetDeviceListLoad(silent, new List<DeviceInfo> { new DeviceInfo { ID = 1, IP = "127.0.0.2", Name = "入口控制机" } }));
         }
 
         [Fact]

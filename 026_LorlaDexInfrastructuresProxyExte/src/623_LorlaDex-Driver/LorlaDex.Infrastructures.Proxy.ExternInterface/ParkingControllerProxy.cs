@@ -547,10 +547,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             tempPRIREBEX.cmd = 0x802;
             cre.HeadPara = tempPRIREBEX;
             cre.Context = chargeStandard;
+            CResponse cres = null;
 
             try
             {
-                this.SendToController(cre, deviceInfo);
+                cres = this.SendToController(cre, deviceInfo);
 
             }
             catch (Exception ex)
@@ -558,7 +559,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 throw;
             }
 
-            return 0;
+            return CvtCresponseToBool(cres) ? 0 : 1;
         }
         public int GetChargeStandard(ParkingController deviceInfo, out FenneTec.PRIREBEXParkEntities.ParkBox.prkChargeStandardParam chargeStandard)
         {
@@ -572,6 +573,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 return 0;
             }
             CRequest cre = new FenneTec.QuateRix.CRequest();
+            cre.Port = TCP_PORT;
+            cre.Timeout = 4;
             FenneTec.PRIREBEXParkEntities.ParkBox.prkTicketParam parkTicketParam = new FenneTec.PRIREBEXParkEntities.ParkBox.prkTicketParam();
             parkTicketParam.contactInfo = ticketParam.ContactInfo;
             parkTicketParam.masterTitle = ticketParam.MasterTitle;
@@ -580,10 +583,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             parkTicketParam.url = ticketParam.Url;
             parkTicketParam.welcomeInfo = ticketParam.WelcomeInfo;
             cre.Context = parkTicketParam;
+            CResponse cres = null;
 
             try
             {
-                this.SendToController(cre, deviceInfo);
+                cres = this.SendToController(cre, deviceInfo);
 
             }
             catch (Exception ex)
@@ -591,7 +595,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 throw;
             }
 
-            return 0;
+            return CvtCresponseToBool(cres) ? 0 : 1;
         }
         public int GetTicketParam(ParkingController deviceInfo, out TicketParam ticketParam)
         {
@@ -605,6 +609,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             CRequest cre = new FenneTec.QuateRix.CRequest();
             cre.Port = TCP_PORT;
             cre.Timeout = 4;
+            CResponse cres = null;
 
             try
             {
@@ -645,7 +650,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 };
                 cre.Context = deviceParamInfo;
 
-                this.SendToController(cre, deviceInfo);
+                cres = this.SendToController(cre, deviceInfo);
 
             }
             catch (Exception ex)
@@ -653,7 +658,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 throw;
             }
 
-            return 0;
+            return CvtCresponseToBool(cres) ? 0 : 1;
         }
         public int GetDeviceParam(ParkingController deviceInfo, out comDeviceParams deviceParams)
         {
@@ -680,7 +685,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 deviceParams = new comDeviceParams();
                 EnvironmentInfo.Log.WriteErrorLog(ex);
-                return 0;
+                return 1;
             }
         }
         public int SetHightimeset(ParkingController deviceInfo, FenneTec.PRIREBEXParkEntities.ParkTerminal.pctHightimeSet highTimeset)
@@ -713,14 +718,14 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             cre.Context = devList;
             try
             {
-                this.SendToController(cre, deviceInfo);
+                return CvtCresponseToBool(this.SendToController(cre, deviceInfo)) ? 0 : 1;
 
             }
             catch (Exception ex)
             {
                 EnvironmentInfo.Log.WriteErrorLog(ex);
             }
-            return 0;
+            return 1;
         }
         public int GetCustomerVersion(ParkingController deviceInfo, ref CustomerVersion cvResult)
         {
@@ -1466,9 +1471,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     var SingleGroupCRES = cres.Context as comResultItemStatusList;
                     if (SingleGroupCRES != null && SingleGroupCRES.ResultItemList != null && SingleGroupCRES.ResultItemList.Count > 0)
                     {
+                        cresResult = true;
                         foreach (var itemRes in SingleGroupCRES.ResultItemList)
                         {
-                            cresResult = (itemRes.status == enmRESULT.SUCCESS);
+                            cresResult = cresResult && (itemRes.status == enmRESULT.SUCCESS);
                         }
                     }
                     else
@@ -1885,7 +1891,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 if (res.Context != null)
                 {
                     var info = (res.Context as FenneTec.QuateRix.comResultItemStatus);
-                    if (info.context != null)
+                    if (info?.context != null)
                     {
                         var cont = info.context as FenneTec.PRIREBEXParkEntities.ParkTerminal.pctControllerParam;
                         if (cont != null)
