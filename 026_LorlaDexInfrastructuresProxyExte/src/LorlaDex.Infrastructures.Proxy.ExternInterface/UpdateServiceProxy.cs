@@ -45,7 +45,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 string argstrs = JsonConvert.SerializeObject(args);
                 WriteFile(argstrs, argPath);
                 LogHelper.Error(exePath);
-                if (!UpdateTools(url, exePath))
+                Action<string> failed = reason =>
                 {
                     string resultPath = Path.Combine(args.AppDir, "update", "result.txt");
                     var uresult = new
@@ -60,9 +60,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         Extra2 = "",
                         Extra3 = "",
                         Extra4 = "",
-                        reason = "磁盘空间不足，下载文件失败"
+                        reason = reason
                     };
                     UpdateHelper.WriteFile(JsonConvert.SerializeObject(uresult), resultPath);
+                };
+                if (!UpdateTools(url, exePath, failed))
+                {
+                    failed("磁盘空间不足，下载文件失败");
                 }
                 return true;
             }
@@ -88,7 +92,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             return true;
         }
 
-        private bool UpdateTools(string url, string exePath)
+        private bool UpdateTools(string url, string exePath, Action<string> failed)
         {
             string tempDir = UpdateHelper.GetUpgradeTempPath("jsmc1102");
             if (string.IsNullOrEmpty(tempDir))
@@ -124,6 +128,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         }
                         Process.Start(exePath);
                     }
+                }
+                if (!ret)
+                {
+                    failed("下载或解压升级包失败");
                 }
             });
             thread.Start();

@@ -52,7 +52,8 @@ namespace LorlaDex.Infrastructures.Utility
             try
             {
                 if (Directory.Exists(extractDir)) Directory.Delete(extractDir, true);
-                ZipFile.ExtractToDirectory(zipPath, extractDir);
+                if (string.IsNullOrEmpty(password)) ZipFile.ExtractToDirectory(zipPath, extractDir);
+                else new ICSharpCode.SharpZipLib.Zip.FastZip { Password = password }.ExtractZip(zipPath, extractDir, null);
                 return true;
             }
             catch (Exception ex)

@@ -163,5 +163,37 @@ namespace LorlaDex.Tests.Devices
                 Assert.Contains("\"NewVersion\":\"V9.0.0\"", args);
             }
         }
+
+        [Fact]
+        public void APackageWithAPasswordIsExtractedWithIt()
+        {
+            string source = Path.Combine(m_env.Folder, "locked");
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "readme.txt"), "V9.0.2");
+            string zip = Path.Combine(m_env.Folder, "locked.zip");
+            new ICSharpCode.SharpZipLib.Zip.FastZip { Password = "pw9" }.CreateZip(zip, source, true, null);
+            string target = Path.Combine(m_env.Folder, "unlocked");
+            Assert.True(UpdateHelper.ExtractZip(zip, target, "pw9"));
+            Assert.Equal("V9.0.2", File.ReadAllText(Path.Combine(target, "readme.txt")));
+        }
+
+        [Fact]
+        public void AnUpgradeWhosePackageCannotBeDownloadedWritesAFailedResult()
+        {
+            string result = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", "result.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(result));
+            File.Delete(result);
+            try
+            {
+                IUpdateServiceProxy proxy = EnvironmentInfo.Dependency.ResolveType<IUpdateServiceProxy>();
+                Assert.True(proxy.StartUpdate("V9.0.1", "http://127.0.0.1:8092/package/none.zip", new OperatorInfo { OperatorNO = "0007", OperatorName = "张三" }));
+                for (int i = 0; i < 100 && !File.Exists(result); i++) Thread.Sleep(100);
+                Assert.Contains("\"result\":1", File.ReadAllText(result));
+            }
+            finally
+            {
+                File.Delete(result);
+            }
+        }
     }
 }
