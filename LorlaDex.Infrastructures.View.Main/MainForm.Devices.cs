@@ -25,7 +25,7 @@ namespace LorlaDex.Infrastructures.View.Main
                 int index = i + 1;
                 Panel pane = m_videos[i];
                 pane.ContextMenuStrip = new ContextMenuStrip();
-                pane.ContextMenuStrip.Opening += (s, e) => ListCameras(pane, index);
+                pane.ContextMenuStrip.Opening += (s, e) => { ListCameras(pane, index); e.Cancel = pane.ContextMenuStrip.Items.Count == 0; };
             }
             Button upgrade = new Button { Text = "升级", AutoSize = true };
             upgrade.Click += (s, e) => StartUpgrade();
