@@ -61,7 +61,16 @@ namespace LorlaDex.UseCases.Task
             int done = 0;
             foreach (TaskData task in manager.GetUnProcessedData(m_suffix))
             {
-                CRequest request = JsonConvert.DeserializeObject<CRequest>(task.Req, FenneTec.QuateRix.QuateRix.WireSettings);
+                CRequest request;
+                try
+                {
+                    request = JsonConvert.DeserializeObject<CRequest>(task.Req, FenneTec.QuateRix.QuateRix.WireSettings);
+                }
+                catch (JsonException ex)
+                {
+                    EnvironmentInfo.Log.WriteErrorLog(ex);
+                    continue;
+                }
                 if (request != null && Send(request, task))
                 {
                     manager.SetProcessed(task.ID);
