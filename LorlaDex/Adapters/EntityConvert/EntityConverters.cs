@@ -99,7 +99,7 @@ namespace LorlaDex.Adapters.EntityConvert
                 DeviceVersion = version.versions?.Select(ConvertToCustomerVersion).ToList(),
                 ProgramVersions = version.subProgramVersion?.Select(p => new ProgramVersion
                 {
-                    CompileTime = Convert.ToDateTime(p.compileTime.time),
+                    CompileTime = p.compileTime == null ? DateTime.MinValue : Convert.ToDateTime(p.compileTime.time),
                     ProgramName = p.programName,
                     Version = p.version
                 }).ToList()

@@ -39,7 +39,17 @@ namespace LorlaDex.Entities.EnterOutManage.Screen
                     continue;
                 }
                 List<AbsLed> screens = new List<AbsLed>();
-                foreach (JObject item in JArray.Parse(value))
+                JArray items;
+                try
+                {
+                    items = JArray.Parse(value);
+                }
+                catch (Exception ex)
+                {
+                    EnvironmentInfo.Log.WriteErrorLog(string.Format("车道 {0} 的屏设置不可用：{1}", controller.Name, value), ex);
+                    continue;
+                }
+                foreach (JObject item in items)
                 {
                     try
                     {
