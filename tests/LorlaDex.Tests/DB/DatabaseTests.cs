@@ -1,8 +1,12 @@
 using LorlaDex.Entities.CredentialManage;
 using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.Maintainance;
+using FenneTec.QuateRix;
+using LorlaDex.Entities.Task;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.EnterOutManage;
+using LorlaDex.UseCases.Task;
+using Newtonsoft.Json;
 using System;
 using System.IO;
 using System.Linq;
@@ -137,6 +141,29 @@ namespace LorlaDex.Tests.DB
             // 没有该套餐的收费标准
             enter.SetMeal = new SetMealInfo { ID = 77 };
             Assert.Equal(-997M, bills.CreateBill(enter, m_enterTime.AddMinutes(130), new Discount[0]).Fees);
+        }
+
+        private class Resender : TaskThreadManager
+        {
+            public Resender(string suffix) : base(suffix)
+            {
+            }
+
+            protected override bool Send(CRequest request, TaskData task)
+            {
+                return true;
+            }
+        }
+
+        [Fact]
+        public void ATaskThatCannotBeReadDoesNotStopTheLaterOnes()
+        {
+            string suffix = "_" + BoxDatabase.Unique("T");
+            ITaskDataManager tasks = EnvironmentInfo.Dependency.ResolveType<ITaskDataManager>();
+            tasks.AddData("{not a request", "8C0" + suffix, "1", 0);
+            tasks.AddData(JsonConvert.SerializeObject(new CRequest(), FenneTec.QuateRix.QuateRix.WireSettings), "8C0" + suffix, "2", 0);
+            Assert.Equal(1, new Resender(suffix).ProcessOnce());
+            Assert.Single(tasks.GetUnProcessedData(suffix));
         }
     }
 }
