@@ -67,6 +67,8 @@ namespace LorlaDex.Tests.Devices
         {
             string record = Path.Combine(m_env.Folder, "camera.log");
             Environment.SetEnvironmentVariable("ELDETIA_NET_LOG", record);
+            EnvironmentInfo.CameraUser = "admin";
+            EnvironmentInfo.CameraPassword = "12345";
             BoxDatabase.Sql("REPLACE INTO dev_device (ID, Name, IP, Mac, DeviceType, EnterOutType, IsParkingControll) VALUES (7340032, '视频控制机', '127.0.0.77', '00:11:22:70:00:00', 32, 2, 1);" +
                 "DELETE FROM dev_video_source; INSERT INTO dev_video_source (CamreaIp, Name, IPAddress, DisplayIndex, MasterID, Channel) VALUES ('127.0.0.78', '入口相机', '127.0.0.77', 2, 7340032, 0);");
             m_env.VideoView.Setup(v => v.SetSource(It.IsAny<VideoSource>(), It.IsAny<ParkingController>()))
@@ -159,6 +161,38 @@ namespace LorlaDex.Tests.Devices
                 string args = File.ReadAllText(started);
                 Assert.Contains("\"UserNo\":\"0007\"", args);
                 Assert.Contains("\"NewVersion\":\"V9.0.0\"", args);
+            }
+        }
+
+        [Fact]
+        public void APackageWithAPasswordIsExtractedWithIt()
+        {
+            string source = Path.Combine(m_env.Folder, "locked");
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "readme.txt"), "V9.0.2");
+            string zip = Path.Combine(m_env.Folder, "locked.zip");
+            new ICSharpCode.SharpZipLib.Zip.FastZip { Password = "pw9" }.CreateZip(zip, source, true, null);
+            string target = Path.Combine(m_env.Folder, "unlocked");
+            Assert.True(UpdateHelper.ExtractZip(zip, target, "pw9"));
+            Assert.Equal("V9.0.2", File.ReadAllText(Path.Combine(target, "readme.txt")));
+        }
+
+        [Fact]
+        public void AnUpgradeWhosePackageCannotBeDownloadedWritesAFailedResult()
+        {
+            string result = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", "result.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(result));
+            File.Delete(result);
+            try
+            {
+                IUpdateServiceProxy proxy = EnvironmentInfo.Dependency.ResolveType<IUpdateServiceProxy>();
+                Assert.True(proxy.StartUpdate("V9.0.1", "http://127.0.0.1:8092/package/none.zip", new OperatorInfo { OperatorNO = "0007", OperatorName = "张三" }));
+                for (int i = 0; i < 100 && !File.Exists(result); i++) Thread.Sleep(100);
+                Assert.Contains("\"result\":1", File.ReadAllText(result));
+            }
+            finally
+            {
+                File.Delete(result);
             }
         }
     }
