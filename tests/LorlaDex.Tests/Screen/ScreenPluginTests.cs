@@ -75,6 +75,19 @@ namespace LorlaDex.Tests.Screen
         }
 
         [Fact]
+        public void LedDED533OnASharedPortKeepsShowingWhenTheOtherScreenCloses()
+        {
+            LedDED533 first = new LedDED533 { Params = new LedDED533Params { COMIP = m_device.Port("COM2") } };
+            LedDED533 second = new LedDED533 { Params = new LedDED533Params { COMIP = m_device.Port("COM2"), MacNO = "32" } };
+            first.Open();
+            second.Open();
+            first.Close();
+            second.Show(new List<string> { "78" }, enumShowType.Enter, enumSpecifiedCondition.Temp);
+            second.Close();
+            Assert.True(m_device.Process.WaitFor("DED533 地址32 显示 078"), m_device.Process.Output);
+        }
+
+        [Fact]
         public void LedZTOpensItsUdpCardAndSendsEachRowToItsAddress()
         {
             string log = m_device.NewNativeLog();

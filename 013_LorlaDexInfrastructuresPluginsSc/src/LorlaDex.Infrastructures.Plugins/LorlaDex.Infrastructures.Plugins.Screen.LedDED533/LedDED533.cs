@@ -13,6 +13,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
     {
         private SerialPort _SerialPort = new SerialPort();
         private static Dictionary<string, SerialPort> _SharedPort = new Dictionary<string, SerialPort>();
+        // 共用串口的屏数，最后一块屏关闭时才关串口
+        private static Dictionary<string, int> _SharedCount = new Dictionary<string, int>();
 
         public LedDED533() { }
 
@@ -22,6 +24,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             if (_SharedPort.ContainsKey(param.COMIP.ToLower()))
             {
                 _SerialPort = _SharedPort[param.COMIP.ToLower()];
+                _SharedCount[param.COMIP.ToLower()]++;
             }
             else
             {
@@ -29,11 +32,15 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 _SerialPort.BaudRate = 9600;
                 _SerialPort.Open();
                 _SharedPort.Add(param.COMIP.ToLower(), _SerialPort);
+                _SharedCount[param.COMIP.ToLower()] = 1;
             }
         }
 
         public override void Close()
         {
+            string port = (this.Params as LedDED533Params).COMIP.ToLower();
+            if (_SharedCount.ContainsKey(port) && --_SharedCount[port] > 0)
+                return;
             if (_SerialPort.IsOpen)
                 _SerialPort.Close();
             _SharedPort.Remove((this.Params as LedDED533Params).COMIP.ToLower());
