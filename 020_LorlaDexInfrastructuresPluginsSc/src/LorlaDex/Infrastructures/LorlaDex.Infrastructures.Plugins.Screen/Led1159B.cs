@@ -19,6 +19,10 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
     {
 
         private static Dictionary<string, SerialPort> _SharedPort = new Dictionary<string, SerialPort>();
+        // 共用串口的屏数，最后一块屏关闭时才关串口
+        private static Dictionary<string, int> _SharedCount = new Dictionary<string, int>();
+        // 打开串口的屏收到回应时置位，共用串口的屏等同一个
+        private static Dictionary<string, AutoResetEvent> _SharedEvent = new Dictionary<string, AutoResetEvent>();
 
         private SerialPort _SerialPort = new SerialPort();
         private AutoResetEvent _ResetEvent = new AutoResetEvent(false);
@@ -31,6 +35,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             if (_SharedPort.ContainsKey(ledParams.COMIP.ToLower()))
             {
                 _SerialPort = _SharedPort[ledParams.COMIP.ToLower()];
+                _SharedCount[ledParams.COMIP.ToLower()]++;
+                _ResetEvent = _SharedEvent[ledParams.COMIP.ToLower()];
                 return;
             }
 
@@ -42,6 +48,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             _SerialPort.Open();
 
             _SharedPort.Add(ledParams.COMIP.ToLower(), _SerialPort);
+            _SharedCount[ledParams.COMIP.ToLower()] = 1;
+            _SharedEvent[ledParams.COMIP.ToLower()] = _ResetEvent;
         }
 
 
@@ -60,6 +68,11 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
 
         public override void Close()
         {
+            string port = (this.Params as Led1159BParams).COMIP.ToLower();
+            if (_SharedCount.ContainsKey(port) && --_SharedCount[port] > 0)
+            {
+                return;
+            }
             if (_SerialPort.IsOpen)
             {
                 _SerialPort.Close();
