@@ -1,5 +1,6 @@
 using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Infrastructures.Plugins.Screen;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
@@ -123,6 +124,28 @@ namespace LorlaDex.Tests.Screen
             Assert.StartsWith("Initialize\nAddScreen_Dynamic type=596 screen=1 mode=0 128x64 color=1 pixel=2 com=COM1 baud=57600", calls);
             Assert.Contains("AddScreenDynamicArea screen=1 area=1 x=0 y=16 w=128 h=16\nAddScreenDynamicAreaText screen=1 area=1 text=欢迎光临 font=宋体 size=12 color=255", calls);
             Assert.Contains("SendDynamicAreasInfoCommand screen=1 areas=0\nSendDynamicAreasInfoCommand screen=1 areas=1\nDeleteScreen_Dynamic screen=1\nUninitialize", calls);
+        }
+
+        [Fact]
+        public void Led5E2ShowsTheRowsThatHaveRowParamsAndStopsItsGprsServerWhenTheLastScreenOnItCloses()
+        {
+            string log = m_device.NewNativeLog();
+            // 两块屏经同一台 GPRS 服务（TransportType 1）
+            Led5E2 first = new Led5E2 { Params = JsonConvert.DeserializeObject<Led5E2Params>("{TransportType:1,COMIP:'127.0.0.5'}") };
+            Led5E2 second = new Led5E2 { Params = JsonConvert.DeserializeObject<Led5E2Params>("{TransportType:1,COMIP:'127.0.0.5',ScreenNo:2}") };
+            first.RowParams.Add(new Led5E2RowParams());
+            first.Initialize();
+            first.Open();
+            second.Open();
+            first.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp);
+            first.Close();
+            Assert.DoesNotContain("StopServer", File.ReadAllText(log));
+            second.Close();
+            first.Uninitialize();
+
+            string calls = File.ReadAllText(log);
+            Assert.Contains("AddScreenDynamicAreaText screen=1 area=0 text=京A12345", calls);
+            Assert.Contains("SendDynamicAreasInfoCommand screen=1 areas=0\nDeleteScreen_Dynamic screen=1\nDeleteScreen_Dynamic screen=2\nStopServer mode=1\nUninitialize", calls);
         }
 
         [Fact]

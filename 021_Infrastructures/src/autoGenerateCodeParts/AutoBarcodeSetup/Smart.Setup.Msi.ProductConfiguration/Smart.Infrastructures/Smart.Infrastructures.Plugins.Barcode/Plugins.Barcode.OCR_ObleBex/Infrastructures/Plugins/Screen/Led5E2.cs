@@ -113,8 +113,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 if (!_serverIP.Contains(gprsIP))
                 {
                     BX_SDK.StartServer(1, gprsIP, gprsPort);
-                    _serverIP.Add(gprsIP);
                 }
+                _serverIP.Add(gprsIP);
             }
             BX_SDK.AddScreen(
                 (int) param.ControlType, param.ScreenNo, (int) param.TransportType, param.Width, param.Height,
@@ -241,7 +241,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 BX_SDK.DeleteScreenProgram(param.ScreenNo);
                 BX_SDK.AddScreenProgram(param.ScreenNo);
                 int area = 0;
-                for (int ii = 0; ii < rows.Count; ii++)
+                for (int ii = 0; ii < rows.Count && ii < rowParams.Count; ii++)
                 {
                     var ledRow = (Led5E2RowParams) rowParams[ii];
                     string text = rows[ii];
@@ -332,10 +332,10 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
 
             //删除
             BX_SDK.DeleteScreen(param.ScreenNo);
-            if(_serverIP.Count > 0)
+            //最后一块用这台服务的屏关闭时才停服务
+            if (param.TransportType == enumTransportType.SEND_MODE_GPRS && _serverIP.Remove(param.COMIP) && _serverIP.Count == 0)
             {
-                _serverIP.Clear();
-                BX_SDK.StopServer((int)param.TransportType);
+                BX_SDK.StopServer(1);
             }
         }
 
