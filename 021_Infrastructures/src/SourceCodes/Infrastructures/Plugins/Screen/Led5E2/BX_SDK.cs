@@ -170,6 +170,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             {
                 string delareaIDsSz = "";
                 int result_2 = 0;
+                int error = 0;
 
                 for (int j = 0; j < deleteAreaIDs.Count; j++)
                 {
@@ -204,10 +205,11 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                         count--;
                         Thread.Sleep(10);
                     }
+                    if (result_2 != 0) error = result_2;
                     Thread.Sleep(10);
                 }
 
-                return 0;
+                return error;
             }
             else
             {

@@ -231,6 +231,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                     catch (Exception e)
                     {
                         Console.WriteLine(e);
+                        throw;
                     }
                 }
                 lightArea.Add(0);
