@@ -1,6 +1,7 @@
 using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Infrastructures.Plugins.Screen;
 using Newtonsoft.Json;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
@@ -169,6 +170,22 @@ namespace LorlaDex.Tests.Screen
                 "AddScreenProgram program=1 x=0 y=16 w=128 h=16",
                 "AddScreenProgramAreaText program=1 ip=127.0.0.7 port=5005 text=欢迎光临 font=宋体 size=12 color=255 x=0 y=16 w=128 h=16"
             }, File.ReadAllLines(log));
+        }
+
+        [Fact]
+        public void LedBX6E1XPTellsAPictureThatFailedAndSendsTheSameRowsNextTime()
+        {
+            string log = m_device.NewNativeLog();
+            LedBX6E1XP led = new LedBX6E1XP { Params = new LedBX6E1XPParams { COMIP = "127.0.0.7", SendMode = 1 } };
+            led.RowParams.Add(new LedBX6E1XPRowParams { ShowType = enumShowType.Out });
+            led.Initialize();
+            led.Open();
+            Assert.ThrowsAny<ArgumentOutOfRangeException>(() => led.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp));
+            led.Show(Rows, enumShowType.Out, enumSpecifiedCondition.Temp);
+            led.Close();
+            led.Uninitialize();
+
+            Assert.Contains("AddScreenProgramAreaPic program=0 ip=127.0.0.7 port=5005 file=", File.ReadAllText(log));
         }
 
         [Fact]

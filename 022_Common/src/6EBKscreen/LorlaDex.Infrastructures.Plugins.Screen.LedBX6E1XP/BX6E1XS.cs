@@ -149,6 +149,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex);
+                        throw;
                     }
                 }
                 Ids_notNull.Add(0);
@@ -191,7 +192,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                     }
                     catch (Exception)
                     {
-
+                        throw;
                     }
                     if (i >= _lastRows.Count)
                     {
