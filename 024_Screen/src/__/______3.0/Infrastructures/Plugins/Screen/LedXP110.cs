@@ -49,6 +49,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             int.TryParse(rows[0], out result);
             if (result > 9999)
                 result = 9999;
+            if (result < 0)
+                result = 0;
             var buffer = new byte[2];
             var text = result.ToString().PadLeft(4, '0');
             for (var i = 0; i < 2; i++)
@@ -86,16 +88,16 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             System.Threading.Thread.Sleep(500);
 
             datetime = System.Text.Encoding.Default.GetBytes(info.PreText);
-            ret = XP110_SDK.LED_SetFreePlacesTips(0, info.COM, info.MacNO, datetime.Length > 128 ? 128 : datetime.Length, datetime);
+            ret |= XP110_SDK.LED_SetFreePlacesTips(0, info.COM, info.MacNO, datetime.Length > 128 ? 128 : datetime.Length, datetime);
             System.Threading.Thread.Sleep(500);
-            ret = XP110_SDK.LED_SetDisplayStyle(0, info.COM, info.MacNO, (int)info.Stunt);
+            ret |= XP110_SDK.LED_SetDisplayStyle(0, info.COM, info.MacNO, (int)info.Stunt);
             System.Threading.Thread.Sleep(500);
             var notShowText = "用户自定义内容";
             var strTmp = new string[] { info.UDTTips1, notShowText, notShowText, notShowText, notShowText, notShowText, notShowText, notShowText };
             for (int j = 0; j < strTmp.Length; j++)
             {
                 datetime = System.Text.Encoding.Default.GetBytes(strTmp[j]);
-                ret = XP110_SDK.LED_SetUDTips(0, info.COM, info.MacNO, j + 1, datetime.Length > 128 ? 128 : datetime.Length, datetime);
+                ret |= XP110_SDK.LED_SetUDTips(0, info.COM, info.MacNO, j + 1, datetime.Length > 128 ? 128 : datetime.Length, datetime);
                 System.Threading.Thread.Sleep(500);
             }
 
@@ -105,11 +107,11 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             {
                 datetime[i] = (byte)Convert.ToInt16(strContents.Substring(i * 2, 2), 16);
             }
-            ret = XP110_SDK.LED_SetDisplayContents(0, info.COM, info.MacNO, datetime);
+            ret |= XP110_SDK.LED_SetDisplayContents(0, info.COM, info.MacNO, datetime);
 
             if (ret != 0)
             {
-                throw new Exception("LED_SetDisplayContents出错");
+                throw new Exception("LED 设置时间、前缀、样式、自定义内容或显示内容出错");
             }
         }
 
