@@ -50,27 +50,29 @@ namespace LorlaDex.Infrastructures.View.BaseControl
                 {
                     m_TabRect = GetTabRect(i);
                     m_TabRect.Width += 2;
-                    Brush bd = new SolidBrush(TabPages[i].BackColor);
-                    g.FillRectangle(bd, m_TabRect);
+                    using (Brush bd = new SolidBrush(TabPages[i].BackColor))
+                        g.FillRectangle(bd, m_TabRect);
 
-                    Brush fc = new SolidBrush(Color.Black);
-                    g.DrawString(TabPages[i].Text, TabPages[i].Font, fc, new PointF(m_TabRect.X, m_TabRect.Y + (m_TabRect.Height - TabPages[i].Font.Height) / 2f));
+                    using (Brush fc = new SolidBrush(Color.Black))
+                        g.DrawString(TabPages[i].Text, TabPages[i].Font, fc, new PointF(m_TabRect.X, m_TabRect.Y + (m_TabRect.Height - TabPages[i].Font.Height) / 2f));
                 }
                 else
                 {
                     m_TabRect = GetTabRect(this.SelectedIndex);
                     m_TabRect.Width += 2;
-                    Brush selbd = new SolidBrush(Color.FromArgb(124, 183, 251));
-                    g.FillPath(selbd, CreateRoundedRectanglePath(m_TabRect, 4));
+                    using (Brush selbd = new SolidBrush(Color.FromArgb(124, 183, 251)))
+                    using (GraphicsPath path = CreateRoundedRectanglePath(m_TabRect, 4))
+                        g.FillPath(selbd, path);
 
-                    Brush selfc = new SolidBrush(Color.White);
-                    g.DrawString(TabPages[i].Text, TabPages[i].Font, selfc, new PointF(m_TabRect.X, m_TabRect.Y + (m_TabRect.Height - TabPages[i].Font.Height) / 2f));
+                    using (Brush selfc = new SolidBrush(Color.White))
+                        g.DrawString(TabPages[i].Text, TabPages[i].Font, selfc, new PointF(m_TabRect.X, m_TabRect.Y + (m_TabRect.Height - TabPages[i].Font.Height) / 2f));
                 }
             }
 
             Pen p = new Pen(Color.FromArgb(54, 122, 184), 1);
             m_TabRect = GetTabRect(0);
             g.DrawLine(p, new Point(m_TabRect.X, m_TabRect.Y + m_TabRect.Height), new Point(m_TabRect.X + TabPages[0].Width, m_TabRect.Y + m_TabRect.Height));
+            p.Dispose();
         }
 
         private void DrawTabBackground(DrawItemEventArgs e)
@@ -79,9 +81,8 @@ namespace LorlaDex.Infrastructures.View.BaseControl
 
             m_TabClientRect = this.ClientRectangle;
 
-            Brush bkgnd = new SolidBrush(Color.White);
-
-            g.FillRectangle(bkgnd,m_TabClientRect);
+            using (Brush bkgnd = new SolidBrush(Color.White))
+                g.FillRectangle(bkgnd,m_TabClientRect);
         }
 
         private GraphicsPath CreateRoundedRectanglePath(Rectangle rect, int cornerRadius)
