@@ -51,14 +51,15 @@ namespace LorlaDex.Tests.Screen
         [Fact]
         public void Led1159BSendsTheCountInBcdWithItsChecksumAndShowsAgainWhenReopened()
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 3; i++)
             {
                 Led1159B led = new Led1159B { Params = new Led1159BParams { COMIP = m_device.Port("COM1"), MacNO = 1, Direction = enumArrowType.Down } };
                 led.Open();
-                led.Show(new List<string> { i == 0 ? "1234" : "56" }, enumShowType.Enter, enumSpecifiedCondition.Temp);
+                led.Show(new List<string> { new[] { "1234", "56", "-3" }[i] }, enumShowType.Enter, enumSpecifiedCondition.Temp);
                 led.Close();
             }
-            Assert.True(m_device.Process.WaitFor("剩余车位 0056"), m_device.Process.Output);
+            Assert.True(m_device.Process.WaitFor("剩余车位 0000"), m_device.Process.Output);
+            Assert.Contains("剩余车位 0056", m_device.Process.Output);
             Assert.Contains("1159B 机号1 箭头下 剩余车位 1234 校验对 [AA 01 02 B4 00 00 12 34 90]", m_device.Process.Output);
         }
 

@@ -94,6 +94,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
 
             int count = 0;
             int.TryParse(rows[0], out count);
+            if (count < 0) count = 0;
 
 
             if (_SerialPort.IsOpen)
