@@ -1,5 +1,7 @@
 using LorlaDex.Entities.EnterOutManage.Screen;
 using LorlaDex.Infrastructures.Plugins.Screen;
+using Newtonsoft.Json;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
@@ -49,14 +51,15 @@ namespace LorlaDex.Tests.Screen
         [Fact]
         public void Led1159BSendsTheCountInBcdWithItsChecksumAndShowsAgainWhenReopened()
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 3; i++)
             {
                 Led1159B led = new Led1159B { Params = new Led1159BParams { COMIP = m_device.Port("COM1"), MacNO = 1, Direction = enumArrowType.Down } };
                 led.Open();
-                led.Show(new List<string> { i == 0 ? "1234" : "56" }, enumShowType.Enter, enumSpecifiedCondition.Temp);
+                led.Show(new List<string> { new[] { "1234", "56", "-3" }[i] }, enumShowType.Enter, enumSpecifiedCondition.Temp);
                 led.Close();
             }
-            Assert.True(m_device.Process.WaitFor("剩余车位 0056"), m_device.Process.Output);
+            Assert.True(m_device.Process.WaitFor("剩余车位 0000"), m_device.Process.Output);
+            Assert.Contains("剩余车位 0056", m_device.Process.Output);
             Assert.Contains("1159B 机号1 箭头下 剩余车位 1234 校验对 [AA 01 02 B4 00 00 12 34 90]", m_device.Process.Output);
         }
 
@@ -72,6 +75,19 @@ namespace LorlaDex.Tests.Screen
             }
             Assert.True(m_device.Process.WaitFor("显示 000"), m_device.Process.Output);
             Assert.Contains("DED533 地址31 显示 234 [00 31 31 31 32 33 31 31 31 31 31 32 33 34 0D]", m_device.Process.Output);
+        }
+
+        [Fact]
+        public void LedDED533OnASharedPortKeepsShowingWhenTheOtherScreenCloses()
+        {
+            LedDED533 first = new LedDED533 { Params = new LedDED533Params { COMIP = m_device.Port("COM2") } };
+            LedDED533 second = new LedDED533 { Params = new LedDED533Params { COMIP = m_device.Port("COM2"), MacNO = "32" } };
+            first.Open();
+            second.Open();
+            first.Close();
+            second.Show(new List<string> { "78" }, enumShowType.Enter, enumSpecifiedCondition.Temp);
+            second.Close();
+            Assert.True(m_device.Process.WaitFor("DED533 地址32 显示 078"), m_device.Process.Output);
         }
 
         [Fact]
@@ -113,6 +129,28 @@ namespace LorlaDex.Tests.Screen
         }
 
         [Fact]
+        public void Led5E2ShowsTheRowsThatHaveRowParamsAndStopsItsGprsServerWhenTheLastScreenOnItCloses()
+        {
+            string log = m_device.NewNativeLog();
+            // 两块屏经同一台 GPRS 服务（TransportType 1）
+            Led5E2 first = new Led5E2 { Params = JsonConvert.DeserializeObject<Led5E2Params>("{TransportType:1,COMIP:'127.0.0.5'}") };
+            Led5E2 second = new Led5E2 { Params = JsonConvert.DeserializeObject<Led5E2Params>("{TransportType:1,COMIP:'127.0.0.5',ScreenNo:2}") };
+            first.RowParams.Add(new Led5E2RowParams());
+            first.Initialize();
+            first.Open();
+            second.Open();
+            first.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp);
+            first.Close();
+            Assert.DoesNotContain("StopServer", File.ReadAllText(log));
+            second.Close();
+            first.Uninitialize();
+
+            string calls = File.ReadAllText(log);
+            Assert.Contains("AddScreenDynamicAreaText screen=1 area=0 text=京A12345", calls);
+            Assert.Contains("SendDynamicAreasInfoCommand screen=1 areas=0\nDeleteScreen_Dynamic screen=1\nDeleteScreen_Dynamic screen=2\nStopServer mode=1\nUninitialize", calls);
+        }
+
+        [Fact]
         public void LedBX6E1XPAddsItsNetworkScreenAndATextAreaPerRow()
         {
             string log = m_device.NewNativeLog();
@@ -133,6 +171,22 @@ namespace LorlaDex.Tests.Screen
                 "AddScreenProgram program=1 x=0 y=16 w=128 h=16",
                 "AddScreenProgramAreaText program=1 ip=127.0.0.7 port=5005 text=欢迎光临 font=宋体 size=12 color=255 x=0 y=16 w=128 h=16"
             }, File.ReadAllLines(log));
+        }
+
+        [Fact]
+        public void LedBX6E1XPTellsAPictureThatFailedAndSendsTheSameRowsNextTime()
+        {
+            string log = m_device.NewNativeLog();
+            LedBX6E1XP led = new LedBX6E1XP { Params = new LedBX6E1XPParams { COMIP = "127.0.0.7", SendMode = 1 } };
+            led.RowParams.Add(new LedBX6E1XPRowParams { ShowType = enumShowType.Out });
+            led.Initialize();
+            led.Open();
+            Assert.ThrowsAny<ArgumentOutOfRangeException>(() => led.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp));
+            led.Show(Rows, enumShowType.Out, enumSpecifiedCondition.Temp);
+            led.Close();
+            led.Uninitialize();
+
+            Assert.Contains("AddScreenProgramAreaPic program=0 ip=127.0.0.7 port=5005 file=", File.ReadAllText(log));
         }
 
         [Fact]
