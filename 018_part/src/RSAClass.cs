@@ -122,7 +122,7 @@ namespace RSA_Class
         /// </summary>
         /// <param name="EncryptHexString">待加密字符串</param>
         /// <param name="key">加密公钥</param>
-        /// <returns>返回加密密文，如果失败返回源字符串</returns>
+        /// <returns>返回加密密文，如果失败返回null</returns>
         public string RSA_EncryptCalc(string EncryptHexString, string key)
         {
             string EncryptedHexString = string.Empty;
@@ -142,7 +142,7 @@ namespace RSA_Class
             }
             catch
             {
-                EncryptedHexString = EncryptHexString;
+                EncryptedHexString = null;
             }
             return EncryptedHexString;
         }

@@ -31,6 +31,7 @@ namespace LorlaDex.Tests.Libraries
             Assert.Equal(256, cipher.Length);       // 1024 位密钥的一个分组，16 进制
             Assert.Equal(text, rsa.RSA_DecryptCalc(cipher, pri));
             Assert.Equal("XYZ", rsa.RSA_DecryptCalc("XYZ", pri));   // 不是 16 进制：返回原文
+            Assert.Null(rsa.RSA_EncryptCalc(text, "XYZ"));          // 密钥不是 Base64：不返回明文
         }
 
         [Fact]
