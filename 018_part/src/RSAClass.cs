@@ -136,7 +136,8 @@ namespace RSA_Class
                 byte[] cdata = Encoding.Default.GetBytes(EncryptHexString);
                 byte[] cEncodeData = new byte[1024] ;//重点
                 int Encodelenth = 0;                       //重点
-                rsa_encrypt(cdata, cdata.Length, cEncodeData, ref Encodelenth, publicKey, Modulus);
+                if (!rsa_encrypt(cdata, cdata.Length, cEncodeData, ref Encodelenth, publicKey, Modulus))
+                    return null;
                 Array.Resize(ref cEncodeData, Encodelenth);
                 return BytesToHexString(cEncodeData);
             }
@@ -166,7 +167,8 @@ namespace RSA_Class
                 byte[] cdata = this.HexStringToBytes(DecryptHexString);
                 byte[] cDecodeData = new byte[1024];  //重点
                 int DecodeElement = 0;
-                rsa_decrypt(cdata, cdata.Length, cDecodeData,ref DecodeElement, privateKey, Modulus);
+                if (!rsa_decrypt(cdata, cdata.Length, cDecodeData,ref DecodeElement, privateKey, Modulus))
+                    return DecryptHexString;
                 Array.Resize(ref cDecodeData, DecodeElement);
                 return Encoding.Default.GetString(cDecodeData);
             }
