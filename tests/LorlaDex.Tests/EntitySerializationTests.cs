@@ -25,5 +25,21 @@ namespace LorlaDex.Tests
             Assert.Equal("r1", back.recordId);
             Assert.Equal("2026-12-10 09:00:00", back.happenTime.time);
         }
+
+        static T RoundTrip<T>(T sent) where T : EntityBase, new()
+        {
+            string text;
+            sent.SerializationToBinary(out text);
+            T got = new T();
+            got.UnSerialization(ref text);
+            return got;
+        }
+
+        [Fact]
+        public void DecodedEntitiesKeepEveryFieldSent()
+        {
+            comAuthResult auth = RoundTrip(new comAuthResult { endfloor = 12, resultDes = "无权限", custFloorType = 1, liftAgreementData = "cfg" });
+            Assert.Equal(new object[] { 12, "无权限", 1, "cfg" }, new object[] { auth.endfloor, auth.resultDes, auth.custFloorType, auth.liftAgreementData });
+        }
     }
 }

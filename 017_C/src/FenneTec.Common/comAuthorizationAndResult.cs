@@ -228,6 +228,10 @@ namespace FenneTec.QuateRix
                 this.personNo = tmpData.personNo;
                 this.trascationId = tmpData.trascationId;
                 this.temperatureInfo = tmpData.temperatureInfo;
+                this.endfloor = tmpData.endfloor;
+                this.resultDes = tmpData.resultDes;
+                this.custFloorType = tmpData.custFloorType;
+                this.liftAgreementData = tmpData.liftAgreementData;
                 if (tmpData.accessFloors != null)
                 {
                     this.accessFloors = tmpData.accessFloors;
