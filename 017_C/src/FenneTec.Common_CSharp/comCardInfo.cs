@@ -109,6 +109,7 @@ namespace FenneTec.QuateRix
             this.faceFeature = tmpData.faceFeature;
             this.faceFeatureVersion = tmpData.faceFeatureVersion;
             this.enableAntiFlag = tmpData.enableAntiFlag;
+            this.templateData = tmpData.templateData;
             this.cardRightFirst = tmpData.cardRightFirst;
             this.openFlag = tmpData.openFlag;
         }
