@@ -41,6 +41,7 @@ namespace LorlaDex.Tests
             comAuthResult auth = RoundTrip(new comAuthResult { endfloor = 12, resultDes = "无权限", custFloorType = 1, liftAgreementData = "cfg" });
             Assert.Equal(new object[] { 12, "无权限", 1, "cfg" }, new object[] { auth.endfloor, auth.resultDes, auth.custFloorType, auth.liftAgreementData });
             Assert.Equal("tpl", RoundTrip(new comCardInfo { templateData = "tpl" }).templateData);
+            Assert.Equal("张三", RoundTrip(new comRemoteOperate { operatorName = "张三" }).operatorName);
         }
     }
 }

@@ -30,6 +30,7 @@ namespace FenneTec.QuateRix
                 this.deviceId = aobj.deviceId;
                 this.from = aobj.from;
                 this.operatorNo = aobj.operatorNo;
+                this.operatorName = aobj.operatorName;
                 this.personNo = aobj.personNo;
                 this.trascationId = aobj.trascationId;
                 this.operateMode = aobj.operateMode;
