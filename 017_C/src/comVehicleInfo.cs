@@ -128,6 +128,7 @@ namespace FenneTec.QuateRix
 				this.vehicleColor = tmp.vehicleColor;
 				this.vehicleColorTrust = tmp.vehicleColorTrust;
 				this.vehicleLogo = tmp.vehicleLogo;
+				this.vehicleLogoTrust = tmp.vehicleLogoTrust;
 				this.vehicleModel = tmp.vehicleModel;
 				this.vehicleModelTrust = tmp.vehicleModelTrust;
 				this.plateList = tmp.plateList;

@@ -42,6 +42,7 @@ namespace LorlaDex.Tests
             Assert.Equal(new object[] { 12, "无权限", 1, "cfg" }, new object[] { auth.endfloor, auth.resultDes, auth.custFloorType, auth.liftAgreementData });
             Assert.Equal("tpl", RoundTrip(new comCardInfo { templateData = "tpl" }).templateData);
             Assert.Equal("张三", RoundTrip(new comRemoteOperate { operatorName = "张三" }).operatorName);
+            Assert.Equal(90, RoundTrip(new comVehicleInfo { vehicleLogoTrust = 90 }).vehicleLogoTrust);
         }
     }
 }
