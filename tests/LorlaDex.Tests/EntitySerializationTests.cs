@@ -43,6 +43,9 @@ namespace LorlaDex.Tests
             Assert.Equal("tpl", RoundTrip(new comCardInfo { templateData = "tpl" }).templateData);
             Assert.Equal("张三", RoundTrip(new comRemoteOperate { operatorName = "张三" }).operatorName);
             Assert.Equal(90, RoundTrip(new comVehicleInfo { vehicleLogoTrust = 90 }).vehicleLogoTrust);
+
+            var status = RoundTrip(new FenneTec.Common.WebMaster.comDeviceStatus { deviceId = "7", deviceType = 32, status = 1 });
+            Assert.Equal(new object[] { "7", 32, 1 }, new object[] { status.deviceId, status.deviceType, status.status });
         }
     }
 }

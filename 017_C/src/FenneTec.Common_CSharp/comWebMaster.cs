@@ -9,13 +9,16 @@ namespace FenneTec.Common.WebMaster
     [DataContract]
     public class comDeviceStatus:EntityBase
     {
+        [DataMember]
         public string deviceId { set; get; }
 
+        [DataMember]
         public int deviceType { set; get; }
 
         /// <summary>
         /// 状态
         /// </summary>
+        [DataMember]
         public int status { set; get; }
         }
 }
