@@ -50,7 +50,7 @@ namespace Alvotro.Dravaro.CityCard
             /// <summary>
             /// 重传交易凭证
             /// </summary>
-            OT_GETPROOF = 0xA0,
+            OT_GETPROOF = 0x0A,
             /// <summary>
             /// 设置参数(主要设置二维码读卡器参数)
             /// </summary>
