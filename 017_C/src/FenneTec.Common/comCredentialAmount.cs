@@ -53,12 +53,12 @@ namespace FenneTec.QuateRix
                 else
                 {
                     this.countList = countList.countList;
-                    if (countList.readerAmount == null)
-                    {
-                        this.readerAmount = new comReaderAmountItem[0];
-                    }
-                    else this.readerAmount = countList.readerAmount;
                 }
+                if (countList.readerAmount == null)
+                {
+                    this.readerAmount = new comReaderAmountItem[0];
+                }
+                else this.readerAmount = countList.readerAmount;
             }
 
         }
