@@ -84,6 +84,9 @@ namespace ValbeNex.Infrastructures.ClientProxy
                 LogHelper.Info("NetworkServerProxy开始启动管道服务");
                 if (_Host.State != System.ServiceModel.CommunicationState.Opened)
                 {
+                    // 关闭或出错的宿主不能再打开：换一个新宿主
+                    if (_Host.State != System.ServiceModel.CommunicationState.Created)
+                        _Host = new ServiceHost(typeof(NetworkService));
                     _Host.AddServiceEndpoint(typeof(INetworkService), new NetNamedPipeBinding(), "net.pipe://localhost/EventServiceImpl");
                     _Host.Open();
                 }
