@@ -122,7 +122,7 @@ namespace RSA_Class
         /// </summary>
         /// <param name="EncryptHexString">待加密字符串</param>
         /// <param name="key">加密公钥</param>
-        /// <returns>返回加密密文，如果失败返回源字符串</returns>
+        /// <returns>返回加密密文，如果失败返回null</returns>
         public string RSA_EncryptCalc(string EncryptHexString, string key)
         {
             string EncryptedHexString = string.Empty;
@@ -136,13 +136,14 @@ namespace RSA_Class
                 byte[] cdata = Encoding.Default.GetBytes(EncryptHexString);
                 byte[] cEncodeData = new byte[1024] ;//重点
                 int Encodelenth = 0;                       //重点
-                rsa_encrypt(cdata, cdata.Length, cEncodeData, ref Encodelenth, publicKey, Modulus);
+                if (!rsa_encrypt(cdata, cdata.Length, cEncodeData, ref Encodelenth, publicKey, Modulus))
+                    return null;
                 Array.Resize(ref cEncodeData, Encodelenth);
                 return BytesToHexString(cEncodeData);
             }
             catch
             {
-                EncryptedHexString = EncryptHexString;
+                EncryptedHexString = null;
             }
             return EncryptedHexString;
         }
@@ -166,7 +167,8 @@ namespace RSA_Class
                 byte[] cdata = this.HexStringToBytes(DecryptHexString);
                 byte[] cDecodeData = new byte[1024];  //重点
                 int DecodeElement = 0;
-                rsa_decrypt(cdata, cdata.Length, cDecodeData,ref DecodeElement, privateKey, Modulus);
+                if (!rsa_decrypt(cdata, cdata.Length, cDecodeData,ref DecodeElement, privateKey, Modulus))
+                    return DecryptHexString;
                 Array.Resize(ref cDecodeData, DecodeElement);
                 return Encoding.Default.GetString(cDecodeData);
             }
