@@ -16,9 +16,10 @@ namespace LorlaDex.UseCases.EnterOutManage
 
         BackgroundWorker bgwWaitPay = new BackgroundWorker();
         public Func<AccountReveiveableViewInfo, AccountReveiveableViewInfo> FuncJudgeCloudPay;//委托判断车辆是否已经支持云支付
-        public Func<bool, bool> FuncIsHaveACar;//委托判断地感是否有车
+        public Func<bool, AccountReveiveableViewInfo, bool> FuncIsHaveACar;//委托判断地感是否有车（等待的车辆）
 
-        private AccountReveiveableViewInfo m_viewInfo;
+        private AccountReveiveableViewInfo m_viewInfo;//等待线程正在等待的车辆
+        private AccountReveiveableViewInfo m_waitViewInfo;//待启动等待的车辆，线程启动时才交给 m_viewInfo
 
         public event Action<AccountReveiveableViewInfo> OnCloudPaySuccess;//云支付结果，成功
         public event Action<string> OnShowWaitCloudPayMsg;//显示通知主界面提示消息
@@ -44,45 +45,56 @@ namespace LorlaDex.UseCases.EnterOutManage
         }
         public void InitWaitPayThread(AccountReveiveableViewInfo viewInfo)
         {
-            m_viewInfo = viewInfo;
+            m_waitViewInfo = viewInfo;
             m_exitByCancel = false;
         }
         public void Start()
         {
-            if (EnvironmentInfo.WaitCloudPayFlag && !m_viewInfo.EnterFlag)
+            AccountReveiveableViewInfo viewInfo = m_waitViewInfo;
+            SynchronizationContext context = SynchronizationContext.Current;//等待线程的进度在调用者的上下文上报告
+            if (EnvironmentInfo.WaitCloudPayFlag && !viewInfo.EnterFlag)
             {
-                if (!bgwWaitPay.IsBusy)
+                lock (bgwWaitPay)
                 {
-                    m_isRunning = true;
-                    m_remark = "";
-                    bgwWaitPay.RunWorkerAsync();
-                }
-                else
-                {
-                    EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 支付等待线程正忙...", m_viewInfo.Plate));
-                    Thread thread = new Thread(() =>
+                    if (!bgwWaitPay.IsBusy)
                     {
-                        bool isOk = true;
-                        //尝试100ms后再次启动支付线程
-                        for (int i = 0; i < 20; i++)
+                        m_viewInfo = viewInfo;
+                        m_isRunning = true;
+                        m_remark = "";
+                        bgwWaitPay.RunWorkerAsync();
+                    }
+                    else
+                    {
+                        EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 支付等待线程正忙...", viewInfo.Plate));
+                        Thread thread = new Thread(() =>
                         {
-                            System.Threading.Thread.Sleep(100);
-                            if (!bgwWaitPay.IsBusy)//不忙
+                            SynchronizationContext.SetSynchronizationContext(context);
+                            bool isOk = true;
+                            //尝试100ms后再次启动支付线程
+                            for (int i = 0; i < 20; i++)
                             {
-                                m_isRunning = true;
-                                m_remark = "";
-                                bgwWaitPay.RunWorkerAsync();
-                                isOk = false;
-                                break;
+                                System.Threading.Thread.Sleep(100);
+                                lock (bgwWaitPay)
+                                {
+                                    if (!bgwWaitPay.IsBusy)//不忙
+                                    {
+                                        m_viewInfo = viewInfo;
+                                        m_isRunning = true;
+                                        m_remark = "";
+                                        bgwWaitPay.RunWorkerAsync();
+                                        isOk = false;
+                                        break;
+                                    }
+                                }
                             }
-                        }
 
-                        if (isOk)//如果尝试启动支付线程失败
-                        {
-                            EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 支付等待线程启动失败...", m_viewInfo.Plate));
-                        }
-                    });
-                    thread.Start();
+                            if (isOk)//如果尝试启动支付线程失败
+                            {
+                                EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 支付等待线程启动失败...", viewInfo.Plate));
+                            }
+                        });
+                        thread.Start();
+                    }
                 }
             }
         }
@@ -140,7 +152,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 {
                     if (FuncIsHaveACar != null)
                     {
-                        m_haveACar = FuncIsHaveACar(false);
+                        m_haveACar = FuncIsHaveACar(false, m_viewInfo);
                     }
 
                     if (m_exitByCancel)

@@ -8,6 +8,7 @@ using LorlaDex.UseCases.EnterOutManage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace LorlaDex.Tests.Cashier
@@ -214,6 +215,59 @@ namespace LorlaDex.Tests.Cashier
             CredentialInfo credential = query.GetCredentialByCriticalInfo(plate.Substring(2)).Single();
             Assert.Equal("车主" + plate, credential.Owner.Name);
             Assert.Equal(id, query.GetEnterInfo(credential.Type, credential.No).ID);
+        }
+
+        /// <summary> 记下投递次数的调用者上下文 </summary>
+        private sealed class CountingContext : SynchronizationContext
+        {
+            public int Posts;
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                Interlocked.Increment(ref Posts);
+                base.Post(d, state);
+            }
+        }
+
+        [Fact]
+        public void ASecondCloudPayWaitWaitsForTheFirstCarAndReportsOnTheCallersContext()
+        {
+            AccountReveiveableViewInfo first = new AccountReveiveableViewInfo { Plate = LaneBox.Plate("京Y"), AccountReceivable = 5M },
+                second = new AccountReveiveableViewInfo { Plate = LaneBox.Plate("京Y"), AccountReceivable = 6M };
+            List<string> judged = new List<string>(), sensed = new List<string>();
+            UCWaitingForCloudPay wait = new UCWaitingForCloudPay();
+            wait.FuncIsHaveACar = (enterFlag, v) => { lock (sensed) sensed.Add(v.Plate); return true; };
+            wait.FuncJudgeCloudPay = v => { lock (judged) judged.Add(v.Plate); return v; };
+            bool waitFlag = EnvironmentInfo.WaitCloudPayFlag;
+            EnvironmentInfo.WaitCloudPayFlag = true;
+            try
+            {
+                wait.InitWaitPayThread(first);
+                wait.Start();
+                Assert.True(SpinWait.SpinUntil(() => { lock (judged) return judged.Count > 0; }, 5000));
+                int n;
+                lock (judged) n = judged.Count;
+                int s;
+                lock (sensed) s = sensed.Count;
+
+                // 第一辆车还在等：第二辆车的等待排队，第一辆付款后才开始
+                CountingContext context = new CountingContext();
+                SynchronizationContext.SetSynchronizationContext(context);
+                wait.InitWaitPayThread(second);
+                wait.Start();
+                SynchronizationContext.SetSynchronizationContext(null);
+                first.AccountReceivable = 0M;
+
+                Assert.True(SpinWait.SpinUntil(() => { lock (judged) return judged.Contains(second.Plate); }, 5000));
+                lock (judged) Assert.Equal(first.Plate, judged[n]);
+                lock (sensed) Assert.Equal(first.Plate, sensed[s]);
+                Assert.True(SpinWait.SpinUntil(() => context.Posts > 0, 3000));
+            }
+            finally
+            {
+                EnvironmentInfo.WaitCloudPayFlag = waitFlag;
+                wait.Cancel();
+            }
         }
     }
 }

@@ -128,17 +128,17 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
         }
         //判断车辆是否还在线圈
-        private bool IsHaveCar(bool enterFlag)
+        private bool IsHaveCar(bool enterFlag, AccountReveiveableViewInfo viewInfo)
         {
             m_lstDevice = m_ucDeviceStatus.GetBufferMemoryState();
             ParkingController controller;
             if (enterFlag)
             {
-                controller = m_lstDevice.Find(x => x.ID == m_viewInfo.EnterDevice.ID);
+                controller = m_lstDevice.Find(x => x.ID == viewInfo.EnterDevice.ID);
             }
             else
             {
-                controller = m_lstDevice.Find(x => x.ID == m_viewInfo.OutDevice.ID);
+                controller = m_lstDevice.Find(x => x.ID == viewInfo.OutDevice.ID);
             }
             
             if (controller == null)

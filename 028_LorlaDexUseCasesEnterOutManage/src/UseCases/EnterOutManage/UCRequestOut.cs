@@ -1137,19 +1137,19 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
         }
 
-        private bool IsHaveCar(bool enterFlag)
+        private bool IsHaveCar(bool enterFlag, AccountReveiveableViewInfo viewInfo)
         {
             m_lstDevice = m_ucDeviceStatus.GetBufferMemoryState();
             ParkingController ctrl;
             if (enterFlag)
             {
                 //根据控制机Id找到下位机状态
-                ctrl = m_lstDevice.Find(x => x.ID == m_viewInfo.EnterDevice.ID);
+                ctrl = m_lstDevice.Find(x => x.ID == viewInfo.EnterDevice.ID);
             }
             else
             {
                 //根据控制机Id找到下位机状态
-                ctrl = m_lstDevice.Find(x => x.ID == m_viewInfo.OutDevice.ID);
+                ctrl = m_lstDevice.Find(x => x.ID == viewInfo.OutDevice.ID);
             }
             if (ctrl != null)
             {
