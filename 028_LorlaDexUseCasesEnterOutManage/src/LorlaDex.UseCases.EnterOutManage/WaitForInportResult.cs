@@ -13,7 +13,8 @@ namespace LorlaDex.UseCases.EnterOutManage
         private const int SLEEPTIME = 1000;
 
         private BackgroundWorker bgwWaitApply = new BackgroundWorker();
-        private InPortInfo m_inPortInfo = new InPortInfo();
+        private InPortInfo m_inPortInfo = new InPortInfo();//等待线程正在等待的入场
+        private InPortInfo m_waitInPortInfo = new InPortInfo();//待启动等待的入场，线程启动时才交给 m_inPortInfo
 
         private String m_remark = "";
         private Boolean m_useWaitApply = true;
@@ -56,7 +57,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <param name="info">入场信息</param>
         public void InitWaitPayThread(InPortInfo info)
         {
-            m_inPortInfo = info;
+            m_waitInPortInfo = info;
             m_cancelFlag = false;
         }
 
@@ -65,41 +66,52 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// </summary>
         public void Start()
         {
+            InPortInfo info = m_waitInPortInfo;
+            SynchronizationContext context = SynchronizationContext.Current;//等待线程的进度在调用者的上下文上报告
             if (m_useWaitApply)
             {
-                if (!bgwWaitApply.IsBusy)
+                lock (bgwWaitApply)
                 {
-                    m_isRunning = true;
-                    m_remark = "";
-                    bgwWaitApply.RunWorkerAsync();
-                }
-                else
-                {
-                    EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 车位申请等待线程正忙...", m_inPortInfo.CredentialNo));
-                    ThreadStart callback = delegate()
+                    if (!bgwWaitApply.IsBusy)
                     {
-                        bool isFail = true;
-                        for (int i = 0; i < 20; i++)
+                        m_inPortInfo = info;
+                        m_isRunning = true;
+                        m_remark = "";
+                        bgwWaitApply.RunWorkerAsync();
+                    }
+                    else
+                    {
+                        EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 车位申请等待线程正忙...", info.CredentialNo));
+                        ThreadStart callback = delegate()
                         {
-                            Thread.Sleep(100);
-                            if (!bgwWaitApply.IsBusy)
+                            SynchronizationContext.SetSynchronizationContext(context);
+                            bool isFail = true;
+                            for (int i = 0; i < 20; i++)
                             {
-                                m_isRunning = true;
-                                m_remark = "";
-                                bgwWaitApply.RunWorkerAsync();
-                                isFail = false;
-                                break;
+                                Thread.Sleep(100);
+                                lock (bgwWaitApply)
+                                {
+                                    if (!bgwWaitApply.IsBusy)
+                                    {
+                                        m_inPortInfo = info;
+                                        m_isRunning = true;
+                                        m_remark = "";
+                                        bgwWaitApply.RunWorkerAsync();
+                                        isFail = false;
+                                        break;
+                                    }
+                                }
                             }
-                        }
-                        
-                        if (isFail)
-                        {
-                            EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 车位申请等待线程启动失败...", m_inPortInfo.CredentialNo));
-                        }
-                    };
+                            
+                            if (isFail)
+                            {
+                                EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 车位申请等待线程启动失败...", info.CredentialNo));
+                            }
+                        };
 
-                    Thread thread = new Thread(callback);
-                    thread.Start();
+                        Thread thread = new Thread(callback);
+                        thread.Start();
+                    }
                 }
             }
         }
