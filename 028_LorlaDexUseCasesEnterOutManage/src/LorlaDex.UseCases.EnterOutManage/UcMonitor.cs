@@ -154,13 +154,18 @@ namespace LorlaDex.UseCases.EnterOutManage
                     {
                         m_videoView.GetUIContext().Post(new SendOrPostCallback(obj =>
                         {
+                            int displayIndex = GetDisplayIndex();
+                            if (displayIndex == 0)//没有空闲的显示窗口
+                            {
+                                return;
+                            }
                             VideoSource vs = new VideoSource
                             {
                                 CamreaIp = subDev.IP,
-                                DisplayIndex = GetDisplayIndex(),
+                                DisplayIndex = displayIndex,
                                 Name = dev.Name,
                                 IPAddress = pkcller.IP,
-                                MasterID = dev.ParentDeviceID,
+                                MasterID = dev.ID,
                                 Channel = maxChannel++
                             };
                             //设置名称，IP地址 摄像头通道             
@@ -196,7 +201,9 @@ namespace LorlaDex.UseCases.EnterOutManage
                             VideoSource vs = pair.Value;
                             m_videoView.SetSource(vs, _pkc);
                             m_videoSourceProxy.OpenVideoSource(vs);
+                            m_lstVideoSource.TryRemove(pair.Key, out vs);
                             vs.CamreaIp = dev.IP;
+                            m_lstVideoSource.TryAdd(vs.CamreaIp, vs);
                         }
                     }), null);
                     return;
@@ -216,10 +223,15 @@ namespace LorlaDex.UseCases.EnterOutManage
                 }
                 m_videoView.GetUIContext().Post(new SendOrPostCallback(obj =>
                 {
+                    int displayIndex = GetDisplayIndex();
+                    if (displayIndex == 0)//没有空闲的显示窗口
+                    {
+                        return;
+                    }
                     VideoSource vs2 = new VideoSource
                     {
                         CamreaIp = dev.IP,
-                        DisplayIndex = GetDisplayIndex(),
+                        DisplayIndex = displayIndex,
                         Name = dev.Name,
                         IPAddress = _pkc.IP,
                         MasterID = dev.ParentDeviceID,
@@ -234,7 +246,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         }
 
         /// <summary>
-        /// 返回从1开始的未被使用的最小显示序号
+        /// 返回从1开始的未被使用的最小显示序号，没有未被使用的序号时返回0
         /// </summary>
         /// <returns></returns>
         private int GetDisplayIndex()
@@ -246,7 +258,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             {
                 nullIndexList.Remove(item.Value.DisplayIndex);
             }
-            index = nullIndexList.Min();
+            index = nullIndexList.DefaultIfEmpty().Min();
             return index;
         }
 

@@ -96,6 +96,48 @@ namespace LorlaDex.Tests.Devices
             Assert.Empty(EnvironmentInfo.Dependency.ResolveType<IPictureProcessManager>().GetUnProcessImg(recordId, (int)ProcessImgStatus.Fail));
         }
 
+        /// <summary> 界面的上下文：投递的回调当场执行 </summary>
+        private sealed class InlineContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                d(state);
+            }
+        }
+
+        [Fact]
+        public void CamerasSyncedUnderAControllerTakeOnlyFreePanesAndAReplacedCameraCanBeSwitched()
+        {
+            m_env.VideoView.Setup(v => v.GetUIContext()).Returns(new InlineContext());
+            BoxDatabase.Sql("REPLACE INTO dev_device (ID, ParentDeviceID, Name, IP, Mac, DeviceType, EnterOutType, IsParkingControll) VALUES " +
+                "(7340039, 0, '视频控制机', '127.0.0.70', '', 32, 2, 1), (7340040, 0, '同步控制机', '127.0.0.80', '', 32, 2, 1), " +
+                "(7340041, 7340040, '相机一', '127.0.0.81', '', 0, 0, 0), (7340042, 7340040, '相机二', '127.0.0.82', '', 0, 0, 0);" +
+                "DELETE FROM dev_video_source; INSERT INTO dev_video_source (CamreaIp, Name, IPAddress, DisplayIndex, MasterID, Channel) VALUES " +
+                "('127.0.0.71', '一', '127.0.0.70', 1, 7340039, 0), ('127.0.0.72', '二', '127.0.0.70', 2, 7340039, 0), ('127.0.0.73', '三', '127.0.0.70', 3, 7340039, 0), " +
+                "('127.0.0.74', '四', '127.0.0.70', 4, 7340039, 0), ('127.0.0.75', '五', '127.0.0.70', 5, 7340039, 0);");
+            IDeviceInfoManager devices = EnvironmentInfo.Dependency.ResolveType<IDeviceInfoManager>();
+            IHDMIScreen monitor = EnvironmentInfo.Dependency.ResolveType<IHDMIScreen>();
+            try
+            {
+                monitor.Connect();
+                // 五个视频源、控制机下两台新相机：只有第六个窗口空着
+                EnvironmentInfo.Dependency.ResolveType<UCMonitor>().SyncStartVideoMonitor(devices.GetByDeviceId(7340040));
+                Assert.Equal("7340040 6", Convert.ToString(Cashier.LaneBox.Scalar("SELECT GROUP_CONCAT(CONCAT(MasterID, ' ', DisplayIndex)) FROM dev_video_source WHERE CamreaIp LIKE '127.0.0.8_'")));
+
+                // 关掉一个视频源后重启，相机一换成新相机，再切换新相机的显示
+                BoxDatabase.Sql("DELETE FROM dev_video_source WHERE CamreaIp='127.0.0.75'; UPDATE dev_device SET IP='127.0.0.83' WHERE ID=7340041");
+                monitor.Connect();
+                DeviceInfo camera = devices.GetAll().Find(d => d.ID == 7340041);
+                EnvironmentInfo.Dependency.ResolveType<UCMonitor>().SyncStartVideoMonitor(camera);
+                EnvironmentInfo.Dependency.ResolveType<UCMonitor>().SwitchVideoSource(camera, 6, new IntPtr(4299));
+                Assert.Equal("127.0.0.83 6", Convert.ToString(Cashier.LaneBox.Scalar("SELECT GROUP_CONCAT(CONCAT(CamreaIp, ' ', DisplayIndex)) FROM dev_video_source WHERE CamreaIp LIKE '127.0.0.8_'")));
+            }
+            finally
+            {
+                BoxDatabase.Sql("DELETE FROM dev_video_source; DELETE FROM dev_device WHERE ID BETWEEN 7340039 AND 7340042;");
+            }
+        }
+
         [Fact]
         public void YesterdaysLogIsUploadedOnceUnderTheNameTheLoggerWrites()
         {
