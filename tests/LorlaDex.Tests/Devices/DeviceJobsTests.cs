@@ -94,6 +94,10 @@ namespace LorlaDex.Tests.Devices
 
             Assert.True(File.Exists(Path.Combine(m_env.Folder, "down", "pic", "20261211", "1", "7", "7_101010.jpg")));
             Assert.Empty(EnvironmentInfo.Dependency.ResolveType<IPictureProcessManager>().GetUnProcessImg(recordId, (int)ProcessImgStatus.Fail));
+
+            // 任意信息作水印的重载同样印上水印
+            Assert.Equal("down/pic/20261211/1/7/7_202020.jpg", CommHelper.ProcessPicture("京A12345 出口", "down/pic/20261211/1/7/7_202020.jpg"));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(m_env.Folder, "down", "pic", "20261211", "1", "7", "7_202020.jpg")), 10000));
         }
 
         /// <summary> 界面的上下文：投递的回调当场执行 </summary>

@@ -32,7 +32,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         public static string ProcessPicture<T>(T info, string PicturePath)
         {
             string waterMarkString = WATERPARAM + info.ToString();
-            return ProcessPicture<string>(waterMarkString, PicturePath);
+            return ProcessPicture(waterMarkString, PicturePath, string.Empty, false);
         }
 
         public static string ProcessPicture(string waterMarkString, string PicturePath, string recordId, bool offlineFlag, bool async = true)
@@ -120,7 +120,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     EnvironmentInfo.Log.WriteErrorLog("上传图片，返回数据异常", ex);
                 }  
 
-                if (result != null)
+                if (r != null)
                 {
                     switch (r.enumCode)
                     {
