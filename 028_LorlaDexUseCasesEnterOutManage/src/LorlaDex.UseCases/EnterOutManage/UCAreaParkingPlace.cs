@@ -25,7 +25,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         private bool _threadRunning = false;
         private bool _requestthreadRunning = false;
         private ConcurrentDictionary<string, AreaParkingPlaceInfo> m_BufferList = new ConcurrentDictionary<string, AreaParkingPlaceInfo>();
-        private Queue<ParkingController> _queue = new Queue<ParkingController>();
+        private ConcurrentQueue<ParkingController> _queue = new ConcurrentQueue<ParkingController>();
         private DateTime _lastRequestTime = DateTime.Now;
 
         public UCAreaParkingPlace(IAreaParkingPlaceManager parkingplace, IParkingControllerProxy proxy, IDeviceInfoManager device
@@ -101,9 +101,9 @@ namespace LorlaDex.UseCases.EnterOutManage
             while (_requestthreadRunning)
             {
                 uint devId = 0;
-                if (_queue.Count > 0)
+                ParkingController device;
+                if (_queue.TryDequeue(out device))
                 {
-                    var device = _queue.Dequeue();
                     if (device != null)
                         devId = device.ID;
                 }
