@@ -93,6 +93,8 @@ namespace LorlaDex.UseCases.EnterOutManage
         {
             lock (_threadLock)
             {
+                Stream responseStream = null;
+                Stream out1 = null;
                 try
                 {
                     // 设置参数
@@ -100,7 +102,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     request.Timeout = 30000;
                     //发送请求并获取相应回应数据
                     HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                    Stream responseStream = response.GetResponseStream();
+                    responseStream = response.GetResponseStream();
                     string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString();
                     filePath = Path.Combine(filePath, "CalcFreeXml") + Path.DirectorySeparatorChar;
                     if (!Directory.Exists(filePath))
@@ -120,7 +122,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     {
                         File.Delete(fileName);
                     }
-                    Stream out1 = new FileStream(fileName, FileMode.Create);
+                    out1 = new FileStream(fileName, FileMode.Create);
                     byte[] buff = new byte[1024];
                     int c = responseStream.Read(buff, 0, buff.Length);
                     while (c > 0)
@@ -135,6 +137,8 @@ namespace LorlaDex.UseCases.EnterOutManage
                 }
                 catch
                 {
+                    if (out1 != null) out1.Close();
+                    if (responseStream != null) responseStream.Close();
                     return false;
                 }
             }
