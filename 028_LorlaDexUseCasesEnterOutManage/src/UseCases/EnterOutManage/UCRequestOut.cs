@@ -1091,6 +1091,8 @@ namespace LorlaDex.UseCases.EnterOutManage
             m_ucWaitingForCloudPay = EnvironmentInfo.Dependency.ResolveType<UCWaitingForCloudPay>();
             m_ucWaitingForCloudPay.FuncIsHaveACar = IsHaveCar;
             m_ucWaitingForCloudPay.FuncJudgeCloudPay = IsCloudSuccess;
+            m_ucWaitingForCloudPay.OnCloudPaySuccess -= m_ucWaitingForCloudPay_OnCloudPaySuccess;//等待用例是单例：同一处理只登记一次
+            m_ucWaitingForCloudPay.OnCancelCloudPay -= m_ucWaitingForCloudPay_OnCancelCloudPay;
             m_ucWaitingForCloudPay.OnCloudPaySuccess += m_ucWaitingForCloudPay_OnCloudPaySuccess;
             m_ucWaitingForCloudPay.OnCancelCloudPay += m_ucWaitingForCloudPay_OnCancelCloudPay;
             if (viewInfo.AccountReceivable > 0)
