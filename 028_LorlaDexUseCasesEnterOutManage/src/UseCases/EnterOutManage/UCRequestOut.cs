@@ -1091,6 +1091,8 @@ namespace LorlaDex.UseCases.EnterOutManage
             m_ucWaitingForCloudPay = EnvironmentInfo.Dependency.ResolveType<UCWaitingForCloudPay>();
             m_ucWaitingForCloudPay.FuncIsHaveACar = IsHaveCar;
             m_ucWaitingForCloudPay.FuncJudgeCloudPay = IsCloudSuccess;
+            m_ucWaitingForCloudPay.OnCloudPaySuccess -= m_ucWaitingForCloudPay_OnCloudPaySuccess;//等待用例是单例：同一处理只登记一次
+            m_ucWaitingForCloudPay.OnCancelCloudPay -= m_ucWaitingForCloudPay_OnCancelCloudPay;
             m_ucWaitingForCloudPay.OnCloudPaySuccess += m_ucWaitingForCloudPay_OnCloudPaySuccess;
             m_ucWaitingForCloudPay.OnCancelCloudPay += m_ucWaitingForCloudPay_OnCancelCloudPay;
             if (viewInfo.AccountReceivable > 0)
@@ -1137,19 +1139,19 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
         }
 
-        private bool IsHaveCar(bool enterFlag)
+        private bool IsHaveCar(bool enterFlag, AccountReveiveableViewInfo viewInfo)
         {
             m_lstDevice = m_ucDeviceStatus.GetBufferMemoryState();
             ParkingController ctrl;
             if (enterFlag)
             {
                 //根据控制机Id找到下位机状态
-                ctrl = m_lstDevice.Find(x => x.ID == m_viewInfo.EnterDevice.ID);
+                ctrl = m_lstDevice.Find(x => x.ID == viewInfo.EnterDevice.ID);
             }
             else
             {
                 //根据控制机Id找到下位机状态
-                ctrl = m_lstDevice.Find(x => x.ID == m_viewInfo.OutDevice.ID);
+                ctrl = m_lstDevice.Find(x => x.ID == viewInfo.OutDevice.ID);
             }
             if (ctrl != null)
             {
