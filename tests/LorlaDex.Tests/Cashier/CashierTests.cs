@@ -173,6 +173,31 @@ namespace LorlaDex.Tests.Cashier
         }
 
         [Fact]
+        public void PrivilegedCarWithoutAPackageAndAnOfflineVisitorExitWithoutAnEntryAreRecorded()
+        {
+            Func<uint, string, VehiclePassInfo> pass = (id, plate) => new VehiclePassInfo
+            {
+                CredentialType = EnumCredentialType.车牌, CredentialNo = plate, SerialNo = Guid.NewGuid().ToString("N"),
+                Controller = Resolve<IDeviceInfoManager>().GetAllParkingControllers().Single(x => x.ID == id),
+                Vehicle = new Vehicle { Plate = plate, OriginalPlate = plate, Logo = "", VehicleColor = "" }, EventTime = DateTime.Now, OperatorNo = "admin"
+            };
+            string vip = LaneBox.Plate("京V");
+            VehiclePassInfo enter = pass(LaneBox.EntryID, vip);
+            enter.EnterOutType = 1;
+            enter.ParkEventType = EnumParkEventType.CarConstraintVip;
+            Resolve<UCRequestEnter>().VehicleRequestEnter(enter);
+            Assert.Equal("1", Sql("SELECT COUNT(1) FROM rec_enter WHERE Plate='{0}'", vip));
+
+            string visitor = LaneBox.Plate("京R");
+            VehiclePassInfo exit = pass(LaneBox.ExitID, visitor);
+            exit.EnterOutType = 2;
+            exit.OfflineFlag = 1;
+            exit.ParkEventType = EnumParkEventType.访客登记放行;
+            Resolve<UCRequestOut>().OfflineRecordSave(exit);
+            Assert.Equal("1", Sql("SELECT COUNT(1) FROM rec_out WHERE Plate='{0}'", visitor));
+        }
+
+        [Fact]
         public void NonMotorVehiclePassOpensTheGateAndIsRecorded()
         {
             ParkingController lane = Resolve<IDeviceInfoManager>().GetAllParkingControllers().Single(x => x.ID == LaneBox.ExitID);

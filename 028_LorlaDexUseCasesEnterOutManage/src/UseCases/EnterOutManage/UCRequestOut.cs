@@ -385,7 +385,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
             else if (passInfo.ParkEventType == EnumParkEventType.访客登记放行)
             {
-                VisitorAppointmentInfo visitor = m_visitorManager.GetAppointmentByCarNO(enterInfo.Credential.No);
+                VisitorAppointmentInfo visitor = m_visitorManager.GetAppointmentByCarNO(enterInfo.Credential != null ? enterInfo.Credential.No : passInfo.CredentialNo);
                 if (visitor != null)
                 {
                     enterInfo.Credential = m_credentialManager.GetVisitorCredentialInfo(visitor);
@@ -2115,6 +2115,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         {
             outRecord.Bill = new Bill
             {
+                ID = StringHelper.GetUniqueId(EnvironmentInfo.BoxID.ToString("X8")),
                 EnterInfo = outRecord.EnterInfo,
                 CreateTime = outRecord.OutTime,
                 BillType = EnumBillType.正常账单,
@@ -2153,6 +2154,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         {
             bill = new Bill
             {
+                ID = StringHelper.GetUniqueId(EnvironmentInfo.BoxID.ToString("X8")),
                 EnterInfo = enterInfo,
                 CreateTime = outRecord.OutTime,
                 BillType = EnumBillType.正常账单,

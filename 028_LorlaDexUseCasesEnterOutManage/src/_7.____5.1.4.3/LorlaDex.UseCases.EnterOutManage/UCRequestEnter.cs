@@ -702,6 +702,10 @@ namespace LorlaDex.UseCases.EnterOutManage
                     State = EnumCredentialState.Valid
                     
                 };
+                if (state.SetMealResult == null)
+                {
+                    state.SetMealResult = m_setMealManager.GetByIndex(54);
+                }
                 state.PlaceShareInfo = new PlaceShareInfo()
                 {
                     PlaceShareFlag = false
