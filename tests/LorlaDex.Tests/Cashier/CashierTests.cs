@@ -198,6 +198,15 @@ namespace LorlaDex.Tests.Cashier
         }
 
         [Fact]
+        public void FacePayWithNoAnswerAsksForPaymentAgain()
+        {
+            string plate = LaneBox.Plate("京M");
+            AccountReveiveableViewInfo view = ParkAndLeave(plate, 260);
+            Resolve<UCRequestOut>().FacePayProcess(ChargeBacklog.Get(view.TaskID), new FacePayRequest { CarNO = plate, AuthCode = "1" }, view.TaskID);
+            Assert.Contains("当面付失败", Resolve<UCParkBllLgos>().GetLosg(plate, DateTime.Today, 1));
+        }
+
+        [Fact]
         public void NonMotorVehiclePassOpensTheGateAndIsRecorded()
         {
             ParkingController lane = Resolve<IDeviceInfoManager>().GetAllParkingControllers().Single(x => x.ID == LaneBox.ExitID);

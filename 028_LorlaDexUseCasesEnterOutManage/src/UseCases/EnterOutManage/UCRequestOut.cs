@@ -3755,7 +3755,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             if (outinfo != null)
             {
                 FacePayReply reply = m_syncProxy.FacePayRequest(fpr);
-                if (reply.Result == 0)
+                if (reply != null && reply.Result == 0)
                 {
                     LorlaDex.Entities.Utility.EnvironmentInfo.Log.WriteWarnLog("当面付成功，开始保存订单，车牌:" + fpr.CarNO + " payTypeID:" + (int)reply.payTypeId);
                     PayTypeInfo payInfo = new PayTypeInfo();
@@ -3776,7 +3776,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 }
                 else
                 {
-                    string msg = string.Format("车牌:{0} 当面付失败,重新触发扫码，原因描述:{1};订单编号：{2};支付时间：{3}", outinfo.CredentialNO, reply.Msg, reply.OrderNo, reply.PayTime);
+                    string msg = string.Format("车牌:{0} 当面付失败,重新触发扫码，原因描述:{1};订单编号：{2};支付时间：{3}", outinfo.CredentialNO, reply?.Msg, reply?.OrderNo, reply?.PayTime);
                     AddBllLogs(outinfo.CredentialNO, msg);
                     SoundCharge(outinfo); //播放语言
                     SendToHDMI(outinfo);
