@@ -2431,6 +2431,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 catch (Exception ex)
                 {
                     EnvironmentInfo.Log.WriteErrorLog(ex);
+                    outInfo.Bill.ReplaceDeduct = 0;
                 }
             }
         }
