@@ -360,12 +360,16 @@ namespace LorlaDex.Tests.Centre
         }
 
         [Fact]
-        public void VipPassOfASpecialVehicleWithNoCredential_OpensTheGateAndIsAnsweredSuccess()
+        public void VipPassOfASpecialVehicleWithNoCredential_OpensTheGateWithinItsValidityOnly()
         {
             string plate = BoxDatabase.Unique("京W").Substring(0, 7);
-            m_env.Sql("INSERT INTO crd_special_vehicle (Plate) VALUES ('" + plate + "')");
+            string expired = BoxDatabase.Unique("京W").Substring(0, 7);
+            m_env.Sql("INSERT INTO crd_special_vehicle (Plate, StartTime, EndTime) VALUES ('" + plate + "', NOW() - INTERVAL 1 DAY, NOW() + INTERVAL 1 DAY), " +
+                "('" + expired + "', NOW() - INTERVAL 10 DAY, NOW() - INTERVAL 1 DAY)");
             Assert.Contains("\"Result\":0", m_env.Type("vip " + CentreFixture.EntryId + " " + plate));
             Assert.Equal(1, m_env.Count("SELECT COUNT(1) FROM rec_vip_pass WHERE Plate='" + plate + "'"));
+            Assert.DoesNotContain("\"Result\":0", m_env.Type("vip " + CentreFixture.EntryId + " " + expired));
+            Assert.Equal(0, m_env.Count("SELECT COUNT(1) FROM rec_vip_pass WHERE Plate='" + expired + "'"));
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             var plateObject = m_vipPlateManager.GetAll().Find(x => x.Plate == passInfo.Vehicle.Plate);
             if (plateObject != null || passInfo.ParkEventType == EnumParkEventType.黑名单放行)
             {
-                SpecialVehicleInfo specialPlate = null;
+                SpecialVehicleInfo specialPlate = plateObject;
                 if (specialPlate == null)
                 {
                     specialPlate = new SpecialVehicleInfo() { EndTime = System.DateTime.Now.AddDays(1), Plate = passInfo.CredentialNo, StartTime = DateTime.Now.Date };
