@@ -175,6 +175,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         public string OperatorNo
         {
             get { return OperatorId; }
+            set { OperatorId = value; }
         }
         /// <summary>
         /// 操作员编号
