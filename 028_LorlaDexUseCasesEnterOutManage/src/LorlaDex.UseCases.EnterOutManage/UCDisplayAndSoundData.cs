@@ -274,6 +274,10 @@ namespace LorlaDex.UseCases.EnterOutManage
             {
                 case 0:
                     {
+                        if (displayAndSoundData.VirtualSlot == null)
+                        {
+                            break;
+                        }
                         DateTime d1 = displayAndSoundData.VirtualSlot.EndDate.Date;
                         DateTime d2 = DateTime.Now.Date;
                         double subVal = (d1 - d2).TotalDays;

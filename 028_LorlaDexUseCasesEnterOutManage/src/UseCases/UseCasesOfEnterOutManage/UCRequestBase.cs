@@ -189,7 +189,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         public virtual void SendValidateResult(CheckValidationState state, string plate, int plateColor, Bill bill, bool needSend = false)
         { 
             //实时发送鉴权结果
-            m_notifyMsg = EnvironmentInfo.Dependency.ResolveType<INotifyMsg>("jalvitix");
+            INotifyMsg notifyMsg = EnvironmentInfo.Dependency.ResolveType<INotifyMsg>("jalvitix");
             if (EnvironmentInfo.EnabledCloudSeat)
             {
                 if (needSend)
@@ -216,7 +216,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         outResult.ysMoney = (int)(bill.Fees * 100);
                         validation.OutSeatInfo = outResult;
                     }
-                    this.m_notifyMsg.SendValidateResult(validation);
+                    notifyMsg.SendValidateResult(validation);
                     EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 发送鉴权结果给中心", plate));
                 }
             }
