@@ -12,6 +12,7 @@ using LorlaDex.UseCases.EnterOutManage.ViewModel;
 using NewG3.Framework.Helper;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -70,7 +71,8 @@ namespace LorlaDex.UseCases.EnterOutManage
         private Action<AccountReveiveableViewInfo, bool> m_refreshViewCallBack;
         private Func<AccountReveiveableViewInfo, bool> _updateViewCallBack;
         private Func<AccountReveiveableViewInfo, bool> _confirmOpenGateCallBack;
-        private int m_setMealId = 54;
+        /// <summary> 各车道最近送界面待确认的入场套餐 </summary>
+        private ConcurrentDictionary<uint, int> m_setMealId = new ConcurrentDictionary<uint, int>();
 
         #region 构造器
 
@@ -2970,7 +2972,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     outRecord.DisplayAndSoundData.ChangingId = EnumSound.出场选择进场;
                 }
             }
-            m_setMealId = outRecord.EnterInfo.SetMeal.ID;
+            m_setMealId[outRecord.ParkingController.ID] = outRecord.EnterInfo.SetMeal.ID;
             ChargeBacklog.Set(outRecord.ID, outRecord);//新增脱机待确认记录
             string msg = string.Format("车牌:{0} 发送界面待确认开闸", info.Plate);
             AddBllLogs(info.Plate, msg);
@@ -3149,7 +3151,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 {
                     return false;
                 }
-                outInfo.EnterInfo.SetMeal = m_setMealManager.GetByIndex(m_setMealId);
+                outInfo.EnterInfo.SetMeal = m_setMealManager.GetByIndex(m_setMealId.TryGetValue(outInfo.ParkingController.ID, out int setMealId) ? setMealId : 54);
                 string msg = string.Format("车牌:{0} 车牌校正...", outInfo.CredentialNO);
                 AddBllLogs(outInfo.CredentialNO, msg);
                 bool isCollectSucceed = false;
