@@ -12,6 +12,7 @@ using LorlaDex.UseCases.EnterOutManage.ViewModel;
 using NewG3.Framework.Helper;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -70,7 +71,8 @@ namespace LorlaDex.UseCases.EnterOutManage
         private Action<AccountReveiveableViewInfo, bool> m_refreshViewCallBack;
         private Func<AccountReveiveableViewInfo, bool> _updateViewCallBack;
         private Func<AccountReveiveableViewInfo, bool> _confirmOpenGateCallBack;
-        private int m_setMealId = 54;
+        /// <summary> 各车道最近送界面待确认的入场套餐 </summary>
+        private ConcurrentDictionary<uint, int> m_setMealId = new ConcurrentDictionary<uint, int>();
 
         #region 构造器
 
@@ -385,7 +387,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
             else if (passInfo.ParkEventType == EnumParkEventType.访客登记放行)
             {
-                VisitorAppointmentInfo visitor = m_visitorManager.GetAppointmentByCarNO(enterInfo.Credential.No);
+                VisitorAppointmentInfo visitor = m_visitorManager.GetAppointmentByCarNO(enterInfo.Credential != null ? enterInfo.Credential.No : passInfo.CredentialNo);
                 if (visitor != null)
                 {
                     enterInfo.Credential = m_credentialManager.GetVisitorCredentialInfo(visitor);
@@ -2117,6 +2119,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         {
             outRecord.Bill = new Bill
             {
+                ID = StringHelper.GetUniqueId(EnvironmentInfo.BoxID.ToString("X8")),
                 EnterInfo = outRecord.EnterInfo,
                 CreateTime = outRecord.OutTime,
                 BillType = EnumBillType.正常账单,
@@ -2155,6 +2158,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         {
             bill = new Bill
             {
+                ID = StringHelper.GetUniqueId(EnvironmentInfo.BoxID.ToString("X8")),
                 EnterInfo = enterInfo,
                 CreateTime = outRecord.OutTime,
                 BillType = EnumBillType.正常账单,
@@ -2431,6 +2435,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 catch (Exception ex)
                 {
                     EnvironmentInfo.Log.WriteErrorLog(ex);
+                    outInfo.Bill.ReplaceDeduct = 0;
                 }
             }
         }
@@ -2969,7 +2974,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     outRecord.DisplayAndSoundData.ChangingId = EnumSound.出场选择进场;
                 }
             }
-            m_setMealId = outRecord.EnterInfo.SetMeal.ID;
+            m_setMealId[outRecord.ParkingController.ID] = outRecord.EnterInfo.SetMeal.ID;
             ChargeBacklog.Set(outRecord.ID, outRecord);//新增脱机待确认记录
             string msg = string.Format("车牌:{0} 发送界面待确认开闸", info.Plate);
             AddBllLogs(info.Plate, msg);
@@ -3148,7 +3153,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 {
                     return false;
                 }
-                outInfo.EnterInfo.SetMeal = m_setMealManager.GetByIndex(m_setMealId);
+                outInfo.EnterInfo.SetMeal = m_setMealManager.GetByIndex(m_setMealId.TryGetValue(outInfo.ParkingController.ID, out int setMealId) ? setMealId : 54);
                 string msg = string.Format("车牌:{0} 车牌校正...", outInfo.CredentialNO);
                 AddBllLogs(outInfo.CredentialNO, msg);
                 bool isCollectSucceed = false;
@@ -3755,7 +3760,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             if (outinfo != null)
             {
                 FacePayReply reply = m_syncProxy.FacePayRequest(fpr);
-                if (reply.Result == 0)
+                if (reply != null && reply.Result == 0)
                 {
                     LorlaDex.Entities.Utility.EnvironmentInfo.Log.WriteWarnLog("当面付成功，开始保存订单，车牌:" + fpr.CarNO + " payTypeID:" + (int)reply.payTypeId);
                     PayTypeInfo payInfo = new PayTypeInfo();
@@ -3776,7 +3781,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 }
                 else
                 {
-                    string msg = string.Format("车牌:{0} 当面付失败,重新触发扫码，原因描述:{1};订单编号：{2};支付时间：{3}", outinfo.CredentialNO, reply.Msg, reply.OrderNo, reply.PayTime);
+                    string msg = string.Format("车牌:{0} 当面付失败,重新触发扫码，原因描述:{1};订单编号：{2};支付时间：{3}", outinfo.CredentialNO, reply?.Msg, reply?.OrderNo, reply?.PayTime);
                     AddBllLogs(outinfo.CredentialNO, msg);
                     SoundCharge(outinfo); //播放语言
                     SendToHDMI(outinfo);
