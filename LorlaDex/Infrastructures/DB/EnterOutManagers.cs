@@ -112,7 +112,7 @@ namespace LorlaDex.Infrastructures.DB
                 new { plate = "%" + (plate ?? "") + "%", time });
         }
 
-        /// <summary> 模糊查找（车标、车型、颜色记在记录里，入场时间为空时不限） </summary>
+        /// <summary> 模糊查找（按记录里的车标、颜色；记录不记车型，breed 不作条件；入场时间为空时不限） </summary>
         public List<EnterInfo> FrontBackLastIllegibilitySearch(string plate, string logo, string breed, string color, string inTime)
         {
             return GetRecordByCarNoAndEnterTime(plate, inTime).Where(x =>
