@@ -18,31 +18,39 @@ namespace BraroLix.Tools.Updater
         /// </summary>
         public static bool StartCmd(string dir, string cmd)
         {
+            var windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+            var psi = new ProcessStartInfo(windows ? "cmd.exe" : "/bin/sh", windows ? "/c " + cmd : "-s")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = !windows,
+                CreateNoWindow = true,
+                WorkingDirectory = dir
+            };
+            return Run(psi, cmd, windows ? null : cmd);
+        }
+
+        /// <summary>
+        /// 启动 psi 并等它退出，退出码为 0 时返回 true；shown 为日志里的命令，input 不为空时写进标准输入
+        /// </summary>
+        private static bool Run(ProcessStartInfo psi, string shown, string input = null)
+        {
             try
             {
-                var windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
-                var psi = new ProcessStartInfo(windows ? "cmd.exe" : "/bin/sh", windows ? "/c " + cmd : "-s")
-                {
-                    UseShellExecute = false,
-                    RedirectStandardInput = !windows,
-                    CreateNoWindow = true,
-                    WorkingDirectory = dir
-                };
                 using (var p = Process.Start(psi))
                 {
-                    if (!windows)
+                    if (input != null)
                     {
-                        p.StandardInput.WriteLine(cmd);
+                        p.StandardInput.WriteLine(input);
                         p.StandardInput.Close();
                     }
                     p.WaitForExit();
-                    LogHelper.Info(string.Format("执行命令：{0}，退出码：{1}", Regex.Replace(cmd, @" -p\S+", " -p***"), p.ExitCode));
+                    LogHelper.Info(string.Format("执行命令：{0}，退出码：{1}", shown, p.ExitCode));
                     return p.ExitCode == 0;
                 }
             }
             catch (Exception ex)
             {
-                LogHelper.Exception("执行命令失败：" + Regex.Replace(cmd, @" -p\S+", " -p***"), ex);
+                LogHelper.Exception("执行命令失败：" + shown, ex);
                 return false;
             }
         }
@@ -62,20 +70,7 @@ namespace BraroLix.Tools.Updater
                 CreateNoWindow = true
             };
             psi.EnvironmentVariables["MYSQL_PWD"] = setting.Password;
-            try
-            {
-                using (var p = Process.Start(psi))
-                {
-                    p.WaitForExit();
-                    LogHelper.Info(string.Format("执行命令：mysqldump {0}，退出码：{1}", psi.Arguments, p.ExitCode));
-                    return p.ExitCode == 0 && File.Exists(file);
-                }
-            }
-            catch (Exception ex)
-            {
-                LogHelper.Exception("执行命令失败：mysqldump " + psi.Arguments, ex);
-                return false;
-            }
+            return Run(psi, "mysqldump " + psi.Arguments) && File.Exists(file);
         }
 
         /// <summary>
