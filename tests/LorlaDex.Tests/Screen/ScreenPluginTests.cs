@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace LorlaDex.Tests.Screen
@@ -174,19 +175,39 @@ namespace LorlaDex.Tests.Screen
         }
 
         [Fact]
-        public void LedBX6E1XPTellsAPictureThatFailedAndSendsTheSameRowsNextTime()
+        public void LedBX6E1XPTellsAnAreaThatFailedAndSendsTheSameRowsNextTime()
         {
             string log = m_device.NewNativeLog();
             LedBX6E1XP led = new LedBX6E1XP { Params = new LedBX6E1XPParams { COMIP = "127.0.0.7", SendMode = 1 } };
             led.RowParams.Add(new LedBX6E1XPRowParams { ShowType = enumShowType.Out });
+            LedBX6E1XP text = new LedBX6E1XP { Params = new LedBX6E1XPParams { COMIP = "127.0.0.8" } };
+            text.RowParams.Add(new LedBX6E1XPRowParams());
             led.Initialize();
             led.Open();
+            text.Open();
             Assert.ThrowsAny<ArgumentOutOfRangeException>(() => led.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp));
+            // 卡对图片区、文字区答错误码
+            Environment.SetEnvironmentVariable("LORLADEX_LED_ERROR_AddScreenProgramAreaPic", "1");
+            Environment.SetEnvironmentVariable("LORLADEX_LED_ERROR_AddScreenProgramAreaText", "1");
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => led.Show(Rows, enumShowType.Out, enumSpecifiedCondition.Temp));
+                Assert.ThrowsAny<Exception>(() => text.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LORLADEX_LED_ERROR_AddScreenProgramAreaPic", null);
+                Environment.SetEnvironmentVariable("LORLADEX_LED_ERROR_AddScreenProgramAreaText", null);
+            }
             led.Show(Rows, enumShowType.Out, enumSpecifiedCondition.Temp);
+            text.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp);
             led.Close();
+            text.Close();
             led.Uninitialize();
 
-            Assert.Contains("AddScreenProgramAreaPic program=0 ip=127.0.0.7 port=5005 file=", File.ReadAllText(log));
+            string calls = File.ReadAllText(log);
+            Assert.Equal(2, Regex.Matches(calls, "AddScreenProgramAreaPic program=0 ip=127.0.0.7 port=5005 file=").Count);
+            Assert.Equal(2, Regex.Matches(calls, "AddScreenProgramAreaText program=0 ip=127.0.0.8 port=5005 text=京A12345").Count);
         }
 
         [Fact]

@@ -143,7 +143,10 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                         int y = 0;
                         int w2 = p.Width;
                         int h2 = p.Height;
-                        BX_SDK.AddScreenProgramAreaPic(programNum, p.COMIP, ComIP, ComNum, type, tmpPath, row0.FontSize, 0, row0.FontColor, row0.RunSpeed, row0.ShowTime, x, y, w2, h2);
+                        if (BX_SDK.AddScreenProgramAreaPic(programNum, p.COMIP, ComIP, ComNum, type, tmpPath, row0.FontSize, 0, row0.FontColor, row0.RunSpeed, row0.ShowTime, x, y, w2, h2) != 0)
+                        {
+                            throw new Exception("AddScreenProgramAreaPic出错");
+                        }
 
                     }
                     catch (Exception ex)
@@ -187,7 +190,10 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                         if (row.AreaY > p.Height || row.AreaX > p.Width)
                             continue;
                         BX_SDK.AddScreenProgram(j, row.AreaX, row.AreaY, row.AreaWidth, row.AreaHeight);
-                        BX_SDK.AddScreenProgramAreaText(j, p.COMIP, ComIP, ComNum, type, line0, row.FontName, row.FontSize, 0, row.FontColor, row.RunSpeed, row.ShowTime, row.AreaX, row.AreaY, row.AreaWidth, row.AreaHeight);
+                        if (BX_SDK.AddScreenProgramAreaText(j, p.COMIP, ComIP, ComNum, type, line0, row.FontName, row.FontSize, 0, row.FontColor, row.RunSpeed, row.ShowTime, row.AreaX, row.AreaY, row.AreaWidth, row.AreaHeight) != 0)
+                        {
+                            throw new Exception("AddScreenProgramAreaText出错");
+                        }
 
                     }
                     catch (Exception)
