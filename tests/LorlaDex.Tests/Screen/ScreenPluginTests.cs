@@ -119,11 +119,22 @@ namespace LorlaDex.Tests.Screen
             led.RowParams.Add(new Led5E2RowParams { AreaY = 16 });
             led.Initialize();
             led.Open();
+            // 动态区发送时屏一直忙：算没显示，同样的行下次再发
+            Environment.SetEnvironmentVariable("LORLADEX_LED_ERROR_SendDynamicAreasInfoCommand", "254");
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => led.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LORLADEX_LED_ERROR_SendDynamicAreasInfoCommand", null);
+            }
             led.Show(Rows, enumShowType.Enter, enumSpecifiedCondition.Temp);
             led.Close();
             led.Uninitialize();
 
             string calls = File.ReadAllText(log);
+            Assert.Equal(2, Regex.Matches(calls, "AddScreenDynamicAreaText screen=1 area=1 text=欢迎光临").Count);
             Assert.StartsWith("Initialize\nAddScreen_Dynamic type=596 screen=1 mode=0 128x64 color=1 pixel=2 com=COM1 baud=57600", calls);
             Assert.Contains("AddScreenDynamicArea screen=1 area=1 x=0 y=16 w=128 h=16\nAddScreenDynamicAreaText screen=1 area=1 text=欢迎光临 font=宋体 size=12 color=255", calls);
             Assert.Contains("SendDynamicAreasInfoCommand screen=1 areas=0\nSendDynamicAreasInfoCommand screen=1 areas=1\nDeleteScreen_Dynamic screen=1\nUninitialize", calls);

@@ -319,8 +319,11 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                     darkArea.Add(ii);
                 }
             }
+            if (BX_SDK.SendAreaInfoCommand(param.ScreenNo, lightArea, darkArea) != 0)
+            {
+                throw new Exception("SendAreaInfoCommand出错");
+            }
             _lastRows = rows;
-            BX_SDK.SendAreaInfoCommand(param.ScreenNo, lightArea, darkArea);
         }
 
         /// <summary>
