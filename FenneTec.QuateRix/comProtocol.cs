@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 namespace FenneTec.QuateRix
 {
-    // 设备协议里 017_C 没有的实体
+    // 设备协议的其余实体
 
     /// <summary> 设备标识 </summary>
     public class comDeviceIdInfo : EntityBase
