@@ -2,7 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 
-namespace UnInstallToll
+namespace UnInstallTool
 {
     public static class EnvironmentInfo
     {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.ComponentModel;
-namespace UnInstallToll
+namespace UnInstallTool
 {
     public class FileDirHelper
     {

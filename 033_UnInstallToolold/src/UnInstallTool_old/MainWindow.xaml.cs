@@ -7,7 +7,7 @@ using System.Windows.Input;
 using CommonTools;
 using System.Diagnostics;
 
-namespace UnInstallToll
+namespace UnInstallTool
 {
     /// <summary>
     /// MainWindow.xaml 的交互逻辑

@@ -4,7 +4,7 @@ using CommonTools;
 
 using Microsoft.Win32;
 
-namespace UnInstallToll
+namespace UnInstallTool
 {
     public class UnInstallHelper
     {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 
-namespace UnInstallToll
+namespace UnInstallTool
 {
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CommonTools;
-using UnInstallToll;
+using UnInstallTool;
 using Xunit;
 
 namespace LorlaDex.Tests.Installer
