@@ -67,8 +67,7 @@ namespace UnInstallTool
 
         void _bgw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            int progressType = e.ProgressPercentage;
-            switch (progressType)
+            switch (e.ProgressPercentage)
             {
                 case 1:
                     CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("正在删除文件:{0}", e.UserState.ToString());
@@ -100,16 +99,16 @@ namespace UnInstallTool
 
             DirectoryInfo OFolder = new DirectoryInfo(OPath);
 
-            FileInfo[] tF = OFolder.GetFiles();
+            FileInfo[] files = OFolder.GetFiles();
 
-            if (tF != null && tF.Length > 0)
+            if (files != null && files.Length > 0)
             {
-                foreach (FileInfo File in tF)
+                foreach (FileInfo file in files)
                 {
                     try
                     {
-                        System.IO.File.Delete(File.FullName);
-                        _bgw.ReportProgress(1, File.FullName);
+                        System.IO.File.Delete(file.FullName);
+                        _bgw.ReportProgress(1, file.FullName);
                         _bgw.ReportProgress(2, ++operatedFiles);
                         Thread.Sleep(10);
                     }
@@ -149,7 +148,6 @@ namespace UnInstallTool
         {
             try
             {
-                string srcdirName = srcdir.Substring(srcdir.LastIndexOf("\\") + 1);
                 string[] entries = Directory.GetFileSystemEntries(srcdir);
 
                 foreach (string s in entries)

@@ -45,9 +45,9 @@ namespace UnInstallTool
             }
         }
 
-        private void btnUnist_Click(object sender, RoutedEventArgs e)
+        private void btnUninstall_Click(object sender, RoutedEventArgs e)
         {
-            bool unisntSerices = true;
+            bool canUninstall = true;
             Process[] myproc = Process.GetProcesses();
             if (myproc.Length > 0)
             {
@@ -64,7 +64,7 @@ namespace UnInstallTool
                         }
                         else
                         {
-                            unisntSerices = false;
+                            canUninstall = false;
                         }
                     }
 
@@ -73,9 +73,9 @@ namespace UnInstallTool
             if (CommonTools.CMessageBox.Show("MySQL数据库将被卸载，是否继续卸载？",
                         CommonTools.CMessageBoxButton.YesNo, this) != CommonTools.CMessageBoxResult.Yes)
             {
-                unisntSerices = false;
+                canUninstall = false;
             }
-            if (unisntSerices)
+            if (canUninstall)
             {
                 EnvironmentInfo.Action = 0;
                 UnInstallWindow uw = new UnInstallWindow();
@@ -93,7 +93,7 @@ namespace UnInstallTool
 
         private void btnKeepMySql_Click(object sender, RoutedEventArgs e)
         {
-            bool unisntSerices = true;
+            bool canUninstall = true;
             Process[] myproc = Process.GetProcesses();
             if (myproc.Length > 0)
             {
@@ -110,14 +110,14 @@ namespace UnInstallTool
                         }
                         else
                         {
-                            unisntSerices = false;
+                            canUninstall = false;
                         }
                     }
 
                 }
             }
 
-            if (unisntSerices)
+            if (canUninstall)
             {
                 EnvironmentInfo.Action = 1;
                 UnInstallWindow uw = new UnInstallWindow();

@@ -39,11 +39,11 @@ namespace UnInstallTool
 
         private void UnInstall()
         {
-            UnInstallHelper.OnUnInstallCompleted += new Action(UnInstallHelper_OnInstallCompleted);
+            UnInstallHelper.OnUnInstallCompleted += new Action(UnInstallHelper_OnUnInstallCompleted);
             UnInstallHelper.Uninstall();
         }
 
-        void UnInstallHelper_OnInstallCompleted()
+        void UnInstallHelper_OnUnInstallCompleted()
         {
             UnInstallSuccessWindow uisw = new UnInstallSuccessWindow();
             uisw.Show();
