@@ -75,16 +75,16 @@ namespace UnInstallTool
                 case 2:
                     int process = (int)((float.Parse(e.UserState.ToString()) / _totalFiles) * 100);
                     CommonTools.ProcessStatus.GetInstance().ProcessValue = process;
-                    CommonTools.ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", process);
+                    CommonTools.ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", process);
                     break;
                 case 3:
                     CommonTools.ProcessStatus.GetInstance().ProcessValue = 40;
-                    CommonTools.ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 40);
+                    CommonTools.ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 40);
                     CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("正在卸载mysql服务");
                     break;
                 case 4:
                     CommonTools.ProcessStatus.GetInstance().ProcessValue = 100;
-                    CommonTools.ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 100);
+                    CommonTools.ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 100);
                     CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("正在计算mysql安装文件数");
                     break;
                 case 5:

@@ -16,9 +16,9 @@ namespace UnInstallTool
             InitializeComponent();
             txtInstallMsg.SetBinding(TextBlock.TextProperty,
                 new Binding("ProcessMessage") { Source = CommonTools.ProcessStatus.GetInstance() });
-            txtInstallPrecent.SetBinding(TextBlock.TextProperty,
-                new Binding("ProcessPrecent") { Source = CommonTools.ProcessStatus.GetInstance() });
-            pgbProcessPrecent.SetBinding(ProgressBar.ValueProperty,
+            txtInstallPercent.SetBinding(TextBlock.TextProperty,
+                new Binding("ProcessPercent") { Source = CommonTools.ProcessStatus.GetInstance() });
+            pgbProcessPercent.SetBinding(ProgressBar.ValueProperty,
                 new Binding("ProcessValue") { Source = CommonTools.ProcessStatus.GetInstance() });
             toolTitle.SetBinding(TextBlock.TextProperty,
                 new Binding("AppName") { Source = CommonTools.ProcessStatus.GetInstance() });

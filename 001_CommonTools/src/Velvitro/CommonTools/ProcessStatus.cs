@@ -14,7 +14,7 @@ namespace CommonTools
         private string m_version;
         private string m_processMessage;
         private int m_processValue;
-        private string m_processPrecent;
+        private string m_processPercent;
 
         public static ProcessStatus GetInstance()
         {
@@ -28,7 +28,7 @@ namespace CommonTools
         public string Version { get { return m_version; } set { Set(ref m_version, value); } }
         public string ProcessMessage { get { return m_processMessage; } set { Set(ref m_processMessage, value); } }
         public int ProcessValue { get { return m_processValue; } set { Set(ref m_processValue, value); } }
-        public string ProcessPrecent { get { return m_processPrecent; } set { Set(ref m_processPrecent, value); } }
+        public string ProcessPercent { get { return m_processPercent; } set { Set(ref m_processPercent, value); } }
 
         private void Set<T>(ref T field, T value, [CallerMemberName] string name = null)
         {

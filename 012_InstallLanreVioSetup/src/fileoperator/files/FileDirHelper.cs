@@ -240,7 +240,7 @@ namespace Setup
                 return;
             }
             ProcessStatus.GetInstance().ProcessValue = 100;
-            ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 100); 
+            ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 100); 
             if (OnCopyCompleted != null)
             {
                 OnCopyCompleted();
@@ -257,26 +257,26 @@ namespace Setup
                 case 2:
                     int prec = (int)((float)(int.Parse(e.UserState.ToString())) / (float)_totalFiles * 100);
                     ProcessStatus.GetInstance().ProcessValue = prec;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", prec);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", prec);
                     break;
                 case 3:
                     ProcessStatus.GetInstance().ProcessValue = 5;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 5);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 5);
                     ProcessStatus.GetInstance().ProcessMessage = "正在复制mysql安装程序到安装目录...";
                     break;
                 case 4:
                     ProcessStatus.GetInstance().ProcessValue = 35;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 35);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 35);
                     ProcessStatus.GetInstance().ProcessMessage = "正在复制卸载程序到安装目录...";
                     break;
                 case 5:     
                     ProcessStatus.GetInstance().ProcessValue = 70;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 70);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 70);
                     ProcessStatus.GetInstance().ProcessMessage = "正在解压mysql的压缩文件...";
                     break;
                 case 6:
                     ProcessStatus.GetInstance().ProcessValue = 90;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 90);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 90);
                     ProcessStatus.GetInstance().ProcessMessage = "正在安装mysql数据库...";
                     break;
                 default:

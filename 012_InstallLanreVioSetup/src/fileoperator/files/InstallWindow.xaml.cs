@@ -15,8 +15,8 @@ namespace Setup
         {
             InitializeComponent();
             txtInstallMsg.SetBinding(TextBlock.TextProperty, new Binding("ProcessMessage") { Source = ProcessStatus.GetInstance() });
-            txtInstallPrecent.SetBinding(TextBlock.TextProperty, new Binding("ProcessPrecent") { Source = ProcessStatus.GetInstance() });
-            pgbProcessPrecent.SetBinding(ProgressBar.ValueProperty, new Binding("ProcessValue") { Source = ProcessStatus.GetInstance() });
+            txtInstallPercent.SetBinding(TextBlock.TextProperty, new Binding("ProcessPercent") { Source = ProcessStatus.GetInstance() });
+            pgbProcessPercent.SetBinding(ProgressBar.ValueProperty, new Binding("ProcessValue") { Source = ProcessStatus.GetInstance() });
             toolTitle.SetBinding(TextBlock.TextProperty, new Binding("AppName") { Source = ProcessStatus.GetInstance() });
 
         }
