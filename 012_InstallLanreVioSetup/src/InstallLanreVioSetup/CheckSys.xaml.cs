@@ -73,8 +73,8 @@ namespace Setup
                 info.AppendLine("");
                 info.AppendLine("系统版本:" + Environment.OSVersion.VersionString);
 
-                int mem_Size = 0;
-                info.AppendLine("内存大小:" + SystemInfo.GetPhisicalMemory(out mem_Size));
+                int memSize = 0;
+                info.AppendLine("内存大小:" + SystemInfo.GetPhysicalMemory(out memSize));
 
                 info.AppendLine("CPU 信息:" + SystemInfo.GetCPU());
                 info.AppendLine("磁盘情况:" + SystemInfo.GetDiskInfo());
@@ -119,7 +119,7 @@ namespace Setup
                         para.Inlines.Add(new Run() { Text = str, FontSize = 14, Foreground = Brushes.Red });
                     }));
                 }
-                else if (mem_Size < 4)
+                else if (memSize < 4)
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                     {

@@ -100,10 +100,10 @@ namespace Setup
             }
 
             LstScripts = new List<string>();
-            var dic = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dbscript"));
-            if (dic.Exists)
+            var dir = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dbscript"));
+            if (dir.Exists)
             {
-                var files = dic.GetFiles();
+                var files = dir.GetFiles();
                 foreach (var file in files)
                 {
                     LstScripts.Add(file.FullName);

@@ -149,7 +149,7 @@ namespace LorlaDex.Tests.Installer
             {
                 listener.Stop();
             }
-            SystemInfo.GetPhisicalMemory(out int size);
+            SystemInfo.GetPhysicalMemory(out int size);
             Assert.True(size >= 1);
         }
     }

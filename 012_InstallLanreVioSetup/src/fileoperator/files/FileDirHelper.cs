@@ -87,16 +87,16 @@ namespace Setup
                     m_waitRunSingle.WaitOne();
                     while (true)
                     {
-                        bool tag = false;
-                        foreach (var e in Process.GetProcesses())//检测到.Net安装程序后，等待.Net安装程序退出。
+                        bool installerRunning = false;
+                        foreach (var process in Process.GetProcesses())//检测到.Net安装程序后，等待.Net安装程序退出。
                         {
-                            if (e.MainWindowTitle.Contains("Microsoft .NET Framework"))
+                            if (process.MainWindowTitle.Contains("Microsoft .NET Framework"))
                             {
-                                tag = true;
+                                installerRunning = true;
                                 break;
                             }
                         }
-                        if (!tag)
+                        if (!installerRunning)
                         {
                             //重新验证.net framework的版本
                             bool dotNetInstalled = RegisterHelper.CheckDotNetVersionFromRegistry();
@@ -255,7 +255,7 @@ namespace Setup
                     ProcessStatus.GetInstance().ProcessMessage = string.Format("正在复制文件:{0}",e.UserState.ToString());
                     break;
                 case 2:
-                    int prec = (int)((float)(int.Parse(e.UserState.ToString())) / (float)_totalFiles * 100);
+                    int prec = (int)((float)(int.Parse(e.UserState.ToString())) / _totalFiles * 100);
                     ProcessStatus.GetInstance().ProcessValue = prec;
                     ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", prec);
                     break;

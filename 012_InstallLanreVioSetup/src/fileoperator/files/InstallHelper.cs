@@ -115,19 +115,18 @@ namespace Setup
             CommonTools.ShortCutInfo uninstLnks = new CommonTools.ShortCutInfo();
             foreach (var lnk in lnks)
             {
-                CommonTools.ShortCutInfo curLnk = lnk;
-                if (File.Exists(Path.Combine(programs, curLnk.DisplayName) + ".lnk"))
+                if (File.Exists(Path.Combine(programs, lnk.DisplayName) + ".lnk"))
                 {
-                    File.Delete(System.IO.Path.Combine(programs, curLnk.DisplayName) + ".lnk");
+                    File.Delete(System.IO.Path.Combine(programs, lnk.DisplayName) + ".lnk");
                 }
-                if (curLnk.ExecuteFile == EnvironmentInfo.UninstFileName)
+                if (lnk.ExecuteFile == EnvironmentInfo.UninstFileName)
                 {
-                    uninstLnks = curLnk;
+                    uninstLnks = lnk;
                      continue;
                 }
-                if (curLnk.ShortCutName != EnvironmentInfo.AppType.ToString())
+                if (lnk.ShortCutName != EnvironmentInfo.AppType.ToString())
                     continue;
-                CommonTools.ShortcutCreator.CreateShortcut(programs, curLnk.DisplayName, Path.Combine(targetPath, curLnk.ExecuteFile), null, null);//setargument or iconfile
+                CommonTools.ShortcutCreator.CreateShortcut(programs, lnk.DisplayName, Path.Combine(targetPath, lnk.ExecuteFile), null, null);//setargument or iconfile
                 
             }
 

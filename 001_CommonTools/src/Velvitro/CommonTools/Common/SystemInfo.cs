@@ -30,7 +30,7 @@ namespace CommonTools.Common
         /// <summary>
         /// 物理内存，size 为四舍五入的 GB 数
         /// </summary>
-        public static string GetPhisicalMemory(out int size)
+        public static string GetPhysicalMemory(out int size)
         {
             long bytes;
             if (IsWindows)
