@@ -63,16 +63,16 @@ namespace CommonTools
             var conn = "Data Source=127.0.0.1;User ID=" + _userName + ";Initial Catalog=information_schema;port=10080;Password=" + _password + ";Charset=utf8;";
 
             time = 10;
-            MySqlConnection coon = new MySqlConnection(conn);
+            MySqlConnection connection = new MySqlConnection(conn);
             do
             {
-                if (coon.State == ConnectionState.Open)
+                if (connection.State == ConnectionState.Open)
                 {
                     break;
                 }
                 try
                 {
-                    coon.Open();
+                    connection.Open();
                 }
                 catch (Exception)
                 {
@@ -88,7 +88,7 @@ namespace CommonTools
                 System.Threading.Thread.Sleep(1000);
                 time--;
             } while (time > 0);
-            coon.Close();
+            connection.Close();
 
             CreateDataBase(new Dictionary<string, string>()
                 {
@@ -112,7 +112,7 @@ namespace CommonTools
             var connStr = string.Format("Data Source={0};User ID={1};Initial Catalog=information_schema;Port={2};Password={3};Charset=utf8;", conn["server"], conn["user"], conn["port"], conn["password"]);
             // 之后的脚本（ExecuteOtherScript）在同一个数据库服务上执行
             _conn = string.Format("Data Source={0};User ID={1};Initial Catalog=lorladex;Port={2};Password={3};Charset=utf8;Connection Timeout=600;", conn["server"], conn["user"], conn["port"], conn["password"]);
-            int count1 = 10;
+            int retries = 10;
             do
             {
                 int created = 0;
@@ -134,22 +134,22 @@ namespace CommonTools
                     break;
                 }
                 System.Threading.Thread.Sleep(1000);
-                count1--;
-            } while (count1 > 0);
+                retries--;
+            } while (retries > 0);
             System.Threading.Thread.Sleep(count * 3 *1000);
         }
         public static void ExecuteOtherScript(List<string> lstScripts, string version)
         {
-            int tempcount = 0;
+            int tableCount = 0;
             var tableSql = "select count(*) from information_schema.`TABLES` where TABLE_SCHEMA='lorladex' and TABLE_NAME='sys_boxinformation'";
             object flag = MySql.Data.MySqlClient.MySqlHelper.ExecuteScalar(_conn, tableSql);
-            if (flag != null && int.TryParse(flag.ToString(), out tempcount))
+            if (flag != null && int.TryParse(flag.ToString(), out tableCount))
             {
                 //数据可用
-                if (tempcount > 0)
+                if (tableCount > 0)
                 {
-                    var sqlTempVsersion = "select * from sys_boxinformation";
-                    DataTable dt = MySql.Data.MySqlClient.MySqlHelper.ExecuteDataset(_conn, sqlTempVsersion).Tables[0];
+                    var sqlVersion = "select * from sys_boxinformation";
+                    DataTable dt = MySql.Data.MySqlClient.MySqlHelper.ExecuteDataset(_conn, sqlVersion).Tables[0];
                     string tempVersion = "V1.0.0";
                     foreach (DataRow dr in dt.Rows)
                     {
@@ -183,8 +183,8 @@ namespace CommonTools
                 for (int k = 0; k < 10; k++)
                 {
                     //表示已经连接上了数据库
-                    var sqlTempVsersion = "select * from sys_boxinformation";
-                    DataTable dt = MySql.Data.MySqlClient.MySqlHelper.ExecuteDataset(_conn, sqlTempVsersion).Tables[0];
+                    var sqlVersion = "select * from sys_boxinformation";
+                    DataTable dt = MySql.Data.MySqlClient.MySqlHelper.ExecuteDataset(_conn, sqlVersion).Tables[0];
                     string tempVersion = "V1.0.0";
                     foreach (DataRow dr in dt.Rows)
                     {
@@ -260,10 +260,10 @@ namespace CommonTools
         /// <summary>
         /// 合并多个脚本
         /// </summary>
-        /// <param name="floderPath"></param>
-        public static void SplitJointScript(string floderPath, string version)
+        /// <param name="folderPath"></param>
+        public static void SplitJointScript(string folderPath, string version)
         {
-            var direInfo = new DirectoryInfo(floderPath);
+            var direInfo = new DirectoryInfo(folderPath);
             if (!direInfo.Exists)
                 return;
             var fileInfos = direInfo.GetFiles().Where(x => x.Extension.Equals(".sql"))
@@ -275,7 +275,7 @@ namespace CommonTools
             }
             strbuilder.Append($"update sys_boxinformation set systemver='{version}',databasever='{version}';")
                     .Append(Environment.NewLine).Append(Environment.NewLine);
-            File.WriteAllText(floderPath + "\\total.sql", strbuilder.ToString());
+            File.WriteAllText(folderPath + "\\total.sql", strbuilder.ToString());
         }
 
         /// <summary>
