@@ -96,21 +96,21 @@ namespace RSA_Class
         /// <param name="key"></param>
         private void ResolveKey(string key, out byte[] b1, out byte[] b2)
         {
-            byte[] bif = Convert.FromBase64String(key);
-            int len = bif[0] * 256 + bif[1];
+            byte[] keyBytes = Convert.FromBase64String(key);
+            int len = keyBytes[0] * 256 + keyBytes[1];
             b1 = new byte[len];
-            b2 = new byte[bif.Length - len - 2];
+            b2 = new byte[keyBytes.Length - len - 2];
             int j = 2;
             int ix1 = 0;
             int ix2 = 0;
-            for (; j < bif.Length; j++)
+            for (; j < keyBytes.Length; j++)
             {
                 if (j < len + 2)
                 {
-                    b1[ix1++] = bif[j];
+                    b1[ix1++] = keyBytes[j];
                     continue;
                 }
-                b2[ix2++] = bif[j];
+                b2[ix2++] = keyBytes[j];
             }
         }
         #endregion
@@ -120,10 +120,10 @@ namespace RSA_Class
         /// <summary>
         /// RSA加密
         /// </summary>
-        /// <param name="EncryptHexString">待加密字符串</param>
+        /// <param name="EncryptString">待加密字符串</param>
         /// <param name="key">加密公钥</param>
         /// <returns>返回加密密文，如果失败返回null</returns>
-        public string RSA_EncryptCalc(string EncryptHexString, string key)
+        public string RSA_EncryptCalc(string EncryptString, string key)
         {
             string EncryptedHexString = string.Empty;
             try
@@ -133,12 +133,12 @@ namespace RSA_Class
                 ResolveKey(key, out publicBytes, out ModulusBytes);
                 string publicKey = BytesToHexString(publicBytes);
                 string Modulus = BytesToHexString(ModulusBytes);  
-                byte[] cdata = Encoding.Default.GetBytes(EncryptHexString);
+                byte[] cdata = Encoding.Default.GetBytes(EncryptString);
                 byte[] cEncodeData = new byte[1024] ;//重点
-                int Encodelenth = 0;                       //重点
-                if (!rsa_encrypt(cdata, cdata.Length, cEncodeData, ref Encodelenth, publicKey, Modulus))
+                int EncodeLength = 0;                       //重点
+                if (!rsa_encrypt(cdata, cdata.Length, cEncodeData, ref EncodeLength, publicKey, Modulus))
                     return null;
-                Array.Resize(ref cEncodeData, Encodelenth);
+                Array.Resize(ref cEncodeData, EncodeLength);
                 return BytesToHexString(cEncodeData);
             }
             catch
@@ -156,7 +156,7 @@ namespace RSA_Class
         /// <returns>返回明文字符，如果失败返回原文</returns>
         public string RSA_DecryptCalc(string DecryptHexString, string key)
         {
-            string EncryptedHexString = string.Empty;
+            string DecryptedString = string.Empty;
             try
             {
                 byte[] privateBytes;
@@ -166,17 +166,17 @@ namespace RSA_Class
                 string Modulus =BytesToHexString(ModulusBytes);
                 byte[] cdata = this.HexStringToBytes(DecryptHexString);
                 byte[] cDecodeData = new byte[1024];  //重点
-                int DecodeElement = 0;
-                if (!rsa_decrypt(cdata, cdata.Length, cDecodeData,ref DecodeElement, privateKey, Modulus))
+                int DecodeLength = 0;
+                if (!rsa_decrypt(cdata, cdata.Length, cDecodeData,ref DecodeLength, privateKey, Modulus))
                     return DecryptHexString;
-                Array.Resize(ref cDecodeData, DecodeElement);
+                Array.Resize(ref cDecodeData, DecodeLength);
                 return Encoding.Default.GetString(cDecodeData);
             }
             catch
             {
-                EncryptedHexString = DecryptHexString;
+                DecryptedString = DecryptHexString;
             }
-            return EncryptedHexString;
+            return DecryptedString;
         }
 
         /// <summary>
