@@ -19,22 +19,21 @@ namespace BraroLix.Tools.Updater
             });
             try
             {
-                var arg = inputArgs;
-                if (arg == null)
+                if (inputArgs == null)
                 {
                     return EnumErrorType.InputArgErr;
                 }
                 //获取临时目录
-                var tempDir = CommHelper.GetUpgradeTempPath(arg.ProductModel);
+                var tempDir = CommHelper.GetUpgradeTempPath(inputArgs.ProductModel);
                 if (string.IsNullOrEmpty(tempDir))
                 {
-                    WriteResult(null, arg, 1, "磁盘空间不足，下载文件失败");
+                    WriteResult(null, inputArgs, 1, "磁盘空间不足，下载文件失败");
                     setMsg("磁盘空间不足，下载文件失败");
                     CommHelper.StartJalviTixService();
                     return EnumErrorType.DownloadFailed;
                 }
                 LogHelper.Info("临时路径为：" + tempDir);
-                var dirName = $"{arg.NewVersion}_{DateTime.Now:yyyyMMddHHmmss}";
+                var dirName = $"{inputArgs.NewVersion}_{DateTime.Now:yyyyMMddHHmmss}";
                 // 如果服务没有关闭先关闭服务
                 setMsg("开始结束进程...");
                 CommHelper.StopJalviTixService();
@@ -79,10 +78,10 @@ namespace BraroLix.Tools.Updater
                 {
                     zipPath = Path.Combine(tempDir, dirName + ".zip");
                     //将文件下载到此目录
-                    if (!CommHelper.DownloadPackage(arg.DownloadUrl, zipPath))
+                    if (!CommHelper.DownloadPackage(inputArgs.DownloadUrl, zipPath))
                     {
-                        WriteResult(null, arg, 1, $"下载文件失败，下载地址：{arg.DownloadUrl} 保存路径：{zipPath}");
-                        LogHelper.Info($"下载文件失败，下载地址：{arg.DownloadUrl} 保存路径：{zipPath}");
+                        WriteResult(null, inputArgs, 1, $"下载文件失败，下载地址：{inputArgs.DownloadUrl} 保存路径：{zipPath}");
+                        LogHelper.Info($"下载文件失败，下载地址：{inputArgs.DownloadUrl} 保存路径：{zipPath}");
                         CommHelper.StartJalviTixService();
                         return EnumErrorType.DownloadFailed;
                     }
@@ -108,7 +107,7 @@ namespace BraroLix.Tools.Updater
                     }
                     if (!CommHelper.ExtractZip(zipPath, targetPath))
                     {
-                        WriteResult(null, arg, 1, $"解压文件失败， 保存路径：{zipPath}");
+                        WriteResult(null, inputArgs, 1, $"解压文件失败， 保存路径：{zipPath}");
                         LogHelper.Info($"解压文件失败， 保存路径：{zipPath}");
                         CommHelper.StartJalviTixService();
                         return EnumErrorType.ExtractPackageFailed;
@@ -138,19 +137,19 @@ namespace BraroLix.Tools.Updater
 
                 //判断sql补丁
                 //补丁包 当前版本在补丁包的区间内 
-                if (setting.IsPatch && !CommHelper.CheckPatchVersion(arg.CurrentVersion, setting.version))
+                if (setting.IsPatch && !CommHelper.CheckPatchVersion(inputArgs.CurrentVersion, setting.version))
                 {
-                    var log = $"安装包不能在当前版本升级， 当前版本：{arg.CurrentVersion},安装包基线版本：{setting.version}";
-                    WriteResult(null, arg, 1, log);
+                    var log = $"安装包不能在当前版本升级， 当前版本：{inputArgs.CurrentVersion},安装包基线版本：{setting.version}";
+                    WriteResult(null, inputArgs, 1, log);
                     LogHelper.Info(log);
                     CommHelper.StartJalviTixService();
                     return EnumErrorType.VersionErr;
                 }
                 //升级包 当前版本与升级包的基线版本
-                else if (!setting.IsPatch && !CommHelper.CheckVersion(arg.CurrentVersion, setting.version))
+                else if (!setting.IsPatch && !CommHelper.CheckVersion(inputArgs.CurrentVersion, setting.version))
                 {
-                    WriteResult(null, arg, 1, $"安装包版本不符， 源版本：{arg.CurrentVersion},目标版本：{setting.version}");
-                    LogHelper.Info($"安装包版本不符， 源版本：{arg.CurrentVersion},目标版本：{setting.version}");
+                    WriteResult(null, inputArgs, 1, $"安装包版本不符， 源版本：{inputArgs.CurrentVersion},目标版本：{setting.version}");
+                    LogHelper.Info($"安装包版本不符， 源版本：{inputArgs.CurrentVersion},目标版本：{setting.version}");
                     CommHelper.StartJalviTixService();
                     return EnumErrorType.VersionErr;
                 }
@@ -167,9 +166,9 @@ namespace BraroLix.Tools.Updater
                         Directory.CreateDirectory(dbBackPath);
                     }
                     dbBackPath = Path.Combine(dbBackPath, $"{DateTime.Now.ToString("yyyyMMddHHmmss")}.sql");
-                    if (!DBUpdate.Backup(arg.ConnectString, dbBackPath))
+                    if (!DBUpdate.Backup(inputArgs.ConnectString, dbBackPath))
                     {
-                        WriteResult(null, arg, 1, "备份数据库失败");
+                        WriteResult(null, inputArgs, 1, "备份数据库失败");
                         LogHelper.Info("备份数据库失败");
                         CommHelper.StartJalviTixService();
                         return EnumErrorType.BackDbErr;
@@ -180,21 +179,21 @@ namespace BraroLix.Tools.Updater
                 //备份文件
                 setMsg("开始备份源程序...");
                 string appBackDir = Path.Combine(tempDir, @"appBack\jalviTix");
-                if (!CommHelper.CopyDir(arg.AppDir, appBackDir, new List<string>()))
+                if (!CommHelper.CopyDir(inputArgs.AppDir, appBackDir, new List<string>()))
                 {
-                    WriteResult(null, arg, 1, "备份应用程序失败");
-                    LogHelper.Info($"备份文件失败，安装路径：{arg.AppDir} 备份路径：{appBackDir}");
+                    WriteResult(null, inputArgs, 1, "备份应用程序失败");
+                    LogHelper.Info($"备份文件失败，安装路径：{inputArgs.AppDir} 备份路径：{appBackDir}");
                     CommHelper.StartJalviTixService();
                     return EnumErrorType.BackAppFailed;
                 }
 
                 //升级文件
                 setMsg("开始升级应用程序...");
-                var ignoreFiles = arg.IgnoreFiles.Where(x => !x.ToLower().Contains("oss")).ToList();
-                if (!CommHelper.CopyDir(Path.Combine(unZipPath, "programfiles", "JalviTix"), arg.AppDir, ignoreFiles))
+                var ignoreFiles = inputArgs.IgnoreFiles.Where(x => !x.ToLower().Contains("oss")).ToList();
+                if (!CommHelper.CopyDir(Path.Combine(unZipPath, "programfiles", "JalviTix"), inputArgs.AppDir, ignoreFiles))
                 {
-                    WriteResult(null, arg, 1, $"升级应用程序 安装失败，安装包路径：{unZipPath} 安装路径：{arg.AppDir}");
-                    LogHelper.Info($"安装失败，安装包路径：{unZipPath} 安装路径：{arg.AppDir}");
+                    WriteResult(null, inputArgs, 1, $"升级应用程序 安装失败，安装包路径：{unZipPath} 安装路径：{inputArgs.AppDir}");
+                    LogHelper.Info($"安装失败，安装包路径：{unZipPath} 安装路径：{inputArgs.AppDir}");
                     CommHelper.StartJalviTixService();
                     return EnumErrorType.SetupErr;
                 }
@@ -220,7 +219,7 @@ namespace BraroLix.Tools.Updater
                         foreach (XmlNode newTaskNode in newTaskNodes)
                         {
                             
-                            if (!ConfigUpdate.ExitsTasksNodes(originXmlDoc, newTaskNode, originTasksNodes))
+                            if (!ConfigUpdate.ExistsTasksNodes(originXmlDoc, newTaskNode, originTasksNodes))
                             {
                                 XmlElement newTaskCreatedXmlElement = originXmlDoc.CreateElement("Task");
                                 newTaskCreatedXmlElement.SetAttribute("ServiceName", newTaskNode.Attributes["ServiceName"].Value);
@@ -241,7 +240,7 @@ namespace BraroLix.Tools.Updater
                         foreach (XmlNode newConfigNode in newConfigNodes)
                         {
 
-                            if (!ConfigUpdate.ExitsAppSettingsNodes(originXmlDoc, newConfigNode, originTasksNodes))
+                            if (!ConfigUpdate.ExistsAppSettingsNodes(originXmlDoc, newConfigNode, originTasksNodes))
                             {
                                 XmlElement newTaskCreatedXmlElement = originXmlDoc.CreateElement("add");
                                 newTaskCreatedXmlElement.SetAttribute("key", newConfigNode.Attributes["key"].Value);
@@ -269,29 +268,29 @@ namespace BraroLix.Tools.Updater
                 if (inputArgs.IsUpdateDB)
                 {
                     setMsg("开始升级数据库...");
-                    if (string.IsNullOrEmpty(arg.CurrentVersion))
+                    if (string.IsNullOrEmpty(inputArgs.CurrentVersion))
                     {
                         setMsg("传入当前版本为空值，无法升级...");
-                        WriteResult(null, arg, 1, "传入当前版本为空值，无法升级数据库");
+                        WriteResult(null, inputArgs, 1, "传入当前版本为空值，无法升级数据库");
                         CommHelper.StartJalviTixService();
                         return EnumErrorType.UpdateDbErr;
                     }
                     var dbScriptBaseDir = Path.Combine(unZipPath, "dbscript");
                     if (Directory.Exists(dbScriptBaseDir))
                     {
-                        if (!DBUpdate.ExecSqlScript(arg.CurrentVersion, dbScriptBaseDir, arg.ConnectString))
+                        if (!DBUpdate.ExecSqlScript(inputArgs.CurrentVersion, dbScriptBaseDir, inputArgs.ConnectString))
                         {
-                            WriteResult(null, arg, 1, "安装数据库脚本失败");
+                            WriteResult(null, inputArgs, 1, "安装数据库脚本失败");
                             setMsg("开始比对数据库升级结果...");
-                            DBUpdate.CheckUpdateResult(Path.Combine(unZipPath, @"DbInitScript"), arg.ConnectString);
+                            DBUpdate.CheckUpdateResult(Path.Combine(unZipPath, @"DbInitScript"), inputArgs.ConnectString);
                             LogHelper.Info("安装数据库脚本失败......");
                             CommHelper.StartJalviTixService();
                             return EnumErrorType.UpdateDbErr;
                         }
                         setMsg("开始比对数据库升级结果...");
-                        if (!DBUpdate.CheckUpdateResult(Path.Combine(unZipPath, @"DbInitScript"), arg.ConnectString))
+                        if (!DBUpdate.CheckUpdateResult(Path.Combine(unZipPath, @"DbInitScript"), inputArgs.ConnectString))
                         {
-                            WriteResult(null, arg, 1, "升级数据库脚本失败,数据结构不一致");
+                            WriteResult(null, inputArgs, 1, "升级数据库脚本失败,数据结构不一致");
                             LogHelper.Info("升级数据库脚本失败,数据结构不一致......");
                             CommHelper.StartJalviTixService();
                             return EnumErrorType.UpdateDbErr;
@@ -304,44 +303,44 @@ namespace BraroLix.Tools.Updater
 
                 setMsg("开始升级smartWeb...");
                 //另外搞个备份文件夹给SmartWeb
-                var upgradeSmartWeb = new UpgradeItem.UpgradeSmartWeb(Path.Combine(unZipPath, @"programfiles\smartWeb"), arg.WebDir)
+                var upgradeSmartWeb = new UpgradeItem.UpgradeSmartWeb(Path.Combine(unZipPath, @"programfiles\smartWeb"), inputArgs.WebDir)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\smartWeb"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 };
 
                 var errCode = upgradeSmartWeb.Upgrade(out string msg);
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
+                    WriteResult(null, inputArgs, 1, msg);
                     CommHelper.StartJalviTixService();
                     return errCode;
                 }
                 setMsg("开始升级SmartFile...");
-                var smartFileWeb = arg.WebDir.Replace("SmartWeb", @"SmartFile\Down");
+                var smartFileWeb = inputArgs.WebDir.Replace("SmartWeb", @"SmartFile\Down");
                 errCode = new UpgradeItem.UpgradeSmartFile(Path.Combine(unZipPath, @"programfiles\SmartFile\Down"), smartFileWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\SmartFile\Down"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 }.Upgrade(out msg);
 
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
+                    WriteResult(null, inputArgs, 1, msg);
                     CommHelper.StartJalviTixService();
                     return errCode;
                 }
 
-                smartFileWeb = arg.WebDir.Replace("SmartWeb", @"SmartFile\Upload");
+                smartFileWeb = inputArgs.WebDir.Replace("SmartWeb", @"SmartFile\Upload");
                 errCode = new UpgradeItem.UpgradeSmartFile(Path.Combine(unZipPath, @"programfiles\SmartFile\Upload"), smartFileWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\SmartFile\Upload"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 }.Upgrade(out msg);
 
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
+                    WriteResult(null, inputArgs, 1, msg);
                     CommHelper.StartJalviTixService();
                     return errCode;
                 }
@@ -353,15 +352,15 @@ namespace BraroLix.Tools.Updater
                 }
              
 
-                var apiWeb = arg.WebDir.Replace("SmartWeb", "SmartApi");
+                var apiWeb = inputArgs.WebDir.Replace("SmartWeb", "SmartApi");
                 errCode = new UpgradeItem.UpgradeWebApi(Path.Combine(unZipPath, @"programfiles\SmartApi"), apiWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\smartApi"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 }.Upgrade(out msg);
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
+                    WriteResult(null, inputArgs, 1, msg);
                     CommHelper.StartJalviTixService();
                     return errCode;
                 }
@@ -371,15 +370,15 @@ namespace BraroLix.Tools.Updater
                     msgCallback.BeginInvoke("开始升级webSdk...", null, null);
                 }
 
-                var sdkWeb = arg.WebDir.Replace("SmartWeb", "SmartSDK");
+                var sdkWeb = inputArgs.WebDir.Replace("SmartWeb", "SmartSDK");
                 errCode = new UpgradeItem.UpgradeSmartSdk(Path.Combine(unZipPath, @"programfiles\SmartSDK"), sdkWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\SmartSDK"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 }.Upgrade(out msg);
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
+                    WriteResult(null, inputArgs, 1, msg);
                     CommHelper.StartJalviTixService();
                     return errCode;
                 }
@@ -388,18 +387,18 @@ namespace BraroLix.Tools.Updater
                 {
                     msgCallback.BeginInvoke("开始升级SmartWebMaster...", null, null);
                 }
-                var webMasterWeb = arg.WebDir.Replace("SmartWeb", "SmartWebMaster");
-                bool smartWebMasterExit = !Directory.Exists(webMasterWeb) && Directory.Exists(Path.Combine(unZipPath, "programfiles", "SmartWebMaster"));
+                var webMasterWeb = inputArgs.WebDir.Replace("SmartWeb", "SmartWebMaster");
+                bool isNewSmartWebMaster = !Directory.Exists(webMasterWeb) && Directory.Exists(Path.Combine(unZipPath, "programfiles", "SmartWebMaster"));
                 errCode = new UpgradeItem.UpgradeSmartWebMaster(Path.Combine(unZipPath, @"programfiles\SmartWebMaster"), webMasterWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\SmartWebMaster"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 }.Upgrade(out msg);
-                if (errCode == EnumErrorType.Success && smartWebMasterExit)
+                if (errCode == EnumErrorType.Success && isNewSmartWebMaster)
                 {
                     msgCallback?.BeginInvoke("开始安装网管数据库...", null, null);
                     var sqlFilePath = Path.Combine(unZipPath, @"dbwebmaster/00_db_webmaster_main.sql");
-                    if (!DBUpdate.ExecuteSqlFile(arg.ConnectString, sqlFilePath))
+                    if (!DBUpdate.ExecuteSqlFile(inputArgs.ConnectString, sqlFilePath))
                     {
                         msgCallback?.BeginInvoke("安装网管数据库失败...", null, null);
                         errCode = EnumErrorType.UpdateConfigErr;
@@ -408,8 +407,8 @@ namespace BraroLix.Tools.Updater
 
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
-                    CommHelper.StartJalviTixService(smartWebMasterExit);
+                    WriteResult(null, inputArgs, 1, msg);
+                    CommHelper.StartJalviTixService(isNewSmartWebMaster);
                     return errCode;
                 }
 
@@ -417,50 +416,50 @@ namespace BraroLix.Tools.Updater
                 {
                     msgCallback.BeginInvoke("开始升级network...", null, null);
                 }
-                var networkWeb = arg.WebDir.Replace("SmartWeb", "ValbeNex");
+                var networkWeb = inputArgs.WebDir.Replace("SmartWeb", "ValbeNex");
                 errCode = new UpgradeItem.UpgradeSmartWebMaster(Path.Combine(unZipPath, "programfiles", "ValbeNex"), networkWeb)
                 {
                     BackDir = Path.Combine(tempDir, @"appBack\ValbeNex"),
-                    IgnoreFiles = arg.IgnoreFiles//忽略文件
+                    IgnoreFiles = inputArgs.IgnoreFiles//忽略文件
                 }.Upgrade(out msg);
                 if (errCode != EnumErrorType.Success)
                 {
-                    WriteResult(null, arg, 1, msg);
-                    CommHelper.StartJalviTixService(smartWebMasterExit);
+                    WriteResult(null, inputArgs, 1, msg);
+                    CommHelper.StartJalviTixService(isNewSmartWebMaster);
                     return errCode;
                 }
 
-                Utils.FileEx.Copy(Path.Combine(unZipPath, "NewG3Uninstall.exe"), Path.Combine(arg.AppDir, @"../NewG3Uninstall.exe"));
-                Utils.FileEx.Copy(Path.Combine(unZipPath, "CommonBraroLixTools.dll"), Path.Combine(arg.AppDir, @"../CommonBraroLixTools.dll"));
+                Utils.FileEx.Copy(Path.Combine(unZipPath, "NewG3Uninstall.exe"), Path.Combine(inputArgs.AppDir, @"../NewG3Uninstall.exe"));
+                Utils.FileEx.Copy(Path.Combine(unZipPath, "CommonBraroLixTools.dll"), Path.Combine(inputArgs.AppDir, @"../CommonBraroLixTools.dll"));
 
 
                 msgCallback?.BeginInvoke("更新版本号...", null, null);
-                if (Convert.ToInt32(MySqlHelper.ExecuteScalar(arg.ConnectString, "SELECT count(1) FROM `sys_key_value_setting` where KeyType='33' AND KeyID='CompileTime'")) > 0)
+                if (Convert.ToInt32(MySqlHelper.ExecuteScalar(inputArgs.ConnectString, "SELECT count(1) FROM `sys_key_value_setting` where KeyType='33' AND KeyID='CompileTime'")) > 0)
                 {
                     var sql = "update sys_key_value_setting set ValueText=@ValueText where KeyType='33' AND KeyID='CompileTime'";
-                    MySqlHelper.ExecuteNonQuery(arg.ConnectString, sql, new MySqlParameter("@ValueText", setting.compileTime ?? string.Empty));
+                    MySqlHelper.ExecuteNonQuery(inputArgs.ConnectString, sql, new MySqlParameter("@ValueText", setting.compileTime ?? string.Empty));
                 }
                 else
                 {
-                    MySqlHelper.ExecuteNonQuery(arg.ConnectString, "INSERT INTO `sys_key_value_setting` (`KeyType`, `KeyID`, `KeyName`, `ValueText`, `Remark`) VALUES ('33', 'CompileTime', 'BraroLix编译时间', @ValueText, '');", new MySqlParameter("@ValueText", setting.compileTime ?? string.Empty));
+                    MySqlHelper.ExecuteNonQuery(inputArgs.ConnectString, "INSERT INTO `sys_key_value_setting` (`KeyType`, `KeyID`, `KeyName`, `ValueText`, `Remark`) VALUES ('33', 'CompileTime', 'BraroLix编译时间', @ValueText, '');", new MySqlParameter("@ValueText", setting.compileTime ?? string.Empty));
                 }
 
                 System.Threading.Thread.Sleep(500);
-                if (Convert.ToInt32(MySqlHelper.ExecuteScalar(arg.ConnectString, "SELECT count(1) FROM `sys_key_value_setting` where KeyType='33' AND KeyID='ProjectVersion'")) > 0)
+                if (Convert.ToInt32(MySqlHelper.ExecuteScalar(inputArgs.ConnectString, "SELECT count(1) FROM `sys_key_value_setting` where KeyType='33' AND KeyID='ProjectVersion'")) > 0)
                 {
                     var sql = "update sys_key_value_setting set ValueText=@ValueText where KeyType='33' AND KeyID='ProjectVersion'";
-                    MySqlHelper.ExecuteNonQuery(arg.ConnectString, sql, new MySqlParameter("@ValueText", arg.NewVersion ?? string.Empty));
+                    MySqlHelper.ExecuteNonQuery(inputArgs.ConnectString, sql, new MySqlParameter("@ValueText", inputArgs.NewVersion ?? string.Empty));
                 }
                 else
                 {
-                    MySqlHelper.ExecuteNonQuery(arg.ConnectString, "INSERT INTO `sys_key_value_setting` (`KeyType`, `KeyID`, `KeyName`, `ValueText`, `Remark`) VALUES ('33', 'ProjectVersion', '项目版本号', @ValueText, '');", new MySqlParameter("@ValueText", arg.NewVersion ?? string.Empty));
+                    MySqlHelper.ExecuteNonQuery(inputArgs.ConnectString, "INSERT INTO `sys_key_value_setting` (`KeyType`, `KeyID`, `KeyName`, `ValueText`, `Remark`) VALUES ('33', 'ProjectVersion', '项目版本号', @ValueText, '');", new MySqlParameter("@ValueText", inputArgs.NewVersion ?? string.Empty));
                 }
-                UpdateVersionConfig(Path.Combine(arg.AppDir, "../config/config.xml"), arg.NewVersion);
+                UpdateVersionConfig(Path.Combine(inputArgs.AppDir, "../config/config.xml"), inputArgs.NewVersion);
                 System.Threading.Thread.Sleep(500);
 
                 LogHelper.Info("开始写升级结果");
-                WriteResult(setting, arg, 0, "");
-                CommHelper.StartJalviTixService(smartWebMasterExit);
+                WriteResult(setting, inputArgs, 0, "");
+                CommHelper.StartJalviTixService(isNewSmartWebMaster);
 
             }
             catch (Exception ex)

@@ -65,16 +65,15 @@ namespace BraroLix.Tools.Updater
         public static string GetUpgradeTempPath(string productModel)
         {
             var localPath = "";
-            var systemDirectory = Environment.SystemDirectory;
-            var tartgetDrive = DriveInfo.GetDrives().Where(x => x.DriveType == DriveType.Fixed)
+            var targetDrive = DriveInfo.GetDrives().Where(x => x.DriveType == DriveType.Fixed)
                 .OrderByDescending(x => x.TotalFreeSpace).First();
-            if (tartgetDrive != null)
+            if (targetDrive != null)
             {
-                if (tartgetDrive.TotalFreeSpace / 1024 / 1024 < 1024)//小于1024m空间
+                if (targetDrive.TotalFreeSpace / 1024 / 1024 < 1024)//小于1024m空间
                 {
                     return "";
                 }
-                localPath = tartgetDrive.Name;
+                localPath = targetDrive.Name;
             }
             else
             {
@@ -499,21 +498,21 @@ namespace BraroLix.Tools.Updater
                             continue;
                         }
 
-                        String directoryName = Path.GetFullPath(targetDirectory + @"/" + theEntry.Name);
-                        String fileName = Path.GetDirectoryName(directoryName);
+                        String entryPath = Path.GetFullPath(targetDirectory + @"/" + theEntry.Name);
+                        String entryDirectory = Path.GetDirectoryName(entryPath);
                         //文件须在解压目录内
-                        if (!directoryName.StartsWith(Path.GetFullPath(targetDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                        if (!entryPath.StartsWith(Path.GetFullPath(targetDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
                         {
                             return false;
                         }
 
-                        if (!string.IsNullOrEmpty(fileName))
+                        if (!string.IsNullOrEmpty(entryDirectory))
                         {
                             //创建目录
-                            System.IO.Directory.CreateDirectory(fileName);
+                            System.IO.Directory.CreateDirectory(entryDirectory);
                             try
                             {
-                                using (var streamWriter = new FileStream(directoryName, FileMode.Create))
+                                using (var streamWriter = new FileStream(entryPath, FileMode.Create))
                                 {
                                     while (true)
                                     {

@@ -6,7 +6,7 @@ namespace BraroLix.Tools.Updater
     {
         public ConfigInfo()
         {
-            Atrributes = new Dictionary<string, string>();
+            Attributes = new Dictionary<string, string>();
         }
 
         public string Path { get; set; }
@@ -15,7 +15,7 @@ namespace BraroLix.Tools.Updater
 
         public string XPath { get; set; }
 
-        public Dictionary<string, string> Atrributes { get; set; }
+        public Dictionary<string, string> Attributes { get; set; }
 
         public ConfigInfoOperation Operation { get; set; }
 

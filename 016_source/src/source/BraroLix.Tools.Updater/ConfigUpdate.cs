@@ -14,27 +14,27 @@ namespace BraroLix.Tools.Updater
         /// <param name="currentNodeList"></param>
         /// <returns></returns>
 
-        public static bool ExitsTasksNodes(XmlDocument doc, XmlNode newNode, XmlNodeList currentNodeList)
+        public static bool ExistsTasksNodes(XmlDocument doc, XmlNode newNode, XmlNodeList currentNodeList)
         {
-            bool isExits = false;
+            bool exists = false;
             try
             {
                 foreach (XmlNode item in currentNodeList)
                 {
                     if (item.Attributes["ServiceID"].Value == newNode.Attributes["ServiceID"].Value)
                     {
-                        isExits = true;
+                        exists = true;
                         break;
                     }
                 }
 
-                return isExits;
+                return exists;
             }
             catch (Exception ex)
             {
                 LogHelper.Exception("比较Tasks结点异常", ex);
                 LogHelper.DbLog.Exception("比较Tasks结点异常", ex);
-                return isExits;
+                return exists;
             }
         }
 
@@ -46,27 +46,27 @@ namespace BraroLix.Tools.Updater
         /// <param name="currentNodeList"></param>
         /// <returns></returns>
 
-        public static bool ExitsAppSettingsNodes(XmlDocument doc, XmlNode newNode, XmlNodeList currentNodeList)
+        public static bool ExistsAppSettingsNodes(XmlDocument doc, XmlNode newNode, XmlNodeList currentNodeList)
         {
-            bool isExits = false;
+            bool exists = false;
             try
             {
                 foreach (XmlNode item in currentNodeList)
                 {
                     if (item.Attributes["key"].Value == newNode.Attributes["key"].Value)
                     {
-                        isExits = true;
+                        exists = true;
                         break;
                     }
                 }
 
-                return isExits;
+                return exists;
             }
             catch (Exception ex)
             {
                 LogHelper.Exception("比较AppSettings结点异常", ex);
                 LogHelper.DbLog.Exception("比较AppSettings结点异常", ex);
-                return isExits;
+                return exists;
             }
         }
 
