@@ -87,16 +87,16 @@ namespace Setup
                     m_waitRunSingle.WaitOne();
                     while (true)
                     {
-                        bool tag = false;
-                        foreach (var e in Process.GetProcesses())//检测到.Net安装程序后，等待.Net安装程序退出。
+                        bool installerRunning = false;
+                        foreach (var process in Process.GetProcesses())//检测到.Net安装程序后，等待.Net安装程序退出。
                         {
-                            if (e.MainWindowTitle.Contains("Microsoft .NET Framework"))
+                            if (process.MainWindowTitle.Contains("Microsoft .NET Framework"))
                             {
-                                tag = true;
+                                installerRunning = true;
                                 break;
                             }
                         }
-                        if (!tag)
+                        if (!installerRunning)
                         {
                             //重新验证.net framework的版本
                             bool dotNetInstalled = RegisterHelper.CheckDotNetVersionFromRegistry();
@@ -240,7 +240,7 @@ namespace Setup
                 return;
             }
             ProcessStatus.GetInstance().ProcessValue = 100;
-            ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 100); 
+            ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 100); 
             if (OnCopyCompleted != null)
             {
                 OnCopyCompleted();
@@ -255,28 +255,28 @@ namespace Setup
                     ProcessStatus.GetInstance().ProcessMessage = string.Format("正在复制文件:{0}",e.UserState.ToString());
                     break;
                 case 2:
-                    int prec = (int)((float)(int.Parse(e.UserState.ToString())) / (float)_totalFiles * 100);
+                    int prec = (int)((float)(int.Parse(e.UserState.ToString())) / _totalFiles * 100);
                     ProcessStatus.GetInstance().ProcessValue = prec;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", prec);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", prec);
                     break;
                 case 3:
                     ProcessStatus.GetInstance().ProcessValue = 5;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 5);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 5);
                     ProcessStatus.GetInstance().ProcessMessage = "正在复制mysql安装程序到安装目录...";
                     break;
                 case 4:
                     ProcessStatus.GetInstance().ProcessValue = 35;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 35);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 35);
                     ProcessStatus.GetInstance().ProcessMessage = "正在复制卸载程序到安装目录...";
                     break;
                 case 5:     
                     ProcessStatus.GetInstance().ProcessValue = 70;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 70);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 70);
                     ProcessStatus.GetInstance().ProcessMessage = "正在解压mysql的压缩文件...";
                     break;
                 case 6:
                     ProcessStatus.GetInstance().ProcessValue = 90;
-                    ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 90);
+                    ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 90);
                     ProcessStatus.GetInstance().ProcessMessage = "正在安装mysql数据库...";
                     break;
                 default:

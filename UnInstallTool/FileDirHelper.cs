@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.ComponentModel;
-namespace UnInstallToll
+namespace UnInstallTool
 {
     public class FileDirHelper
     {
@@ -67,8 +67,7 @@ namespace UnInstallToll
 
         void _bgw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            int progressType = e.ProgressPercentage;
-            switch (progressType)
+            switch (e.ProgressPercentage)
             {
                 case 1:
                     CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("正在删除文件:{0}", e.UserState.ToString());
@@ -76,16 +75,16 @@ namespace UnInstallToll
                 case 2:
                     int process = (int)((float.Parse(e.UserState.ToString()) / _totalFiles) * 100);
                     CommonTools.ProcessStatus.GetInstance().ProcessValue = process;
-                    CommonTools.ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", process);
+                    CommonTools.ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", process);
                     break;
                 case 3:
                     CommonTools.ProcessStatus.GetInstance().ProcessValue = 40;
-                    CommonTools.ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 40);
+                    CommonTools.ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 40);
                     CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("正在卸载mysql服务");
                     break;
                 case 4:
                     CommonTools.ProcessStatus.GetInstance().ProcessValue = 100;
-                    CommonTools.ProcessStatus.GetInstance().ProcessPrecent = string.Format("{0}%", 100);
+                    CommonTools.ProcessStatus.GetInstance().ProcessPercent = string.Format("{0}%", 100);
                     CommonTools.ProcessStatus.GetInstance().ProcessMessage = string.Format("正在计算mysql安装文件数");
                     break;
                 case 5:
@@ -100,16 +99,16 @@ namespace UnInstallToll
 
             DirectoryInfo OFolder = new DirectoryInfo(OPath);
 
-            FileInfo[] tF = OFolder.GetFiles();
+            FileInfo[] files = OFolder.GetFiles();
 
-            if (tF != null && tF.Length > 0)
+            if (files != null && files.Length > 0)
             {
-                foreach (FileInfo File in tF)
+                foreach (FileInfo file in files)
                 {
                     try
                     {
-                        System.IO.File.Delete(File.FullName);
-                        _bgw.ReportProgress(1, File.FullName);
+                        System.IO.File.Delete(file.FullName);
+                        _bgw.ReportProgress(1, file.FullName);
                         _bgw.ReportProgress(2, ++operatedFiles);
                         Thread.Sleep(10);
                     }
@@ -149,7 +148,6 @@ namespace UnInstallToll
         {
             try
             {
-                string srcdirName = srcdir.Substring(srcdir.LastIndexOf("\\") + 1);
                 string[] entries = Directory.GetFileSystemEntries(srcdir);
 
                 foreach (string s in entries)

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 
-namespace UnInstallToll
+namespace UnInstallTool
 {
     /// <summary>
     /// UnInstallWindow.xaml 的交互逻辑
@@ -16,9 +16,9 @@ namespace UnInstallToll
             InitializeComponent();
             txtInstallMsg.SetBinding(TextBlock.TextProperty,
                 new Binding("ProcessMessage") { Source = CommonTools.ProcessStatus.GetInstance() });
-            txtInstallPrecent.SetBinding(TextBlock.TextProperty,
-                new Binding("ProcessPrecent") { Source = CommonTools.ProcessStatus.GetInstance() });
-            pgbProcessPrecent.SetBinding(ProgressBar.ValueProperty,
+            txtInstallPercent.SetBinding(TextBlock.TextProperty,
+                new Binding("ProcessPercent") { Source = CommonTools.ProcessStatus.GetInstance() });
+            pgbProcessPercent.SetBinding(ProgressBar.ValueProperty,
                 new Binding("ProcessValue") { Source = CommonTools.ProcessStatus.GetInstance() });
             toolTitle.SetBinding(TextBlock.TextProperty,
                 new Binding("AppName") { Source = CommonTools.ProcessStatus.GetInstance() });
@@ -39,11 +39,11 @@ namespace UnInstallToll
 
         private void UnInstall()
         {
-            UnInstallHelper.OnUnInstallCompleted += new Action(UnInstallHelper_OnInstallCompleted);
+            UnInstallHelper.OnUnInstallCompleted += new Action(UnInstallHelper_OnUnInstallCompleted);
             UnInstallHelper.Uninstall();
         }
 
-        void UnInstallHelper_OnInstallCompleted()
+        void UnInstallHelper_OnUnInstallCompleted()
         {
             UnInstallSuccessWindow uisw = new UnInstallSuccessWindow();
             uisw.Show();
