@@ -24,7 +24,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comPersonInfo aobj = (comPersonInfo)JsonHelper.Decode<comPersonInfo>(inBuffer);
+                comPersonInfo aobj = JsonHelper.Decode<comPersonInfo>(inBuffer);
                 this.no = aobj.no;
 
                 if (this.organizationNo == null && aobj.organizationNo != null)
@@ -238,7 +238,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comPersonInfoNo aobj = (comPersonInfoNo)JsonHelper.Decode<comPersonInfoNo>(inBuffer);
+                comPersonInfoNo aobj = JsonHelper.Decode<comPersonInfoNo>(inBuffer);
                 this.no = aobj.no;
             }
         }

@@ -22,7 +22,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comPersonSpecialVoucherInfo aobj = (comPersonSpecialVoucherInfo)JsonHelper.Decode<comPersonSpecialVoucherInfo>(inBuffer);
+                comPersonSpecialVoucherInfo aobj = JsonHelper.Decode<comPersonSpecialVoucherInfo>(inBuffer);
                 this.personNo = aobj.personNo;
                 this.credentialNo = aobj.credentialNo;
             }

@@ -27,7 +27,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comPhotoUploadData aobj = (comPhotoUploadData)JsonHelper.Decode<comPhotoUploadData>(inBuffer);
+                comPhotoUploadData aobj = JsonHelper.Decode<comPhotoUploadData>(inBuffer);
                 this.channel = aobj.channel;
                 this.dataLength = aobj.dataLength;
                 this.strPhotoData = aobj.strPhotoData;

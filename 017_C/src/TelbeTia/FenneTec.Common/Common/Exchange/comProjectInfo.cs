@@ -26,7 +26,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comProjectInfo aobj = (comProjectInfo)JsonHelper.Decode<comProjectInfo>(inBuffer);
+                comProjectInfo aobj = JsonHelper.Decode<comProjectInfo>(inBuffer);
                 this.name = aobj.name;
                 this.no = aobj.no;
                 this.address = aobj.address;

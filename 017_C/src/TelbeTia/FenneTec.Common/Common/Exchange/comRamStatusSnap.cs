@@ -26,7 +26,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRamStatusSnap aobj = (comRamStatusSnap)JsonHelper.Decode<comRamStatusSnap>(inBuffer);
+                comRamStatusSnap aobj = JsonHelper.Decode<comRamStatusSnap>(inBuffer);
                 this.total = aobj.total;
                 this.use = aobj.use;
             }

@@ -23,7 +23,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRecordBase aobj = (comRecordBase)JsonHelper.Decode<comRecordBase>(inBuffer);
+                comRecordBase aobj = JsonHelper.Decode<comRecordBase>(inBuffer);
                 this.credentialNo = aobj.credentialNo;
                 this.credentialType = aobj.credentialType;
                 this.deviceId = aobj.deviceId;

@@ -24,7 +24,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRecordCount aobj = (comRecordCount)JsonHelper.Decode<comRecordCount>(inBuffer);
+                comRecordCount aobj = JsonHelper.Decode<comRecordCount>(inBuffer);
                 this.recordCount = aobj.recordCount;
             }
         }

@@ -23,7 +23,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRecordIndex aobj = (comRecordIndex)JsonHelper.Decode<comRecordIndex>(inBuffer);
+                comRecordIndex aobj = JsonHelper.Decode<comRecordIndex>(inBuffer);
                 this.index = aobj.index;
                 this.deviceId = aobj.deviceId;
             }

@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRemoteOperate aobj = (comRemoteOperate)JsonHelper.Decode<comRemoteOperate>(inBuffer);
+                comRemoteOperate aobj = JsonHelper.Decode<comRemoteOperate>(inBuffer);
                 this.command = aobj.command;
                 this.deviceId = aobj.deviceId;
                 this.from = aobj.from;

@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comResetFactoryRequest aobj = (comResetFactoryRequest)JsonHelper.Decode<comResetFactoryRequest>(inBuffer);
+                comResetFactoryRequest aobj = JsonHelper.Decode<comResetFactoryRequest>(inBuffer);
                 this.mac = aobj.mac;
             }
         }

@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRoleInfo aobj = (comRoleInfo)JsonHelper.Decode<comRoleInfo>(inBuffer);
+                comRoleInfo aobj = JsonHelper.Decode<comRoleInfo>(inBuffer);
                 this.roleId = aobj.roleId;
                 this.roleName = aobj.roleName;
             }
@@ -74,7 +74,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRoleInfoId aobj = (comRoleInfoId)JsonHelper.Decode<comRoleInfoId>(inBuffer);
+                comRoleInfoId aobj = JsonHelper.Decode<comRoleInfoId>(inBuffer);
                 this.roleId = aobj.roleId;
             }
         }

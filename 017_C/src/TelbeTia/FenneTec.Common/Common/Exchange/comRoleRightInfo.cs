@@ -24,7 +24,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comRoleRightInfo aobj = (comRoleRightInfo)JsonHelper.Decode<comRoleRightInfo>(inBuffer);
+                comRoleRightInfo aobj = JsonHelper.Decode<comRoleRightInfo>(inBuffer);
                 this.roleId = aobj.roleId;
 
                 if (this.rightIds == null && aobj.rightIds != null)

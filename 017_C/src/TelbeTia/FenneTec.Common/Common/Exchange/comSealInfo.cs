@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comSealInfo aobj = (comSealInfo)JsonHelper.Decode<comSealInfo>(inBuffer);
+                comSealInfo aobj = JsonHelper.Decode<comSealInfo>(inBuffer);
                 this.sealId = aobj.sealId;
                 this.sealName = aobj.sealName;
                 this.sealCustomName = aobj.sealCustomName;
@@ -119,7 +119,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comSealPriod aobj = (comSealPriod)JsonHelper.Decode<comSealPriod>(inBuffer);
+                comSealPriod aobj = JsonHelper.Decode<comSealPriod>(inBuffer);
                 this.minutePeriod = aobj.minutePeriod;
                 this.week = aobj.week;
             }

@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comShiftRecord aobj = (comShiftRecord)JsonHelper.Decode<comShiftRecord>(inBuffer);
+                comShiftRecord aobj = JsonHelper.Decode<comShiftRecord>(inBuffer);
 
                 this.oldOperateName = aobj.oldOperateName;
                 this.oldOperateNo = aobj.oldOperateNo;

@@ -23,7 +23,7 @@ namespace FenneTec.QuateRix
         /// <param name="inBuffer"></param>
         public override void UnSerialization(ref string inBuffer)
         {
-            comSpeakParam aobj = (comSpeakParam)JsonHelper.Decode<comSpeakParam>(inBuffer);
+            comSpeakParam aobj = JsonHelper.Decode<comSpeakParam>(inBuffer);
             this.period1 = aobj.period1;
             this.period2 = aobj.period2;
             this.speakId = aobj.speakId;

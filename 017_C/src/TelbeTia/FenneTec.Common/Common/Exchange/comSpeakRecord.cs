@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comSpeakRecord aobj = (comSpeakRecord)JsonHelper.Decode<comSpeakRecord>(inBuffer);
+                comSpeakRecord aobj = JsonHelper.Decode<comSpeakRecord>(inBuffer);
                 this.startTime = aobj.startTime;
                 this.endTime = aobj.endTime;
                 this.fromDeviceId = aobj.fromDeviceId;

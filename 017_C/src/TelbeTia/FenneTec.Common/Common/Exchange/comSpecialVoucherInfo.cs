@@ -25,7 +25,7 @@ namespace FenneTec.QuateRix
         {
             if (inBuffer != "")
             {
-                comSpecialVoucherInfo aobj = (comSpecialVoucherInfo)JsonHelper.Decode<comSpecialVoucherInfo>(inBuffer);
+                comSpecialVoucherInfo aobj = JsonHelper.Decode<comSpecialVoucherInfo>(inBuffer);
                 this.personNo = aobj.personNo;
                 this.credentialNo = aobj.credentialNo;
                 this.credentialType = aobj.credentialType;

@@ -23,7 +23,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comStorageDevice aobj = (comStorageDevice)JsonHelper.Decode<comStorageDevice>(inBuffer);
+                comStorageDevice aobj = JsonHelper.Decode<comStorageDevice>(inBuffer);
                 this.deviceName = aobj.deviceName;
                 this.deviceId = aobj.deviceId;
                 this.capacityTotal = aobj.capacityTotal;

@@ -26,7 +26,7 @@ namespace FenneTec.QuateRix
         {
             if (!string.Equals("", inBuffer))
             {
-                comStorageStatusSnap aobj = (comStorageStatusSnap)JsonHelper.Decode<comStorageStatusSnap>(inBuffer);
+                comStorageStatusSnap aobj = JsonHelper.Decode<comStorageStatusSnap>(inBuffer);
                 this.dir = aobj.dir;
                 this.total = aobj.total;
                 this.use = aobj.use;
