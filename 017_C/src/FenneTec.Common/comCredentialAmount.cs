@@ -43,22 +43,22 @@ namespace FenneTec.QuateRix
         {
             if (inBuffer != "")
             {
-                comCredentialAmount countList = NewG3.Framework.Helper.JsonHelper.Decode<comCredentialAmount>(inBuffer);
+                comCredentialAmount tmpData = NewG3.Framework.Helper.JsonHelper.Decode<comCredentialAmount>(inBuffer);
 
-                this.deviceId = countList.deviceId;
-                if (countList.countList == null)
+                this.deviceId = tmpData.deviceId;
+                if (tmpData.countList == null)
                 {
                     this.countList = new comCredentialAmountItem[0];
                 }
                 else
                 {
-                    this.countList = countList.countList;
+                    this.countList = tmpData.countList;
                 }
-                if (countList.readerAmount == null)
+                if (tmpData.readerAmount == null)
                 {
                     this.readerAmount = new comReaderAmountItem[0];
                 }
-                else this.readerAmount = countList.readerAmount;
+                else this.readerAmount = tmpData.readerAmount;
             }
 
         }
