@@ -67,9 +67,9 @@ void SetVideoParam(unsigned int uCode, unsigned int uMode, unsigned int uRate, u
     g_camera = uCameraNo;
 }
 
-void SetEchoCancellationParam(int iMobile, int iRouteMode, int iEchoSupLevel, int iNoiseSupLevel, int iVocieDetLevel, int iMuteGate)
+void SetEchoCancellationParam(int iMobile, int iRouteMode, int iEchoSupLevel, int iNoiseSupLevel, int iVoiceDetLevel, int iMuteGate)
 {
-    record("SetEchoCancellationParam %d %d %d %d %d %d", iMobile, iRouteMode, iEchoSupLevel, iNoiseSupLevel, iVocieDetLevel, iMuteGate);
+    record("SetEchoCancellationParam %d %d %d %d %d %d", iMobile, iRouteMode, iEchoSupLevel, iNoiseSupLevel, iVoiceDetLevel, iMuteGate);
 }
 
 int InitializeCaptureNode(const char *szUser, const char *szPwd, const char *szSvrAddr)

@@ -80,9 +80,9 @@ void SetRenderNodeEventProc(event_t renderNodeEventProc)
     g_event = renderNodeEventProc;
 }
 
-void SetEchoCancellationParam(int iMobile, int iRouteMode, int iEchoSupLevel, int iNoiseSupLevel, int iVocieDetLevel, int iMuteGate)
+void SetEchoCancellationParam(int iMobile, int iRouteMode, int iEchoSupLevel, int iNoiseSupLevel, int iVoiceDetLevel, int iMuteGate)
 {
-    record("SetEchoCancellationParam %d %d %d %d %d %d", iMobile, iRouteMode, iEchoSupLevel, iNoiseSupLevel, iVocieDetLevel, iMuteGate);
+    record("SetEchoCancellationParam %d %d %d %d %d %d", iMobile, iRouteMode, iEchoSupLevel, iNoiseSupLevel, iVoiceDetLevel, iMuteGate);
 }
 
 int InitializeRenderNode(const char *strDeviceID, const char *strPwd, int iP2PTime, const char *strSvrAddr, const char *strVideoParam)
@@ -151,9 +151,9 @@ void CleanRenderNode(void)
     g_init = 0;
 }
 
-int MessageSend(const char *ssData, const char *sRender)
+int MessageSend(const char *sData, const char *sRender)
 {
-    record("MessageSend %s %s", S(ssData), S(sRender));
+    record("MessageSend %s %s", S(sData), S(sRender));
     return g_open ? 0 : -1;
 }
 

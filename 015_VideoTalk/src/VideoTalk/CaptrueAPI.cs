@@ -24,7 +24,7 @@ namespace VideoTalk
     }
   public class CaptureAPI
     {
-    private const string PATH = ("pgCapture.dll");
+    private const string PATH = "pgCapture.dll";
 
     [DllImport(PATH, CallingConvention = CallingConvention.Cdecl)]
     public static extern int getUSBCameraCount();
@@ -51,7 +51,7 @@ namespace VideoTalk
                                                        int iRouteMode,
                                                        int iEchoSupLevel,
                                                        int iNoiseSupLevel,
-                                                       int iVocieDetLevel,
+                                                       int iVoiceDetLevel,
                                                        int iMuteGate
                                             );
     [DllImport(PATH, CallingConvention = CallingConvention.Cdecl)]

@@ -4,7 +4,7 @@ namespace VideoTalk
   {
   public class RenderAPI
     {
-    private const string PATH = ("pgRender.dll");
+    private const string PATH = "pgRender.dll";
     [DllImport(PATH, CallingConvention = CallingConvention.Cdecl)]
     public static extern void SetVideoOutCallback(RenderAPI_callback.VideoOutOpen pOpen,
                                                   RenderAPI_callback.VideoOutClose pClose,
@@ -24,7 +24,7 @@ namespace VideoTalk
                                                        int iRouteMode,
                                                        int iEchoSupLevel,
                                                        int iNoiseSupLevel,
-                                                       int iVocieDetLevel,
+                                                       int iVoiceDetLevel,
                                                        int iMuteGate
                                               );
     [DllImport(PATH, CallingConvention = CallingConvention.Cdecl)]
@@ -59,7 +59,7 @@ namespace VideoTalk
     public static extern void Stop();
 
     [DllImport(PATH, CallingConvention = CallingConvention.Cdecl)]
-    public static extern int MessageSend(string ssData, string sRender);
+    public static extern int MessageSend(string sData, string sRender);
 
     [DllImport(PATH, CallingConvention = CallingConvention.Cdecl)]
     public static extern int SvrRequest(string sData);
