@@ -142,7 +142,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 lcdData.RemainDays = "0";
                 if (displayAndSoundData.VirtualSlot == null)
                 {
-                    lcdData.MenuId = 6;
+                    lcdData.MenuId = (int)enumLcdMenuId.Default;
                 }
                 else
                 {
@@ -153,22 +153,22 @@ namespace LorlaDex.UseCases.EnterOutManage
                     case EnumSetMealType.NotPeriod:
                         if (displayAndSoundData.EnterOutType == 1 || displayAndSoundData.EnterOutType == 3)
                         {
-                            lcdData.MenuId = 1;
+                            lcdData.MenuId = (int)enumLcdMenuId.TempIn;
                         }
                         else
                         {
-                            lcdData.MenuId = 0;
+                            lcdData.MenuId = (int)enumLcdMenuId.TempOut;
                         }
                         break;
                     case EnumSetMealType.PeriodStyleCount:
                     case EnumSetMealType.PeriodStyleTime:
                         if (displayAndSoundData.EnterOutType == 1 || displayAndSoundData.EnterOutType == 3)
                         {
-                            lcdData.MenuId = 2;
+                            lcdData.MenuId = (int)enumLcdMenuId.MonthIn;
                         }
                         else
                         {
-                            lcdData.MenuId = 3;
+                            lcdData.MenuId = (int)enumLcdMenuId.MonthOut;
                         }
                         lcdData.RemainDays = string.Format("<font size='+10' color='#FFFF00'>{0}</font>", ParseSoundNumArg(displayAndSoundData, 0).Replace("[n2]", ""));
                         break;
@@ -191,7 +191,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
             if (displayAndSoundData.IsLcdDefaultMsg)
             {
-                lcdData.MenuId = 6;
+                lcdData.MenuId = (int)enumLcdMenuId.Default;
             }
             displayAndSoundData.LcdDisplayData = lcdData;
             #endregion
