@@ -89,7 +89,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <summary>
         /// 显控音控句柄
         /// </summary>
-        private UCDisplayAndSound m_ucDisPlayAndSound;
+        private UCDisplayAndSound m_ucDisplayAndSound;
 
         /// <summary>
         /// 访客处理句柄
@@ -237,7 +237,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
             this.m_ucEnterOutRecord = EnvironmentInfo.Dependency.ResolveType<UCEnterOutRecord>();
 
-            this.m_ucDisPlayAndSound = EnvironmentInfo.Dependency.ResolveType<UCDisplayAndSound>();
+            this.m_ucDisplayAndSound = EnvironmentInfo.Dependency.ResolveType<UCDisplayAndSound>();
 
             m_parkBllLogsManager = parkBllLogsManager;
 
@@ -277,11 +277,11 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
         }
 
-        private void ChangeColudSeatMode(bool isColudSeatMode)
+        private void ChangeCloudSeatMode(bool isCloudSeatMode)
         {
             if (EnvironmentInfo.EnabledCloudSeat)
             {
-                if (isColudSeatMode)
+                if (isCloudSeatMode)
                 {
                     this.m_notifyToView = EnvironmentInfo.Dependency.ResolveType<INotifyMsg>("jalvitix");
                     return;
@@ -412,7 +412,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 var visitorInfo = m_visitorManager.GetAppointmentByCarNO(enterInfo.Credential.No);
                 if(visitorInfo != null)
                 {
-                    enterInfo.Credential = m_credentialManager.GetVisitorCredentialInfo((VisitorInfo)visitorInfo);
+                    enterInfo.Credential = m_credentialManager.GetVisitorCredentialInfo(visitorInfo);
                 }
             }
             else if (passInfo.ParkEventType == EnumParkEventType.ColudVip)
@@ -570,17 +570,17 @@ namespace LorlaDex.UseCases.EnterOutManage
                         }
                         else
                         {
-                            GetEnterRecordFormDB(enterInfo, info);
+                            GetEnterRecordFromDB(enterInfo, info);
                         }
                     }
                     else
                     {
-                        GetEnterRecordFormDB(enterInfo, info);
+                        GetEnterRecordFromDB(enterInfo, info);
                     }
                 }
                 else
                 {
-                    GetEnterRecordFormDB(enterInfo, info);
+                    GetEnterRecordFromDB(enterInfo, info);
                 }
             }
 
@@ -597,7 +597,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
         }
 
-        private void GetEnterRecordFormDB(VehiclePassInfo enterInfo,EnterInfo info)
+        private void GetEnterRecordFromDB(VehiclePassInfo enterInfo,EnterInfo info)
         {
             string message = string.Format("车牌:{0} 中心请求记录超时", enterInfo.CredentialNo);
             AddBllLogs(enterInfo.CredentialNo, message);
@@ -991,7 +991,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                             {
                                 LineText3 = res.InScreenText[2] ?? "";
                             }
-                            m_ucDisPlayAndSound.SoundCustom(enterInfo.Controller, res.InSoundText, LineText1, LineText2, LineText3);
+                            m_ucDisplayAndSound.SoundCustom(enterInfo.Controller, res.InSoundText, LineText1, LineText2, LineText3);
                             enterInfo.SoundFlag = true;
                         }
                     }
@@ -1064,35 +1064,35 @@ namespace LorlaDex.UseCases.EnterOutManage
 
             Sound(EnumSound.AskOpenGate, GetVehiclePassInfo(info));
 
-            AccountReveiveableViewInfo accountReveivableView = GetViewInfo(info);
+            AccountReveiveableViewInfo accountReceivableView = GetViewInfo(info);
             if (EnvironmentInfo.IsPadConfirmOpenGate)
             {
                 PadConfirmParameter padConfirmParam = new PadConfirmParameter()
                 {
-                    Plate = accountReveivableView.Plate,
-                    CredentialNo = accountReveivableView.CredentialNo,
-                    EnterTime = accountReveivableView.EnterTime,
+                    Plate = accountReceivableView.Plate,
+                    CredentialNo = accountReceivableView.CredentialNo,
+                    EnterTime = accountReceivableView.EnterTime,
                     IP = EnvironmentInfo.IP,
-                    SetMealName = accountReveivableView.SetMeal.NickName,
-                    EnterRecordId = accountReveivableView.EnterRecordId,
-                    EnterPicture = accountReveivableView.EnterPicture == null ||
-                                   (accountReveivableView.EnterPicture != null && accountReveivableView.EnterPicture.Count == 0) ? 
-                                   "" : accountReveivableView.EnterPicture[0],
-                    EnterDeviceId = accountReveivableView.EnterDevice.ID.ToString(),
-                    EnterDeviceName = accountReveivableView.EnterDevice.Name
+                    SetMealName = accountReceivableView.SetMeal.NickName,
+                    EnterRecordId = accountReceivableView.EnterRecordId,
+                    EnterPicture = accountReceivableView.EnterPicture == null ||
+                                   (accountReceivableView.EnterPicture != null && accountReceivableView.EnterPicture.Count == 0) ? 
+                                   "" : accountReceivableView.EnterPicture[0],
+                    EnterDeviceId = accountReceivableView.EnterDevice.ID.ToString(),
+                    EnterDeviceName = accountReceivableView.EnterDevice.Name
                 };
               
                 m_webApiProxy.SendConfirmOpenGate(padConfirmParam);
                 ProcessEnding(info.ID);
             }else if (m_notifyToView != null)
             {
-                m_notifyToView.ShowAccountReceiveableInfo(accountReveivableView);
+                m_notifyToView.ShowAccountReceiveableInfo(accountReceivableView);
             }
         }
 
         private static AccountReveiveableViewInfo GetViewInfo(EnterInfo enterInfo)
         {
-            AccountReveiveableViewInfo accountReveivableView = new AccountReveiveableViewInfo()
+            AccountReveiveableViewInfo accountReceivableView = new AccountReveiveableViewInfo()
             {
                 EnterRecordId = enterInfo.ID,
                 CredentialNo = enterInfo.Credential.No,
@@ -1114,7 +1114,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 EventType = enterInfo.EventType
             };
 
-            return accountReveivableView;
+            return accountReceivableView;
         }
 
         private EnterInfo GetEnterInfo(VehiclePassInfo enterInfo, CheckValidationState state, bool needPrintWaterStr = true)
@@ -1321,7 +1321,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
             else
             {
-                m_ucDisPlayAndSound.SoundWelcomeIn(enterInfo);
+                m_ucDisplayAndSound.SoundWelcomeIn(enterInfo);
             }
         }
 
@@ -1354,7 +1354,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
         private void Sound(EnumSound enumSound, VehiclePassInfo enterInfo)
         {
-            m_ucDisPlayAndSound.SoundSimpleIn(enumSound, enterInfo);
+            m_ucDisplayAndSound.SoundSimpleIn(enumSound, enterInfo);
         }
 
         private void SaveAndShowRecord(EnterInfo info, bool isShowRecord = true)
@@ -1558,7 +1558,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 state.CredentialNo = enterInfo.CredentialNo;
                 state.CredentialType = enterInfo.CredentialType;
                 state.ParkingController = enterInfo.Controller;
-                state.Visitor = (VisitorInfo)enterInfo.Visitor;
+                state.Visitor = enterInfo.Visitor;
 
                 state.RuleInfo = m_passageRuleManager.GetPassageRules();
 
@@ -1749,7 +1749,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <param name="tbInfo"></param>
         public void ProcessTrusteeBussiness(TrusteeBussinessInfo tbInfo)
         {
-            ChangeColudSeatMode(false);
+            ChangeCloudSeatMode(false);
 
             switch (tbInfo.BussinessType)
             {
