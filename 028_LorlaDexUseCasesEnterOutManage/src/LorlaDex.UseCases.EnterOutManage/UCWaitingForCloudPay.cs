@@ -69,7 +69,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         Thread thread = new Thread(() =>
                         {
                             SynchronizationContext.SetSynchronizationContext(context);
-                            bool isOk = true;
+                            bool isFail = true;
                             //尝试100ms后再次启动支付线程
                             for (int i = 0; i < 20; i++)
                             {
@@ -82,13 +82,13 @@ namespace LorlaDex.UseCases.EnterOutManage
                                         m_isRunning = true;
                                         m_remark = "";
                                         bgwWaitPay.RunWorkerAsync();
-                                        isOk = false;
+                                        isFail = false;
                                         break;
                                     }
                                 }
                             }
 
-                            if (isOk)//如果尝试启动支付线程失败
+                            if (isFail)//如果尝试启动支付线程失败
                             {
                                 EnvironmentInfo.Log.WriteWarnLog(string.Format("车牌:{0} 支付等待线程启动失败...", viewInfo.Plate));
                             }
