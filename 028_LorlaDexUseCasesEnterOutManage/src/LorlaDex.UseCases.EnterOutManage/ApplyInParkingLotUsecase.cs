@@ -109,7 +109,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             this.m_inPortInfoManager.Add(inPortInfo);
             this.m_syncProxy.ApplyParkLotToCenter(inPortInfo);
 
-            this.m_waitResult.InitWaitPayThread(inPortInfo);
+            this.m_waitResult.InitWaitApplyThread(inPortInfo);
             this.m_waitResult.Start();
             var msg = string.Format("车牌:{0}，车场满位，发起车位申请",state.CredentialNo);
             EnvironmentInfo.Log.WriteWarnLog(msg);

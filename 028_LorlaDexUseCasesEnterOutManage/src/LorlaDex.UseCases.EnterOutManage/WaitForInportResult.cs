@@ -55,7 +55,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// 初始化申请等待线程的输入参数
         /// </summary>
         /// <param name="info">入场信息</param>
-        public void InitWaitPayThread(InPortInfo info)
+        public void InitWaitApplyThread(InPortInfo info)
         {
             m_waitInPortInfo = info;
             m_cancelFlag = false;
