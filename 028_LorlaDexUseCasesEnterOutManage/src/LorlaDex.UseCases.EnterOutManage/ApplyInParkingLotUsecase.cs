@@ -103,7 +103,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             inPortInfo.CredentialType = LorlaDex.Entities.CredentialManage.EnumCredentialType.Car;
             inPortInfo.CredentialNo = state.CredentialNo;
             inPortInfo.EventTime = DateTimeHelper.CurrentTime;
-            inPortInfo.DeviceId = ((DeviceInfo)state.ParkingController).ID;
+            inPortInfo.DeviceId = state.ParkingController.ID;
             inPortInfo.Status = EnumInPortStatus.UnApplied;
 
             this.m_inPortInfoManager.Add(inPortInfo);

@@ -35,7 +35,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// </summary>
         private ICredentialManager m_credentialManager;
         private IOperator m_operatorManager;
-        private UCEnterOutRecord m_UC;
+        private UCEnterOutRecord m_ucEnterOutRecord;
         private UCDisplayAndSoundData m_ucDASData;
 
         public UCVIPVehicleRequestPass(ISpecialVehicle vipVehicleManager, IVipPassManager vipPassManager,
@@ -52,7 +52,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             m_setMealManager = setMealManager;
             m_credentialManager = credentialManager;
             m_operatorManager = operatorManager;
-            m_UC = uc;
+            m_ucEnterOutRecord = uc;
             m_ucDASData = DASData;
         }
 
@@ -76,7 +76,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 {
                     if (EnvironmentInfo.BoxType == (int)EnumClientType.小区收费箱)
                     {
-                        m_notifyToView.ShowPlate(((DeviceInfo)passInfo.Controller).IP, passInfo.Vehicle);
+                        m_notifyToView.ShowPlate(passInfo.Controller.IP, passInfo.Vehicle);
                     }
 
                     if (passInfo.Controller.EnterOutType == EnumDeviceEntryType.入口机
@@ -119,7 +119,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             DASData.AccountReceivable = 0;
             m_ucDASData.FillDisplayAndSoundData(DASData);
             m_parkingControllerProxy.Sound(passInfo.Controller, DASData);
-            string strSoundLog = string.Format("设备:{0} 车牌:{1} 上位机报语音，语音内容:{2}:{3}", ((DeviceInfo)passInfo.Controller).Name, DASData.Plate, ((int)DASData.ChangingId).ToString(), DASData.Sound);
+            string strSoundLog = string.Format("设备:{0} 车牌:{1} 上位机报语音，语音内容:{2}:{3}", passInfo.Controller.Name, DASData.Plate, ((int)DASData.ChangingId).ToString(), DASData.Sound);
             if (EnvironmentInfo.BoxType == (int)EnumClientType.小区收费箱)
             {
                 m_notifyToView.ShowMsg(EnumMsgType.警告, strSoundLog.Replace("[n2]", "").Replace("[h1]", "").Replace("[n1]", ""));
@@ -146,7 +146,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
             if (!m_parkingControllerProxy.OpenGate(passInfo.Controller, EnumPassBarrierOpen.VIP通行))
             {
-                string strOpenGateError = string.Format("设备:{0} 车牌:{1} 时间:{2} 开闸失败！", ((DeviceInfo)passInfo.Controller).Name,
+                string strOpenGateError = string.Format("设备:{0} 车牌:{1} 时间:{2} 开闸失败！", passInfo.Controller.Name,
                     passInfo.CredentialNo, passInfo.EventTime.ToString());
                 if (EnvironmentInfo.BoxType == (int) EnumClientType.小区收费箱)
                 {
@@ -161,13 +161,13 @@ namespace LorlaDex.UseCases.EnterOutManage
                 objVipPassInfo.Vehicle.OwnerName = "特权车主";
             }
             objVipPassInfo.EventTime = DateTimeHelper.CurrentTime;
-            objVipPassInfo.ID = m_UC.GetRecordID().ToString();
+            objVipPassInfo.ID = m_ucEnterOutRecord.GetRecordID().ToString();
             objVipPassInfo.EnterOutType= EnumEnterOutType.Vip通行;
             objVipPassInfo.Operator = m_operatorManager.CurrentOperator;
             CommHelper.ProcessPicture(passInfo, objVipPassInfo.Operator.OperatorName);
             objVipPassInfo.PicturePath = passInfo.PicturePath;
             objVipPassInfo.Remark = "";
-            objVipPassInfo.ParkingController = (DeviceInfo)passInfo.Controller;
+            objVipPassInfo.ParkingController = passInfo.Controller;
             objVipPassInfo.Plate = passInfo.Vehicle.Plate;
             m_vipPassManager.Save(objVipPassInfo);
             var monitorInterfaceInfo = new MonitorInterfaceInfo
