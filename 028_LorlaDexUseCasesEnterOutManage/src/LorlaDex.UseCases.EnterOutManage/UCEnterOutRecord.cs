@@ -125,11 +125,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <returns>保存成功就返回TRUE，反之FALSE</returns>
         public bool SaveSyncOutRecord(OutInfo info)
         {
-            Boolean retValue = false;
-
-            retValue = m_OutRec.SaveSyncOutRecord(info);
-
-            return retValue;
+            return m_OutRec.SaveSyncOutRecord(info);
         }
 
         /// <summary>
@@ -157,9 +153,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <returns></returns>
         public int ReadRecordCountNoUpload()
         {
-            int Count = 0;
-            Count = m_TaskDatamanager.ReadRecordCountNoUpload();
-            return Count;
+            return m_TaskDatamanager.ReadRecordCountNoUpload();
         }
 
         /// <summary>

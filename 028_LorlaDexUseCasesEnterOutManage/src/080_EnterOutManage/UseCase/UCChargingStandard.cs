@@ -39,9 +39,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         }
         public bool AddChargingStandardParam(ChargeStandardSealTypeParam info)
         {
-            bool result = false;
-            result = m_ChargingStandard.SaveChargingStandardParam(info);
-            return result;
+            return m_ChargingStandard.SaveChargingStandardParam(info);
         }
 
         public ChargeStandardSealTypeParam GetChargingStandardParam(int sealID)
@@ -59,16 +57,12 @@ namespace LorlaDex.UseCases.EnterOutManage
 
         public bool DeleteChargingStandard(ChargingStandardInfo info)
         {
-            bool result = false;
-            result = m_ChargingStandard.DeleteChargingStandard(info);
-            return result;
+            return m_ChargingStandard.DeleteChargingStandard(info);
         }
 
         public bool DeleteChargingStandardParam(ChargeStandardSealTypeParam info)
         {
-            bool result = false;
-            result = m_ChargingStandard.DeleteChargingStandardParam(info);
-            return result;
+            return m_ChargingStandard.DeleteChargingStandardParam(info);
         }
 
         /// <summary>
@@ -78,9 +72,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <returns></returns>
         public bool AddMonthCardChargingStandard(MonthDelayParam info)
         {
-            var result = false;
-            result = m_ChargingStandard.SaveMonthCardChargingStandard(info);
-            return result;
+            return m_ChargingStandard.SaveMonthCardChargingStandard(info);
         }
 
 
@@ -94,7 +86,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             lock (_threadLock)
             {
                 Stream responseStream = null;
-                Stream out1 = null;
+                Stream fileStream = null;
                 try
                 {
                     // 设置参数
@@ -103,7 +95,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     //发送请求并获取相应回应数据
                     HttpWebResponse response = request.GetResponse() as HttpWebResponse;
                     responseStream = response.GetResponseStream();
-                    string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString();
+                    string filePath = AppDomain.CurrentDomain.BaseDirectory;
                     filePath = Path.Combine(filePath, "CalcFreeXml") + Path.DirectorySeparatorChar;
                     if (!Directory.Exists(filePath))
                     {
@@ -122,22 +114,22 @@ namespace LorlaDex.UseCases.EnterOutManage
                     {
                         File.Delete(fileName);
                     }
-                    out1 = new FileStream(fileName, FileMode.Create);
+                    fileStream = new FileStream(fileName, FileMode.Create);
                     byte[] buff = new byte[1024];
                     int c = responseStream.Read(buff, 0, buff.Length);
                     while (c > 0)
                     {
-                        out1.Write(buff, 0, c);
+                        fileStream.Write(buff, 0, c);
                         c = responseStream.Read(buff, 0, buff.Length);
                     }
 
-                    out1.Close();
+                    fileStream.Close();
                     responseStream.Close();
                     return true;
                 }
                 catch
                 {
-                    if (out1 != null) out1.Close();
+                    if (fileStream != null) fileStream.Close();
                     if (responseStream != null) responseStream.Close();
                     return false;
                 }

@@ -128,7 +128,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         {
                             if (info != null && info.RemainParkingPlace != item.AreaRemainParkingPlace)
                             {
-                                var result = UpdateAreaParkingPlace(new AreaParkingPlaceInfo()
+                                UpdateAreaParkingPlace(new AreaParkingPlaceInfo()
                                 {
                                     AreaInfo = new Area() { No = item.AreaNo },
                                     RemainParkingPlace = item.AreaRemainParkingPlace,
@@ -139,7 +139,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         else
                         {
                             EnvironmentInfo.Log.WriteErrorLog("请求中心车位数后从线程安全集合获取缓存数据失败！");
-                            var result = UpdateAreaParkingPlace(new AreaParkingPlaceInfo()
+                            UpdateAreaParkingPlace(new AreaParkingPlaceInfo()
                             {
                                 AreaInfo = new Area() { No = item.AreaNo },
                                 RemainParkingPlace = item.AreaRemainParkingPlace,
@@ -163,7 +163,6 @@ namespace LorlaDex.UseCases.EnterOutManage
                     {
                         if (item.Value != null)
                         {
-                            var time = item.Value.DownLoadTime;
                             if (item.Value.DownLoadTime < DateTime.Now.AddMinutes(-1) || item.Value.NeedDownLoadImmediately)
                             {
                                 if (item.Value.DownLoadTime < DateTime.Now.AddSeconds(-5))
@@ -194,7 +193,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         public bool UpdateAreaParkingPlace(AreaParkingPlaceInfo info)
         {
             AreaParkingPlaceInfo result = null;
-            var b=m_BufferList.TryGetValue(info.AreaInfo.No, out result);
+            m_BufferList.TryGetValue(info.AreaInfo.No, out result);
             if (result != null)
             {
                 result.RemainParkingPlace = info.RemainParkingPlace;

@@ -25,8 +25,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
                   public bool Save(SystemEventInfo Info)
                   {
-                           bool rev = false;
-                           rev = m_Manager.Save(Info);
+                           bool rev = m_Manager.Save(Info);
 
                            if (EnvironmentInfo.BoxType == (int)EnumClientType.小区收费箱)
                            {
