@@ -44,7 +44,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             var keyValuePair = m_lstVideoSource.FirstOrDefault(x => x.Value.CamreaIp == camera.IP);
             VideoSource vs = keyValuePair.Value;
             int channel = 0;
-            var _pkc = m_parkingControllerManager.GetAllParkingControllers().Find(x => x.ID == camera.ParentDeviceID);
+            var parentController = m_parkingControllerManager.GetAllParkingControllers().Find(x => x.ID == camera.ParentDeviceID);
             if (vs != null)
             {
                 if (vs.DisplayHandler == pbxHandle)
@@ -59,10 +59,10 @@ namespace LorlaDex.UseCases.EnterOutManage
             }
             else
             {
-                var _max = m_lstVideoSource.FirstOrDefault(x => x.Value.MasterID == _pkc.ID);
-                if (_max.Value != null)
+                var sourceOfController = m_lstVideoSource.FirstOrDefault(x => x.Value.MasterID == parentController.ID);
+                if (sourceOfController.Value != null)
                 {
-                    channel = m_lstVideoSource.Where(_vs => _vs.Value.MasterID == _pkc.ID).Select(_vs => _vs.Value.Channel).Max();
+                    channel = m_lstVideoSource.Where(_vs => _vs.Value.MasterID == parentController.ID).Select(_vs => _vs.Value.Channel).Max();
                     if (channel >= 1)
                     {
                         channel = 0;
@@ -77,7 +77,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             {
                 CamreaIp = camera.IP,
                 Name = camera.Name,
-                IPAddress = _pkc.IP,
+                IPAddress = parentController.IP,
                 DisplayIndex = index,
                 DisplayHandler = pbxHandle,
                 MasterID = camera.ParentDeviceID,
@@ -85,7 +85,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             };
 
             //设置名称，IP地址 摄像头通道             
-            m_videoView.SetSource(vs, _pkc);
+            m_videoView.SetSource(vs, parentController);
 
             m_videoSourceProxy.OpenVideoSource(vs);
             VideoSourceAdd(vs);
@@ -131,8 +131,8 @@ namespace LorlaDex.UseCases.EnterOutManage
             if (ncount >= 6)
                 return;
 
-            ParkingController pkcller = dev as ParkingController;
-            if (pkcller != null)
+            ParkingController controller = dev as ParkingController;
+            if (controller != null)
             {
                 //获取当前控制器的最大视频通道
                 int maxChannel = 0;
@@ -164,12 +164,12 @@ namespace LorlaDex.UseCases.EnterOutManage
                                 CamreaIp = subDev.IP,
                                 DisplayIndex = displayIndex,
                                 Name = dev.Name,
-                                IPAddress = pkcller.IP,
+                                IPAddress = controller.IP,
                                 MasterID = dev.ID,
                                 Channel = maxChannel++
                             };
                             //设置名称，IP地址 摄像头通道             
-                            m_videoView.SetSource(vs, pkcller);
+                            m_videoView.SetSource(vs, controller);
                             m_videoSourceProxy.OpenVideoSource(vs);
                             VideoSourceAdd(vs);
 
@@ -180,8 +180,8 @@ namespace LorlaDex.UseCases.EnterOutManage
             else if (dev.enumDeviceType == enumDeviceType.CAMERA || dev.enumDeviceType == enumDeviceType.CAMERA_DEPEND2)
             {
                 //摄像机在停车控制器的时候： 用于视频事件的处理
-                ParkingController _pkc = m_parkingControllerManager.GetAllParkingControllers().Find(x => x.ID == dev.ParentDeviceID);
-                if (_pkc == null)
+                ParkingController parentController = m_parkingControllerManager.GetAllParkingControllers().Find(x => x.ID == dev.ParentDeviceID);
+                if (parentController == null)
                 {
                     return;
                 }
@@ -199,7 +199,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         if (pair.Value != null)
                         {
                             VideoSource vs = pair.Value;
-                            m_videoView.SetSource(vs, _pkc);
+                            m_videoView.SetSource(vs, parentController);
                             m_videoSourceProxy.OpenVideoSource(vs);
                             m_lstVideoSource.TryRemove(pair.Key, out vs);
                             vs.CamreaIp = dev.IP;
@@ -233,12 +233,12 @@ namespace LorlaDex.UseCases.EnterOutManage
                         CamreaIp = dev.IP,
                         DisplayIndex = displayIndex,
                         Name = dev.Name,
-                        IPAddress = _pkc.IP,
+                        IPAddress = parentController.IP,
                         MasterID = dev.ParentDeviceID,
                         Channel = maxChannel++
                     };
                     //设置名称，IP地址 摄像头通道             
-                    m_videoView.SetSource(vs2, _pkc);
+                    m_videoView.SetSource(vs2, parentController);
                     m_videoSourceProxy.OpenVideoSource(vs2);
                     VideoSourceAdd(vs2);
                 }), null);
