@@ -94,11 +94,11 @@ namespace LorlaDex.UseCases.EnterOutManage
             get { return _isBookSlot; }
             set { _isBookSlot = value; }
         }
-        private bool _needSendValidataonResult;
+        private bool _needSendValidationResult;
         public bool NeedSendValidationResult
         {
-            get { return _needSendValidataonResult; }
-            set { _needSendValidataonResult = value; }
+            get { return _needSendValidationResult; }
+            set { _needSendValidationResult = value; }
         }
     }
 }
