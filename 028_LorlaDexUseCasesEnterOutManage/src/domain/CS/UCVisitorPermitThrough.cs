@@ -69,7 +69,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             pass.SetMealIndex = info.SetMeal.ID;
             pass.SetMealInfo = info.SetMeal;
 
-            pass.EnterOutType = dev.EnterOutType.GetHashCode();
+            pass.EnterOutType = (int)dev.EnterOutType;
             pass.ExtendFlag = 1;
             pass.PicturePath = info.SnapPath;
             if (string.IsNullOrEmpty(info.OperatorNo))
