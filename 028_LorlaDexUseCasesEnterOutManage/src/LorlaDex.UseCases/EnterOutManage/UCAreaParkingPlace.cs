@@ -46,13 +46,13 @@ namespace LorlaDex.UseCases.EnterOutManage
         public bool UpdateParkingPlaceStatistics(AreaParkingPlaceStatisticsInfo info)
         {
             AreaParkingPlaceInfo result = null;
-            bool b = m_BufferList.TryGetValue(info.AreaInfo.No, out result);
+            bool found = m_BufferList.TryGetValue(info.AreaInfo.No, out result);
             if (result != null)
             {
                 result.RemainParkingPlace = info.RemainParkingPlace;
                 result.NeedDownLoadImmediately = true;
             }
-            else if (b == false && result == null)
+            else if (found == false && result == null)
             {
                 m_BufferList.TryAdd(info.AreaInfo.No, new AreaParkingPlaceInfo()
                 {
