@@ -103,13 +103,13 @@ namespace LorlaDex.UseCases.EnterOutManage
             inPortInfo.CredentialType = LorlaDex.Entities.CredentialManage.EnumCredentialType.Car;
             inPortInfo.CredentialNo = state.CredentialNo;
             inPortInfo.EventTime = DateTimeHelper.CurrentTime;
-            inPortInfo.DeviceId = ((DeviceInfo)state.ParkingController).ID;
+            inPortInfo.DeviceId = state.ParkingController.ID;
             inPortInfo.Status = EnumInPortStatus.UnApplied;
 
             this.m_inPortInfoManager.Add(inPortInfo);
             this.m_syncProxy.ApplyParkLotToCenter(inPortInfo);
 
-            this.m_waitResult.InitWaitPayThread(inPortInfo);
+            this.m_waitResult.InitWaitApplyThread(inPortInfo);
             this.m_waitResult.Start();
             var msg = string.Format("车牌:{0}，车场满位，发起车位申请",state.CredentialNo);
             EnvironmentInfo.Log.WriteWarnLog(msg);
