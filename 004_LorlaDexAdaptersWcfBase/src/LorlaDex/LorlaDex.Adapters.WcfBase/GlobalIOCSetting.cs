@@ -44,8 +44,7 @@ namespace LorlaDex.Adapters.WcfBase
 
         public T ResolveType<T>(string type)
         {
-            T _result = Container.ResolveNamed<T>(type);
-            return _result;
+            return Container.ResolveNamed<T>(type);
         }
 
     }

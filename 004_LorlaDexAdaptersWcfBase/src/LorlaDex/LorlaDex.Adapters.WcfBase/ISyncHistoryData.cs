@@ -1,5 +1,3 @@
-using FenneTec.QuateRix;
-
 namespace LorlaDex.Adapters.WcfBase
 {
     public interface ISyncHistoryData

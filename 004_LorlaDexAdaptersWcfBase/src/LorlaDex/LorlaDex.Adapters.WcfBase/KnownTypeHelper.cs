@@ -15,16 +15,16 @@ namespace LorlaDex.Adapters.WcfBase
         /// </summary>
         /// <param name="BaseType">基类名字</param>
         /// <returns></returns>
-        public static Type[] GetKnowTypes(Type BaseType)
+        public static Type[] GetKnownTypes(Type BaseType)
         {            
-            List<Type> types0 = new List<Type>();
-            types0.AddRange(getKnowType(BaseType, "WcfBase"));
-            types0.AddRange(getKnowType(BaseType, "WcfEntity"));
+            List<Type> knownTypes = new List<Type>();
+            knownTypes.AddRange(getKnownType(BaseType, "WcfBase"));
+            knownTypes.AddRange(getKnownType(BaseType, "WcfEntity"));
             
-            Type[] types = new Type[types0.Count];
-            for (int i = 0; i < types0.Count; i++)
+            Type[] types = new Type[knownTypes.Count];
+            for (int i = 0; i < knownTypes.Count; i++)
             {
-                types[i] = types0[i];
+                types[i] = knownTypes[i];
             }
            
             return types;
@@ -36,7 +36,7 @@ namespace LorlaDex.Adapters.WcfBase
         /// <param name="BaseType"></param>
         /// <param name="modelName"></param>
         /// <returns></returns>
-        private static List<Type> getKnowType(Type BaseType, string modelName)
+        private static List<Type> getKnownType(Type BaseType, string modelName)
         {
             if (!File.Exists(GetLocation() + @"\SmartBox.Adapters." + modelName + ".dll"))
             {
@@ -47,18 +47,18 @@ namespace LorlaDex.Adapters.WcfBase
             Type[] types = assembly.GetTypes();
 
             //构建类型数组
-            List<Type> TypeList = new List<Type>();
+            List<Type> typeList = new List<Type>();
             for (int i = 0; i < types.Length; i++)
             {
                 if (types[i] != null && types[i].GetType() != null && !object.Equals(types[i].GetCustomAttributes(typeof(DataContractAttribute), false), null))
                 {
                     if (IsBaseType(types[i], BaseType))
                     {
-                        TypeList.Add(types[i]);
+                        typeList.Add(types[i]);
                     }
                 }
             }
-            return TypeList;
+            return typeList;
         }
 
         /// <summary>
@@ -93,8 +93,8 @@ namespace LorlaDex.Adapters.WcfBase
         /// <returns></returns>
         private static string GetLocation()
         {
-            Assembly webassembly = Assembly.GetExecutingAssembly();
-            string sLocation = webassembly.Location;
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            string sLocation = assembly.Location;
             sLocation = sLocation.Substring(0, sLocation.LastIndexOf(@"\"));
             return sLocation;
         }
