@@ -1,6 +1,5 @@
 using Autofac;
 using LorlaDex.Infrastructures.Utility;
-using System.Linq.Expressions;
 
 namespace LorlaDex.UseCases.Extend
 {
