@@ -381,7 +381,7 @@ namespace LorlaDex.Entities.EnterOutManage
         string TryGetSoundContent(uint deviceId);
         bool DownLoadParkPrintInfo(ParkingController pc, BoxPrinterInfo boxPrintInfo);
         bool DownLoadPayDrcodeLink(ParkingController pc, PayDrcodeLinkInfo Info);
-        void SetDevActiceList();
+        void SetDevActiveList();
         bool DownLoadParkingPlace(ParkingController deviceInfo, int Place);
 
         bool SoundWelcome(ParkingController controller, string plate);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIREBEXNet = FenneTec.PRIREBEXNetParkBox;
 using PRIREBEXNetBase = FenneTec.PRIREBEXNetBase;
-using QuateRix = FenneTec.QuateRix;
-using PRIREBEXHead = FenneTec.PRIREBEXHead;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Utility;
 using LorlaDex.Entities.EnterOutManage;
@@ -76,10 +74,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         private FenneTec.QuateRix.comRegData SubDeviceMacToRegData(string Mac, List<FenneTec.QuateRix.comRegData> RegDatas)
         {
-            FenneTec.QuateRix.comRegData result = null;
-            result = RegDatas.Find(r => r.machineInfo.mac == Mac);
-
-            return result;
+            return RegDatas.Find(r => r.machineInfo.mac == Mac);
         }
         private ParkingController RegDataToDeviceInfo(comRegData regData)
         {
@@ -210,20 +205,20 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         public bool OpenGate(ParkingController controller, EnumPassBarrierOpen barrierOpen = EnumPassBarrierOpen.FrontAndBackGate)
         {
            
-            enmAction cacite = enmAction.start;
+            enmAction action = enmAction.start;
             switch (barrierOpen)
             {
                 case EnumPassBarrierOpen.Front:
-                    cacite = enmAction.frontstart;
+                    action = enmAction.frontstart;
                     break;
                 case EnumPassBarrierOpen.Back:
-                    cacite = enmAction.backstart;
+                    action = enmAction.backstart;
                     break;
                 case EnumPassBarrierOpen.FrontAndBackGate:
-                    cacite = enmAction.groupstart;
+                    action = enmAction.groupstart;
                     break;
                 default:
-                    cacite = enmAction.start;
+                    action = enmAction.start;
                     break;
             }
             
@@ -234,7 +229,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             creq.Context = new FenneTec.QuateRix.comRemoteOperate
             {
                 deviceId = controller.ID,
-                command = cacite,
+                command = action,
                 from = 5,
                 personNo = "",
                 operatorNo = ""
@@ -402,11 +397,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             EnvironmentInfo.Log.WriteInfoLog("GetTime Begin:" + DateTime.Now.ToString());
             CResponse cres = SendToController(creq, deviceInfo);
             EnvironmentInfo.Log.WriteInfoLog("GetTime End:" + DateTime.Now.ToString());
-            comDeviceTime comConfigRepeatInfo = cvtProtocol724.cvtFromResponse(cres);
-            if (comConfigRepeatInfo != null && comConfigRepeatInfo.time != null)
+            comDeviceTime deviceTime = cvtProtocol724.cvtFromResponse(cres);
+            if (deviceTime != null && deviceTime.time != null)
             {
                 result = 0;
-                dateTime = DateTime.Parse(comConfigRepeatInfo.time.time);
+                dateTime = DateTime.Parse(deviceTime.time.time);
             }
             else
             {
@@ -450,8 +445,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
             CRequest creq = cvtProtocol732.cvtToRequest(deviceInfo.IP, comDeviceInfo);
             CResponse cres = SendToController(creq, deviceInfo);
-            comHttpParam comConfigRepeatInfo = cvtProtocol732.cvtFromResponse(cres);
-            serverInfo = cvtHttpServerParam.ConvertToHTTPServerInfo(comConfigRepeatInfo);
+            comHttpParam httpParam = cvtProtocol732.cvtFromResponse(cres);
+            serverInfo = cvtHttpServerParam.ConvertToHTTPServerInfo(httpParam);
             if (CvtCresponseToBool(cres))
             {
                 result = 0;
@@ -465,8 +460,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
            
             int result = 1;
            
-            FenneTec.PRIREBEXParkEntities.ParkTerminal.prkPassRegulation tarGate = cvtPassageRuleInfo.ConvertToprkPassRegulation(priInfo);
-                CRequest creq = cvtProtocol800.cvtToRequest(tarGate, deviceInfo.IP);
+            FenneTec.PRIREBEXParkEntities.ParkTerminal.prkPassRegulation passRegulation = cvtPassageRuleInfo.ConvertToprkPassRegulation(priInfo);
+                CRequest creq = cvtProtocol800.cvtToRequest(passRegulation, deviceInfo.IP);
                 CResponse cres = SendToController(creq, deviceInfo);
                 if (CvtCresponseToBool(cres))
                 {
@@ -491,13 +486,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 return result;
             }
 
-            var raram = new FenneTec.PRIREBEXParkEntities.ParkTerminal.pctControllerParam()
+            var controllerParamInfo = new FenneTec.PRIREBEXParkEntities.ParkTerminal.pctControllerParam()
                 {
                     syscfgAll = boxParamInfo.syscfgAll,
                     syscfgBox = boxParamInfo.syscfgBox,
                     syscfgSingle = terminalParamInfo.terminalParam
                 };
-                CRequest creq = cvtProtocol731.cvtToRequest(raram, deviceInfo.IP);
+                CRequest creq = cvtProtocol731.cvtToRequest(controllerParamInfo, deviceInfo.IP);
                 CResponse cres =  SendToController(creq, deviceInfo);
                 if (CvtCresponseToBool(cres))
                 {
@@ -645,8 +640,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     },
                     talkId1 = deviceParams.LoadSpeakParam.TalkID1,
                     talkId2 = deviceParams.LoadSpeakParam.TalkID2,
-                    talkPort1 = (int)deviceParams.LoadSpeakParam.TalkPort1,
-                    talkPort2 = (int)deviceParams.LoadSpeakParam.TalkPort2
+                    talkPort1 = deviceParams.LoadSpeakParam.TalkPort1,
+                    talkPort2 = deviceParams.LoadSpeakParam.TalkPort2
                 };
                 cre.Context = deviceParamInfo;
 
@@ -942,15 +937,15 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             }
         }
 
-        public CPUIDInfo ReadCPUID(ParkingController Devince)
+        public CPUIDInfo ReadCPUID(ParkingController Device)
         {
             try
             {
                 var req = cvtProtocol602.cvtToRequest(new comDeviceIdInfo
                 {
-                    deviceId = Devince.ID,
-                    deviceName = Devince.Name,
-                    mac = Devince.Mac
+                    deviceId = Device.ID,
+                    deviceName = Device.Name,
+                    mac = Device.Mac
                 });
                 if (req != null)
                 {
@@ -1027,7 +1022,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             }
         }
 
-        public string GetColtrollerParam(ParkingController Device)
+        public string GetControllerParam(ParkingController Device)
         {
             try
             {
@@ -1133,8 +1128,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     var resBase = res.Context as FenneTec.QuateRix.comResultItemStatus;
                     if (resBase != null && resBase.context != null)
                     {
-                        var temp = resBase.context as FenneTec.QuateRix.comSubDeviceIpPoolInfo;
-                        return new SubDevicesIpPool() { Controller = controller, IPPool = temp.ipList };
+                        var ipPoolInfo = resBase.context as FenneTec.QuateRix.comSubDeviceIpPoolInfo;
+                        return new SubDevicesIpPool() { Controller = controller, IPPool = ipPoolInfo.ipList };
                     }
                 }
                 return null;
@@ -1175,10 +1170,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
               if (res.Result == FenneTec.QuateRix.enmRESULT.SUCCESS && res.Context != null)
               {
                   CustomerVersion target = new CustomerVersion();
-                  var temp = res.Context as FenneTec.QuateRix.comResultItemStatus;
-                  if (temp != null && temp.context != null)
+                  var resBase = res.Context as FenneTec.QuateRix.comResultItemStatus;
+                  if (resBase != null && resBase.context != null)
                   {
-                      var info = temp.context as FenneTec.QuateRix.comCustomerVersion;
+                      var info = resBase.context as FenneTec.QuateRix.comCustomerVersion;
                       target.CompileTime = Convert.ToDateTime(info.compileTime.time);
                       target.Customer = info.customer;
                       target.DeviceID = controller.ID;
@@ -1191,15 +1186,15 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                           target.DeviceVersion = new List<CustomerVersion>();
                           for (int i = 0; i < info.versions.Length; i++)
                           {
-                              CustomerVersion temp2 = new CustomerVersion();
-                              temp2.CompileTime = Convert.ToDateTime(info.versions[i].compileTime.time);
-                              temp2.Customer = info.versions[i].customer;
-                              temp2.DeviceID = info.versions[i].deviceId;
-                              temp2.HardwareVersion = info.versions[i].hardwareVersion;
-                              temp2.Model = info.versions[i].model;
-                              temp2.OrderID = info.versions[i].orderId;
-                              temp2.Version = info.versions[i].version;
-                              target.DeviceVersion.Add(temp2);
+                              CustomerVersion deviceVersion = new CustomerVersion();
+                              deviceVersion.CompileTime = Convert.ToDateTime(info.versions[i].compileTime.time);
+                              deviceVersion.Customer = info.versions[i].customer;
+                              deviceVersion.DeviceID = info.versions[i].deviceId;
+                              deviceVersion.HardwareVersion = info.versions[i].hardwareVersion;
+                              deviceVersion.Model = info.versions[i].model;
+                              deviceVersion.OrderID = info.versions[i].orderId;
+                              deviceVersion.Version = info.versions[i].version;
+                              target.DeviceVersion.Add(deviceVersion);
                           }
                       }
                       if (info.subProgramVersion != null && info.subProgramVersion.Length > 0)
@@ -1207,11 +1202,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                           target.ProgramVersions = new List<ProgramVersion>();
                           for (int i = 0; i < info.subProgramVersion.Length; i++)
                           {
-                              var temp3 = new ProgramVersion();
-                              temp3.CompileTime = Convert.ToDateTime(info.subProgramVersion[i].compileTime.time);
-                              temp3.ProgramName = info.subProgramVersion[i].programName;
-                              temp3.Version = info.subProgramVersion[i].version;
-                              target.ProgramVersions.Add(temp3);
+                              var programVersion = new ProgramVersion();
+                              programVersion.CompileTime = Convert.ToDateTime(info.subProgramVersion[i].compileTime.time);
+                              programVersion.ProgramName = info.subProgramVersion[i].programName;
+                              programVersion.Version = info.subProgramVersion[i].version;
+                              target.ProgramVersions.Add(programVersion);
                           }
                       }
 
@@ -1250,10 +1245,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         {
             try
             {
-                CRequest reuqest = new CRequest();
+                CRequest request = new CRequest();
                 if (dev == null)
                 {
-                    reuqest = cvtProtocol715.cvtToRequest(new comDeviceIdInfo
+                    request = cvtProtocol715.cvtToRequest(new comDeviceIdInfo
                     {
                         deviceId = controller.ID,
                         deviceName = controller.Name,
@@ -1262,14 +1257,14 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 }
                 else
                 {
-                    reuqest = cvtProtocol715.cvtToRequest(new comDeviceIdInfo
+                    request = cvtProtocol715.cvtToRequest(new comDeviceIdInfo
                     {
                         deviceId = dev.ID,
                         deviceName = dev.Name,
                         mac = dev.Mac
                     }, controller.IP);
                 }
-                var response = SendToController(reuqest, controller);
+                var response = SendToController(request, controller);
                 return CvtCresponseToBool(response);
             }
             catch
@@ -1321,8 +1316,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 return false;
             }
-            var temp = response.CheckResponseStatus(info.ID);
-            return temp == FenneTec.QuateRix.enmRESULT.SUCCESS;
+            var status = response.CheckResponseStatus(info.ID);
+            return status == FenneTec.QuateRix.enmRESULT.SUCCESS;
         }
 
         public bool UpdateDeviceMasterIP(DeviceInfo info, string MasterIP)
@@ -1340,8 +1335,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 return false;
             }
-            var temp = response.CheckResponseStatus(info.ID);
-            return temp == FenneTec.QuateRix.enmRESULT.SUCCESS;
+            var status = response.CheckResponseStatus(info.ID);
+            return status == FenneTec.QuateRix.enmRESULT.SUCCESS;
         }
 
         public DeviceHistoryInfo ReadDeviceHistory(ParkingController controller, uint DeviceID)
@@ -1428,7 +1423,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         snap.MenInfo = new RamStatusSnapInfo { Total = target.menInfo.total, Use = target.menInfo.use };
                         snap.Remark = target.remark;
                         snap.ServerName = target.serverName;
-                        snap.ServerType = (EnumServerType)(int)target.serverType;
+                        snap.ServerType = (EnumServerType)target.serverType;
                         snap.SystemType = target.systemType;
                         return snap;
                     }
@@ -1445,7 +1440,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             m_protocol.setBlackDevsList(lstControllers);
         }
 
-        public string CredentialDownLoad(CredentialInfo Info, ParkingController controller, int NeedPcDeal, bool HasPremission, int DeleteFlag = 0)
+        public string CredentialDownLoad(CredentialInfo Info, ParkingController controller, int NeedPcDeal, bool HasPermission, int DeleteFlag = 0)
         {
             CRequest creq = null;
             if (Info.State == EnumCredentialState.QuitState)
@@ -1459,7 +1454,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     DeleteFlag = 1;
                 }
             }
-            creq = CvtCredential.ConvertToProtocol(Info, DeleteFlag, NeedPcDeal, HasPremission); ;
+            creq = CvtCredential.ConvertToProtocol(Info, DeleteFlag, NeedPcDeal, HasPermission);
             //发送数据
             string strResult = "";
             if (creq != null)
@@ -1468,11 +1463,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 bool cresResult = false;
                 if (cres != null && cres.Context != null)
                 {
-                    var SingleGroupCRES = cres.Context as comResultItemStatusList;
-                    if (SingleGroupCRES != null && SingleGroupCRES.ResultItemList != null && SingleGroupCRES.ResultItemList.Count > 0)
+                    var resultList = cres.Context as comResultItemStatusList;
+                    if (resultList != null && resultList.ResultItemList != null && resultList.ResultItemList.Count > 0)
                     {
                         cresResult = true;
-                        foreach (var itemRes in SingleGroupCRES.ResultItemList)
+                        foreach (var itemRes in resultList.ResultItemList)
                         {
                             cresResult = cresResult && (itemRes.status == enmRESULT.SUCCESS);
                         }
@@ -1632,11 +1627,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 return false;
             }
         }
-        public bool CvtCresponseToBool(CResponse creq)
+        public bool CvtCresponseToBool(CResponse cres)
         {
-            if (creq != null && creq.Context != null)
+            if (cres != null && cres.Context != null)
             {
-                var context = creq.Context as comResultItemStatus;
+                var context = cres.Context as comResultItemStatus;
                 if (context != null && context.status == enmRESULT.SUCCESS)
                 {
                     return true;
@@ -1858,7 +1853,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             }
         }
 
-        public void SetDevActiceList()
+        public void SetDevActiveList()
         {
             try
             {
@@ -1897,13 +1892,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         if (cont != null)
                         {
                             ParkingControllerIntactParam param = new ParkingControllerIntactParam();
-                            var raram = new FenneTec.PRIREBEXParkEntities.ParkBox.pbxBoxParam()
+                            var boxParam = new FenneTec.PRIREBEXParkEntities.ParkBox.pbxBoxParam()
                             {
                                 syscfgAll = cont.syscfgAll,
                                 syscfgBox = cont.syscfgBox
 
                             };
-                            var box = cvtParkBoxParam.GetParkBoxParam(raram);
+                            var box = cvtParkBoxParam.GetParkBoxParam(boxParam);
                             var single = cvtParkingControllerParam.ConvertToParkingControllerParam(cont.syscfgSingle);
                             param.All = box.SyscfgAll;
                             param.Box = box.SyscfgBox;
@@ -1917,13 +1912,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         if (cont != null)
                         {
                             ParkingControllerIntactParam param = new ParkingControllerIntactParam();
-                            var raram = new FenneTec.PRIREBEXParkEntities.ParkBox.pbxBoxParam()
+                            var boxParam = new FenneTec.PRIREBEXParkEntities.ParkBox.pbxBoxParam()
                             {
                                 syscfgAll = cont.syscfgAll,
                                 syscfgBox = cont.syscfgBox
 
                             };
-                            var box = cvtParkBoxParam.GetParkBoxParam(raram);
+                            var box = cvtParkBoxParam.GetParkBoxParam(boxParam);
                             var single = cvtParkingControllerParam.ConvertToParkingControllerParam(cont.syscfgSingle);
                             param.All = box.SyscfgAll;
                             param.Box = box.SyscfgBox;

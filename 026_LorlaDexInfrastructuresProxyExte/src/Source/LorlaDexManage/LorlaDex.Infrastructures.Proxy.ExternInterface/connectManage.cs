@@ -63,7 +63,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         {
             PRIREBEXGlobalIOCSetting.Instance().Container = DependencyManage.Instance().GetIocContainer();
             _box = PRIREBEXNetParkBox.Instance();
-            _connNotity = new prireBex_ConnectionNotify(ConnectionNotify_Callback);
+            _connNotify = new prireBex_ConnectionNotify(ConnectionNotify_Callback);
             _authorizeNotify = new prireBex_AuthorizeNotify(AuthorizeCallback);
 
             StringBuilder ocxDllPath = new StringBuilder(Process.GetCurrentProcess().MainModule.FileName);
@@ -71,11 +71,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             ocxDllPath.AppendFormat(@"Auth\");
             _box.InitEldetiaPath(ocxDllPath.ToString()); 
 
-            bool result = true;
-            result = Convert.ToBoolean(ConfigurationManager.AppSettings["PRIREBEXDeBugMode"]);//为true可在星网连接监测软件看到信息
-            _box.InitTCPIP(result, 0x10, 0x20, "", true, _connNotity);
+            bool isDebugMode = Convert.ToBoolean(ConfigurationManager.AppSettings["PRIREBEXDeBugMode"]);//为true可在星网连接监测软件看到信息
+            _box.InitTCPIP(isDebugMode, 0x10, 0x20, "", true, _connNotify);
             PRIREBEXNetParkBox.SetAuthorizeCallback(_authorizeNotify);//设置授权回调
-            this.m_Proxy.SetDevActiceList();
+            this.m_Proxy.SetDevActiveList();
             _box.setDeviceInfo(EnvironmentInfo.BoxID, EnvironmentInfo.IP, EnvironmentInfo.Mac);
             StartServer();
             this._thread.Start();
@@ -183,7 +182,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     this._ucMonitor.ShowServerStatus(false);
                     break;
                 }
-                Thread.Sleep(0xbb8);
+                Thread.Sleep(3000);
             }
         }
 
@@ -193,11 +192,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 PRIREBEXGlobalIOCSetting.Instance().Container = DependencyManage.Instance().GetIocContainer();
                 PRIREBEXNetParkBox.Instance().setDeviceInfo(EnvironmentInfo.BoxID, EnvironmentInfo.IP, EnvironmentInfo.Mac);
-                bool isdebugmode = true;
-                isdebugmode = Convert.ToBoolean(ConfigurationManager.AppSettings["PRIREBEXDeBugMode"]);//为true可在星网连接监测软件看到信息
+                bool isDebugMode = Convert.ToBoolean(ConfigurationManager.AppSettings["PRIREBEXDeBugMode"]);//为true可在星网连接监测软件看到信息
 
                 _box = PRIREBEXNetParkBox.Instance();
-                _box.InitTCPIP(isdebugmode, 0x10, 0x20, "", true, _connNotity);
+                _box.InitTCPIP(isDebugMode, 0x10, 0x20, "", true, _connNotify);
             }
             else
             {
@@ -295,7 +293,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 EnvironmentInfo.Log.WriteErrorLog(ex);
             }
         }
-        private static prireBex_ConnectionNotify _connNotity = null;
+        private static prireBex_ConnectionNotify _connNotify = null;
         private static prireBex_AuthorizeNotify _authorizeNotify = null;
     }
 }
