@@ -87,9 +87,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 response.Close();
                 return false;
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                EnvironmentInfo.Log.WriteErrorLog("IsWebApiOnline Exception:", ex1);
+                EnvironmentInfo.Log.WriteErrorLog("IsWebApiOnline Exception:", ex);
                 return false;
             }
         }
@@ -211,9 +211,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             string url = CenterUrl + "api/parking/get_calc_charge";
             string param = JsonConvert.SerializeObject(para);
             NameValueCollection nvc = new NameValueCollection();
-            string nbuqn = param+ EnvironmentInfo.Singn;
-            string sgin = nbuqn.MD5Lower();
-            nvc.Add("singn", sgin);
+            string signSource = param+ EnvironmentInfo.Singn;
+            string sign = signSource.MD5Lower();
+            nvc.Add("singn", sign);
             nvc.Add("param", param);
             string ret = WebApiRequest(url, "POST", nvc);
             if (ret == "")
@@ -263,10 +263,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     result.Data.Plate = obj.data.plate;
                     result.Data.EnterTime = DateTime.Parse(obj.data.inTime);
                     result.Data.FeesTime = DateTime.Parse(obj.data.feesTime);
-                    result.Data.AccountReceivable = (decimal)(obj.data.accountReceivable);
-                    result.Data.Benefit = (decimal)(obj.data.benefit);
-                    result.Data.Paid = (decimal)(obj.data.paid);
-                    result.Data.Charge = (decimal)(obj.data.charge);
+                    result.Data.AccountReceivable = obj.data.accountReceivable;
+                    result.Data.Benefit = obj.data.benefit;
+                    result.Data.Paid = obj.data.paid;
+                    result.Data.Charge = obj.data.charge;
                     result.Data.AbsolveMinute = obj.data.absolveMinute;
                     result.Data.ChargeType = obj.data.chargeType;
 
@@ -301,9 +301,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             string url = CenterUrl + "api/parking/submit_pay";
             string param = JsonConvert.SerializeObject(para);
             NameValueCollection nvc = new NameValueCollection();
-            string nbuqn = param+ EnvironmentInfo.Singn;
-            string sgin = nbuqn.MD5Lower();
-            nvc.Add("singn", sgin);
+            string signSource = param+ EnvironmentInfo.Singn;
+            string sign = signSource.MD5Lower();
+            nvc.Add("singn", sign);
             
             nvc.Add("param", param);
             string ret = WebApiRequest(url, "POST", nvc);
@@ -382,13 +382,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 if (null != obj.data)
                 {
                     result.Data = new PaidResult();
-                    result.Data.Paid = (decimal)(obj.data.paid);
-                    result.Data.Derate = (decimal)(obj.data.derate);
+                    result.Data.Paid = obj.data.paid;
+                    result.Data.Derate = obj.data.derate;
                     result.Data.IsSignatory = obj.data.isSignatory;
                     result.Data.UserId = obj.data.userId ?? "";
                     result.Data.DiscountData = obj.data.discountData;
-                    result.Data.Benefit = (decimal)(obj.data.benefit);
-                    result.Data.FreeMoney = (decimal)(obj.data.freeMoney);
+                    result.Data.Benefit = obj.data.benefit;
+                    result.Data.FreeMoney = obj.data.freeMoney;
                     result.Data.WithHoldLimit = obj.data.withHoldLimit == 0 ? 10000 : obj.data.withHoldLimit;
                     result.Data.SignatoryCode = obj.data.signatoryCode;
                     result.Data.LastPaidTime = obj.data.lastPaidTime ?? "";
@@ -417,9 +417,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             string url = CenterUrl + "api/parking/get_nissp_coupon";
             string param = JsonConvert.SerializeObject(para);
             NameValueCollection nvc = new NameValueCollection();
-            string nbuqn = param+ EnvironmentInfo.Singn;
-            string sgin = nbuqn.MD5Lower();
-            nvc.Add("singn", sgin);
+            string signSource = param+ EnvironmentInfo.Singn;
+            string sign = signSource.MD5Lower();
+            nvc.Add("singn", sign);
             nvc.Add("param", param);
             string ret = WebApiRequest(url, "POST", nvc);
             if (ret == "")
@@ -479,9 +479,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             string url = CenterUrl + "api/other/send_confirm_opengate";
             string param = JsonConvert.SerializeObject(para);
             NameValueCollection nvc = new NameValueCollection();
-            string nbuqn = param+ EnvironmentInfo.Singn;
-            string sgin = nbuqn.MD5Lower();
-            nvc.Add("singn", sgin);
+            string signSource = param+ EnvironmentInfo.Singn;
+            string sign = signSource.MD5Lower();
+            nvc.Add("singn", sign);
             nvc.Add("param", param);
             string ret = WebApiRequest(url, "POST", nvc);
             if (ret == "")
@@ -525,9 +525,9 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             string url = CenterUrl + "api/parking/get_third_payqrcode";
             string param = JsonConvert.SerializeObject(para);
             NameValueCollection nvc = new NameValueCollection();
-            string nbuqn = param+ EnvironmentInfo.Singn;
-            string sgin = nbuqn.MD5Lower();
-            nvc.Add("singn", sgin);
+            string signSource = param+ EnvironmentInfo.Singn;
+            string sign = signSource.MD5Lower();
+            nvc.Add("singn", sign);
             nvc.Add("param", param);
             string ret = WebApiRequest(url, "POST", nvc);
             if (ret == "")
