@@ -1,4 +1,3 @@
-using FenneTec.PRIREBEXHead;
 using System;
 using System.Runtime.InteropServices;
 
@@ -171,7 +170,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
         [DllImport("EldetiaNetAPI.dll")]
         public static extern bool JSSTD_CPR_SetNetVideoDataCB(Int32 dwLoginID, Int32 dwChannelID, GetNetVideoDataCB lpFunction);
         /// <summary>
-        /// Descriptioh: 车辆位置回调函数设置（可根据车辆的位置辅助补光，所以不再提供补光控制函数）
+        /// Description: 车辆位置回调函数设置（可根据车辆的位置辅助补光，所以不再提供补光控制函数）
         /// 2012.9.19  修改
         /// </summary>
         /// <param name="lpFunction"> 回调方法指针</param>

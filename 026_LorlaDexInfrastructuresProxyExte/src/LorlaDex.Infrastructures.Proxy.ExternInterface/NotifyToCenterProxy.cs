@@ -26,8 +26,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public bool NotifyChangeDebugModeResult(int mode)
         {
-            comDebugModeState resp = new comDebugModeState { state = mode };
-            CRequest request = cvtProtocol721.cvtToRequest(resp, _centerIp);
+            comDebugModeState debugModeState = new comDebugModeState { state = mode };
+            CRequest request = cvtProtocol721.cvtToRequest(debugModeState, _centerIp);
             CResponse res = _proxy.SendToCenter(request);
             if (res == null || res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
             {

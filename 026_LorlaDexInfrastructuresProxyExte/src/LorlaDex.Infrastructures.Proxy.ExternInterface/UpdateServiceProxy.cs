@@ -42,13 +42,13 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                 string exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", _updateProcessName);
                 LogHelper.Debug(exePath);
                 string argPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", "args.txt");
-                string argstrs = JsonConvert.SerializeObject(args);
-                WriteFile(argstrs, argPath);
+                string argsJson = JsonConvert.SerializeObject(args);
+                WriteFile(argsJson, argPath);
                 LogHelper.Error(exePath);
                 Action<string> failed = reason =>
                 {
                     string resultPath = Path.Combine(args.AppDir, "update", "result.txt");
-                    var uresult = new
+                    var updateResult = new
                     {
                         result = 1,
                         cerVersion = args.CurrentVersion,
@@ -62,7 +62,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                         Extra4 = "",
                         reason = reason
                     };
-                    UpdateHelper.WriteFile(JsonConvert.SerializeObject(uresult), resultPath);
+                    UpdateHelper.WriteFile(JsonConvert.SerializeObject(updateResult), resultPath);
                 };
                 if (!UpdateTools(url, exePath, failed))
                 {

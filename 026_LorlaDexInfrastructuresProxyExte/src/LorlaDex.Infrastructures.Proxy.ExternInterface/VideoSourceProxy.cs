@@ -8,7 +8,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
     public class VideoSourceProxy : IVideoSourceProxy
     {
         private Thread _thread;
-        private List<VideoSource> _failtureList = new List<VideoSource>();
+        private List<VideoSource> _failureList = new List<VideoSource>();
         private static object _threadLock = new object();
         public VideoSourceProxy()
         {
@@ -27,7 +27,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     successList.Clear();
                     lock (_threadLock)
                     {
-                        foreach (VideoSource source in _failtureList)
+                        foreach (VideoSource source in _failureList)
                         {
                             bool ret = OpenVideoSource(source);
                             if (ret)
@@ -38,7 +38,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
                     }
                     lock (_threadLock)
                     {
-                        successList.ForEach(x => { _failtureList.Remove(x); });
+                        successList.ForEach(x => { _failureList.Remove(x); });
                     }
                     Thread.Sleep(1000);
                 }
@@ -66,10 +66,10 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             {
                 lock (_threadLock)
                 {
-                    var temp = _failtureList.Where(x => x.IPAddress == source.IPAddress);
-                    if (temp == null || temp.Count() <= 0)
+                    var sameSource = _failureList.Where(x => x.IPAddress == source.IPAddress);
+                    if (sameSource == null || sameSource.Count() <= 0)
                     {
-                        _failtureList.Add(source);
+                        _failureList.Add(source);
                     }
                 }
             }

@@ -61,11 +61,11 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             if (!logined)
             { return false; }
             loginID = loginIDD;
-            tagCprParam tagCprParam = new tagCprParam();
-            tagCprParam.maskRect = new myRect[4];
-            ELDETIARecAPI.JSSTD_CPR_GetCprParam(loginIDD, ref tagCprParam);
-            tagCprParam.flagStreamMode = 1;//1
-            ELDETIARecAPI.JSSTD_CPR_SetCprParam(loginIDD, ref tagCprParam);
+            tagCprParam cprParam = new tagCprParam();
+            cprParam.maskRect = new myRect[4];
+            ELDETIARecAPI.JSSTD_CPR_GetCprParam(loginIDD, ref cprParam);
+            cprParam.flagStreamMode = 1;
+            ELDETIARecAPI.JSSTD_CPR_SetCprParam(loginIDD, ref cprParam);
 
             if (!m_DicStatus.ContainsKey(ipAddressEx))
             { m_DicStatus.Add(ipAddressEx, true); }

@@ -106,8 +106,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
             requestStream.Write(boundarybytes, 0, boundarybytes.Length);
 
             //获取回传信息
-            WebResponse webResponse2 = httpReq.GetResponse();
-            Stream responseStream = webResponse2.GetResponseStream();
+            WebResponse webResponse = httpReq.GetResponse();
+            Stream responseStream = webResponse.GetResponseStream();
             StreamReader responseReader = new StreamReader(responseStream);
             string responseReceived = responseReader.ReadToEnd();
             fileStream.Close();
