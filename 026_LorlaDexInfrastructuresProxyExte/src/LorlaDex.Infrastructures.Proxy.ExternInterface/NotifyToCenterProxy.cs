@@ -2,12 +2,10 @@ using FenneTec.QuateRix;
 using FenneTec.PRIREBEXEntityConvert.Common;
 using FenneTec.PRIREBEXNetParkBox;
 using LorlaDex.Adapters.EntityConvert;
-using LorlaDex.Adapters.ParkingController;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Task;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.Maintainance;
-using System;
 
 namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {

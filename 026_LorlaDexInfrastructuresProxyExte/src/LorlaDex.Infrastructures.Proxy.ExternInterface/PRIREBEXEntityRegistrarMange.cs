@@ -1,7 +1,6 @@
 using Autofac;
 using FenneTec.PRIREBEXGate;
 using FenneTec.PRIREBEXLed;
-using FenneTec.PRIREBEXNetBase;
 using FenneTec.PRIREBEXParkEntities;
 
 

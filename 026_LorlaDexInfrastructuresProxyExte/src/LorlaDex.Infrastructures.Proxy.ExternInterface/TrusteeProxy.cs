@@ -1,7 +1,6 @@
 namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {
     using System;
-    using LorlaDex.Entities.EnterOutManage;
     using LorlaDex.Entities.EnterOutManage.Trustee;
     using LorlaDex.Entities.Utility;
     using LorlaDex.UseCases.EnterOutManage;

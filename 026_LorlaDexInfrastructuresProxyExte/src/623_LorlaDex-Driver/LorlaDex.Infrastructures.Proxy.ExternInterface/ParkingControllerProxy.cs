@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using PRIREBEXNet = FenneTec.PRIREBEXNetParkBox;
 using PRIREBEXNetBase = FenneTec.PRIREBEXNetBase;
 using LorlaDex.Entities.Maintainance;
@@ -15,8 +14,6 @@ using FenneTec.PRIREBEXEntityConvert.Common;
 using FenneTec.PRIREBEXEntityConvert.ParkTerminal;
 using System.Collections.Concurrent;
 using LorlaDex.Adapters.EntityConvert;
-using LorlaDex.Adapters.ParkingController;
-using LorlaDex.Adapters.CenterService;
 using LorlaDex.Adapter.Task;
 using Newtonsoft.Json;
 

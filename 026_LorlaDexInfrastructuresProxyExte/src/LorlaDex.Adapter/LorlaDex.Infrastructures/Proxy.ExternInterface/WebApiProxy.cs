@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using FenneTec.QuateRix;
 using LorlaDex.Adapters.EntityConvert;
 using LorlaDex.Entities.EnterOutManage;
 using LorlaDex.Entities.EnterOutManage.WebApi;
-using LorlaDex.Entities.Task;
 using LorlaDex.Entities.Utility;
 using FenneTec.PRIREBEXParkEntities.ParkBox;
 
@@ -13,7 +11,6 @@ using NewG3.Framework.Extend;
 using Newtonsoft.Json;
 using System.Collections.Specialized;
 using System.Net;
-using LorlaDex.Entities.Maintainance;
 
 namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {

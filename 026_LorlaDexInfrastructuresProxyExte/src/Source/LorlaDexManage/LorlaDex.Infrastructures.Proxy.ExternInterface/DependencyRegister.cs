@@ -1,23 +1,15 @@
 namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {
     using Autofac;
-    using FenneTec.PRIREBEXEntityConvert;
     using FenneTec.PRIREBEXGate;
     using FenneTec.PRIREBEXLed;
-    using FenneTec.PRIREBEXNetParkBox;
     using FenneTec.PRIREBEXParkEntities;
-    using LorlaDex.Adapters.EntityConvert;
     using LorlaDex.Entities.EnterOutManage;
     using LorlaDex.Entities.EnterOutManage.Trustee;
     using LorlaDex.Entities.EnterOutManage.WebApi;
-    using LorlaDex.Entities.Maintainance;
-    using LorlaDex.Entities.Task;
     using LorlaDex.Infrastructures.Utility;
     using LorlaDex.UseCases.Maintainance;
     using LorlaDex.UseCases.Task;
-    using FenneTec.PRIREBEXParkEntities.ParkBox;
-    using FenneTec.QuateRix;
-    using LorlaDex.Entities.Utility;
 
     public class DependencyRegistrar : IDependencyRegistrar
     {

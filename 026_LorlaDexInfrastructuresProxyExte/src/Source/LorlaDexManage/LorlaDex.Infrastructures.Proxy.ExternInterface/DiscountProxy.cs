@@ -4,7 +4,6 @@ using FenneTec.PRIREBEXNetParkBox;
 using FenneTec.PRIREBEXParkEntities.ParkBox;
 using LorlaDex.Adapters.EntityConvert;
 using LorlaDex.Entities.EnterOutManage;
-using LorlaDex.Entities.EnterOutManage.Trustee;
 
 namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {

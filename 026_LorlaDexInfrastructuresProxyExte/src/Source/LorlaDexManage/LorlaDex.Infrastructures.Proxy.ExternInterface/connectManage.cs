@@ -2,10 +2,7 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {
     using FenneTec.PRIREBEXNetBase;
     using FenneTec.PRIREBEXNetParkBox;
-    using FenneTec.PRIREBEXParkEntities.ParkBox;
-    using FenneTec.QuateRix;
     using LorlaDex.Entities.EnterOutManage;
-    using LorlaDex.Entities.Maintainance;
     using LorlaDex.Entities.Utility;
     using LorlaDex.Infrastructures.Utility;
     using LorlaDex.UseCases.EnterOutManage;
