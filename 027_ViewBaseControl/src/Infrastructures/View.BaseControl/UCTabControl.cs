@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using System.ComponentModel;
 
 namespace LorlaDex.Infrastructures.View.BaseControl
 {
