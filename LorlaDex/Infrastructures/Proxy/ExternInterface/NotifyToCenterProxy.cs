@@ -2,12 +2,10 @@ using FenneTec.QuateRix;
 using FenneTec.PRIREBEXEntityConvert.Common;
 using FenneTec.PRIREBEXNetParkBox;
 using LorlaDex.Adapters.EntityConvert;
-using LorlaDex.Adapters.ParkingController;
 using LorlaDex.Entities.Maintainance;
 using LorlaDex.Entities.Task;
 using LorlaDex.Entities.Utility;
 using LorlaDex.UseCases.Maintainance;
-using System;
 
 namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 {
@@ -26,8 +24,8 @@ namespace LorlaDex.Infrastructures.Proxy.ExternInterface
 
         public bool NotifyChangeDebugModeResult(int mode)
         {
-            comDebugModeState resp = new comDebugModeState { state = mode };
-            CRequest request = cvtProtocol721.cvtToRequest(resp, _centerIp);
+            comDebugModeState debugModeState = new comDebugModeState { state = mode };
+            CRequest request = cvtProtocol721.cvtToRequest(debugModeState, _centerIp);
             CResponse res = _proxy.SendToCenter(request);
             if (res == null || res.Result != (int)JSIPNTResult.JSIPNT_RET_SUCCESS)
             {
