@@ -13,8 +13,7 @@ namespace ValbeNex.UserCases
         }
         public SysCloudInfo GetModel()
         {
-            SysCloudInfo result = baseRepository.db.Queryable<SysCloudInfo>().ToList().First();
-            return result;
+            return baseRepository.db.Queryable<SysCloudInfo>().ToList().First();
         }
     }
 }
