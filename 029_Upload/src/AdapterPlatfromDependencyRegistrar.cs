@@ -13,7 +13,7 @@ namespace ValbeNex.Adapters.WebMaster
     /// <summary>
     /// 注册网管下发和上传适配器
     /// </summary>
-    public class AdapterPlatfromDependencyRegistrar : IDependencyRegistrar
+    public class AdapterPlatformDependencyRegistrar : IDependencyRegistrar
     {
         /// <summary>
         /// Register services and interfaces
