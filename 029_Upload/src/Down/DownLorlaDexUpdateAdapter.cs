@@ -35,10 +35,10 @@ namespace ValbeNex.Adapters.WebMaster.Down
             try
             {
                 LogHelper.Warning("开始升级");
-                var databseVersion = MySqlHelper.ExecuteDataset(ConnectString, "select *from sys_boxinformation").Tables[0].Rows[0]["databasever"].ToString();
+                var databaseVersion = MySqlHelper.ExecuteDataset(ConnectString, "select *from sys_boxinformation").Tables[0].Rows[0]["databasever"].ToString();
                 var path = GetPath("LorlaDex");
                 var softName = "LorlaDex.Infrastructures.View.Main";
-                var x = new
+                var updateArgs = new
                 {
                     AppDir = path,
                     WebDir = Path.Combine(path, "..", "SmartWeb"),
@@ -54,21 +54,21 @@ namespace ValbeNex.Adapters.WebMaster.Down
                         "LorlaDex.Infrastructures.View.CenterChargeMain.exe.config"
                     },
                     pwd = "<updater-password>",
-                    CurrentVersion = databseVersion,
+                    CurrentVersion = databaseVersion,
                     updatefile_type = 1,
                     update_request_url = "",
                     device_id = "网管系统",
                     update_stype = "未知"
                 };
 
-                var result = Path.Combine(path, "update", _updateProcessName);
-                LogHelper.Debug(result);
+                var updaterPath = Path.Combine(path, "update", _updateProcessName);
+                LogHelper.Debug(updaterPath);
 
                 var argsTxt = Path.Combine(path, "update", "args.txt");
-                var json = JsonConvert.SerializeObject(x);
+                var json = JsonConvert.SerializeObject(updateArgs);
                 WriteFile(json, argsTxt);
-                LogHelper.Error(result);
-                System.Diagnostics.Process.Start(result);
+                LogHelper.Error(updaterPath);
+                System.Diagnostics.Process.Start(updaterPath);
 
                 LogHelper.Warning("正在升级中！");
               
@@ -91,10 +91,10 @@ namespace ValbeNex.Adapters.WebMaster.Down
             var str = "";
             try
             {
-                string keyPath = name; string keyValue = "path"; 
+                string keyValue = "path";
                 string inpath = "SOFTWARE\\Wow6432Node\\";
                 var softKey = Microsoft.Win32.Registry.LocalMachine;
-                var skey = softKey.OpenSubKey(inpath + keyPath, false);
+                var skey = softKey.OpenSubKey(inpath + name, false);
                 var obj = skey.GetValue(keyValue);
                 var objKind = skey.GetValueKind(keyValue);
                 switch (objKind)
