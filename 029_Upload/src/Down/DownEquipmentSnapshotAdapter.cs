@@ -53,11 +53,11 @@ namespace ValbeNex.Adapters.WebMaster.Down
             List<comStorageStatusSnap> fdiskInfos = new List<comStorageStatusSnap>();
             foreach (var item in projectServerSnapshot.fdiskInfo)
             {
-                var com = new comStorageStatusSnap();
-                com.use = Convert.ToUInt32(Math.Abs(item.use));
-                com.dir = item.dir;
-                com.total = Convert.ToUInt32(item.total);
-                fdiskInfos.Add(com);
+                var storage = new comStorageStatusSnap();
+                storage.use = Convert.ToUInt32(Math.Abs(item.use));
+                storage.dir = item.dir;
+                storage.total = Convert.ToUInt32(item.total);
+                fdiskInfos.Add(storage);
             }
             model.fdiskInfo = fdiskInfos.ToArray();
             model.remark = "车场智能盒子运行快照";

@@ -13,7 +13,6 @@ namespace ValbeNex.Adapters.WebMaster.Upload
         {
             if (args.Value.ToString().Contains("{}"))
             {
-                args = null;
                 return null;
             }
             LogHelper.Warning("盒子设备状态" + args.Value);
