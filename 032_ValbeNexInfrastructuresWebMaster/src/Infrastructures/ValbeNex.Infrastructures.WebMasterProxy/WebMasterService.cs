@@ -16,7 +16,7 @@ namespace ValbeNex.Infrastructures.WebMasterProxy
         private static object objLock = new object();
         private static WebMasterService _instance;
 
-        public static prireBex_ConnectionNotify m_ConnectNotity = null;
+        public static prireBex_ConnectionNotify m_ConnectNotify = null;
         public static prireBex_AuthorizeNotify m_AuthorizeNotify = null;
         public static PRIREBEXNetParkBox TcpServer
         {
@@ -47,18 +47,18 @@ namespace ValbeNex.Infrastructures.WebMasterProxy
             {
 
                 LogHelper.Info("WebMasterProxy开始启动服务");
-                m_ConnectNotity = new prireBex_ConnectionNotify(ConnectionNotify_Callback);
+                m_ConnectNotify = new prireBex_ConnectionNotify(ConnectionNotify_Callback);
                 m_AuthorizeNotify = new prireBex_AuthorizeNotify(AuthorizeNotify);
 
                 LogHelper.Info("CenterServicesProxy Initilization 9999");
                 bool bPRIREBEXDeBugMode = false;
                 string strDeBugMode = ConfigHelper.GetAppSetting("PRIREBEXDeBugMode");
                 LogHelper.Info("CenterServicesProxy InitTCPIP");
-                TcpServer.InitTCPIP(bPRIREBEXDeBugMode, 0x10, 0x20, "", true, m_ConnectNotity, (prireBex_KeyContactCallback)null, (prireBexEldetia_callback)null, (prireBexMachineInfo_callback)null, (prireBex_GetSignatureDataCallback)null);
+                TcpServer.InitTCPIP(bPRIREBEXDeBugMode, 0x10, 0x20, "", true, m_ConnectNotify, null, null, null, null);
                 LogHelper.Info("CenterServicesProxy setProductInfo");
 
                 var jalvitixip = EnvironmentInfo.iNIOperator.Settingini.ContainsKey("serverip") ? EnvironmentInfo.iNIOperator.Settingini["serverip"] : string.Empty;
-                if (string.IsNullOrEmpty(jalvitixip) && string.IsNullOrEmpty(jalvitixip))
+                if (string.IsNullOrEmpty(jalvitixip))
                 {
                     jalvitixip=ComputerHelper.GetIPAddress().FirstOrDefault();
                     LogHelper.Info("CenterServicesProxy JalviTixIP GetIPAddress:" + jalvitixip);
