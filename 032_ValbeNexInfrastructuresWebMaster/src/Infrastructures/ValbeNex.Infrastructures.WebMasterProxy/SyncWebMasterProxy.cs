@@ -28,7 +28,7 @@ namespace ValbeNex.Infrastructures.WebMasterProxy
                 LogHelper.Debug("SendToClient:ServiceID=====>"+ NewG3.Framework.Helper.JsonHelper.Encode(convertedRequestArgs));
                 CResponse cResponse = new CResponse();
                 CRequest cRequest = convertedRequestArgs.Value as CRequest;
-                ((FenneTec.QuateRix.QuateRix)cRequest).IP = EnvironmentInfo.JalviTixIP;
+                cRequest.IP = EnvironmentInfo.JalviTixIP;
                 cResponse = WebMasterService.TcpServer.SendToCenter(cRequest);
                 LogHelper.Debug("SendToClient接收数据: =>ip" + convertedRequestArgs.IP + " 内容：" + NewG3.Framework.Helper.JsonHelper.Encode(cResponse));
                 result = work.ClientCallBack(cResponse);
