@@ -22,27 +22,27 @@ namespace ValbeNex.Infrastructures.ClientProxy
         {
             add
             {
-                ClientMessageReceivedHandle tmp = _ClientMessageReceivedEventHandle;
-                ClientMessageReceivedHandle tmp1;
+                ClientMessageReceivedHandle current = _ClientMessageReceivedEventHandle;
+                ClientMessageReceivedHandle expected;
                 do
                 {
-                    tmp1 = tmp;
-                    ClientMessageReceivedHandle newHandle = (ClientMessageReceivedHandle)Delegate.Combine(tmp1, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref _ClientMessageReceivedEventHandle, newHandle, tmp1);
+                    expected = current;
+                    ClientMessageReceivedHandle newHandle = (ClientMessageReceivedHandle)Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _ClientMessageReceivedEventHandle, newHandle, expected);
                 }
-                while (tmp != tmp1);
+                while (current != expected);
             }
             remove
             {
-                ClientMessageReceivedHandle tmp = _ClientMessageReceivedEventHandle;
-                ClientMessageReceivedHandle tmp1;
+                ClientMessageReceivedHandle current = _ClientMessageReceivedEventHandle;
+                ClientMessageReceivedHandle expected;
                 do
                 {
-                    tmp1 = tmp;
-                    ClientMessageReceivedHandle newHandle = (ClientMessageReceivedHandle)Delegate.Remove(tmp1, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref _ClientMessageReceivedEventHandle, newHandle, tmp1);
+                    expected = current;
+                    ClientMessageReceivedHandle newHandle = (ClientMessageReceivedHandle)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _ClientMessageReceivedEventHandle, newHandle, expected);
                 }
-                while (tmp != tmp1);
+                while (current != expected);
             }
         }
 
