@@ -11,7 +11,7 @@ namespace Led1180NetSDK
         private IPAddress ip;
         private IPEndPoint point;
         private static UdpClient udp;
-        private static int ScreenWdth = 64;
+        private static int ScreenWidth = 64;
         private static int ScreenHeight = 64;
 
         //LED播放清空节目指令:无需修改
@@ -19,7 +19,7 @@ namespace Led1180NetSDK
          0x15, 0x00, 0xC1, 0x02, 0x08, 0x02, 0x00, 0xFF, 0xE8, 0x04};
 
         //LED数据指令模板 修改以其中16进制数据 没有修改需要参考文档
-        private byte[] CmdDate = new byte[]{
+        private byte[] CmdData = new byte[]{
          0xAA, 0x55, 0xFF, 0xFF,
          0x47,  //FrameCnt
          0x00, 
@@ -44,38 +44,38 @@ namespace Led1180NetSDK
      0x00, 0x00, 0x04, 0x13   
         };
        
-        private Led1180Net(string IP, int wdth, int height)
+        private Led1180Net(string IP, int width, int height)
         {
-            ScreenWdth = wdth;
+            ScreenWidth = width;
             ScreenHeight = height;
 
             ip = IPAddress.Parse(IP);
             point = new IPEndPoint(ip, 9090);
-            IPAddress ipar = null;
+            IPAddress bindAddress = null;
             //遍历获取本机IP与led网络卡IP网段一致的IP
             IPAddress[] localIPs = System.Net.Dns.GetHostAddresses(Dns.GetHostName());
-            foreach (IPAddress IPS in localIPs)
+            foreach (IPAddress localIP in localIPs)
             {
-                if (IPS.AddressFamily == AddressFamily.InterNetwork)
+                if (localIP.AddressFamily == AddressFamily.InterNetwork)
                 {
-                    string addr = IPS.ToString();
-                    String[] ippAdr = addr.Split('.');
-                    String[] ltdAdr = ip.ToString().Split('.');
-                    if (ippAdr[0] == ltdAdr[0] && ippAdr[1] == ltdAdr[1] && ippAdr[2] == ltdAdr[2])
+                    string addr = localIP.ToString();
+                    String[] localParts = addr.Split('.');
+                    String[] ledParts = ip.ToString().Split('.');
+                    if (localParts[0] == ledParts[0] && localParts[1] == ledParts[1] && localParts[2] == ledParts[2])
                     {
-                        ipar = IPS;
+                        bindAddress = localIP;
                         break;
                     }
                 }
             }
-            if (ipar == null)
+            if (bindAddress == null)
             {
-                ipar = IPAddress.Any;
+                bindAddress = IPAddress.Any;
             }
             if (udp == null)
             {
 
-                udp = new UdpClient(new IPEndPoint(ipar, 9001));
+                udp = new UdpClient(new IPEndPoint(bindAddress, 9001));
             }
         }
 
@@ -88,59 +88,59 @@ namespace Led1180NetSDK
             }
             UdpClient client = ar.AsyncState as UdpClient;
             IPEndPoint point = new IPEndPoint(0, 0);
-            Byte[] redate = client.EndReceive(ar, ref point);
+            Byte[] receivedData = client.EndReceive(ar, ref point);
             client.BeginReceive(new AsyncCallback(callBack), client);
         }
 
         /// <summary>建立UDP连接</summary>
-        public static Led1180Net getInstence(string IP,int wdth,int height)
+        public static Led1180Net getInstance(string IP,int width,int height)
         {
-          return  new Led1180Net(IP,wdth,height);
+          return  new Led1180Net(IP,width,height);
         }
 
         /// <summary>显示数据</summary>
-        public void Show(string msg, int ID, int x, int y, int Wdth, int Height, int stunt, int speed)
+        public void Show(string msg, int ID, int x, int y, int Width, int Height, int stunt, int speed)
         {
             if (string.IsNullOrEmpty(msg))
                 msg = "  ";
 
             byte[] msgByte = System.Text.Encoding.GetEncoding("gb2312").GetBytes(msg);
-            byte[] date = new byte[CmdDate.Length + 1 + msgByte.Length];
+            byte[] data = new byte[CmdData.Length + 1 + msgByte.Length];
             //移动基础指令
-            System.Array.Copy(CmdDate, 0, date, 0, CmdDate.Length);
+            System.Array.Copy(CmdData, 0, data, 0, CmdData.Length);
             //加入长度信息
-            date[CmdDate.Length] = (byte)msgByte.Length;
+            data[CmdData.Length] = (byte)msgByte.Length;
             //加入数据
-            System.Array.Copy(msgByte, 0, date, CmdDate.Length + 1, msgByte.Length);
+            System.Array.Copy(msgByte, 0, data, CmdData.Length + 1, msgByte.Length);
             //算新的长度
-            date[4] = (byte)(date.Length - 6);
+            data[4] = (byte)(data.Length - 6);
             //INDEX 节目编号
-            date[14] = (byte)ID;
+            data[14] = (byte)ID;
             //编号 与命令里面的编号一致
-            date[21] = (byte)ID;
+            data[21] = (byte)ID;
             //X坐标 象素单位
-            date[30] = (byte)x;
+            data[30] = (byte)x;
             //Y坐标 象素单位
-            date[32] = (byte)y;
+            data[32] = (byte)y;
             //宽度 象素单位
-            date[34] = (byte)Wdth;
+            data[34] = (byte)Width;
             //高度 象素单位
-            date[36] = (byte)Height;
+            data[36] = (byte)Height;
             //进入方式
-            date[40] = (byte)stunt;
+            data[40] = (byte)stunt;
             //刷新速度 帧
-            date[41] = (byte)speed;
-            sendDate(date);
+            data[41] = (byte)speed;
+            sendData(data);
         }
 
         /// <summary>清除节目</summary>
         public void Clear()
         {
-            sendDate(ClearByte);
+            sendData(ClearByte);
         }
 
         /// <summary>发送数据</summary>
-        private void sendDate(byte[] datas)
+        private void sendData(byte[] datas)
         {
             udp.Send(datas, datas.Length, point);
         }

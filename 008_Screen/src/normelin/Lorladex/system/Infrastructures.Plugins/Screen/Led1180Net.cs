@@ -22,7 +22,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             Led1180NetParams param = Params as Led1180NetParams;
             
 
-            model = Led1180NetSDK.Led1180Net.getInstence(param.COMIP, param.Width, param.Height);
+            model = Led1180NetSDK.Led1180Net.getInstance(param.COMIP, param.Width, param.Height);
 
         }
         private List<string> _lastRows = new List<string>();
