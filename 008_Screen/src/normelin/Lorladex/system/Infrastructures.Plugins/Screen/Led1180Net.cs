@@ -28,7 +28,6 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         private List<string> _lastRows = new List<string>();
         public override void Show(List<string> rows, enumShowType showType, enumSpecifiedCondition condition)
         {
-            Led1180NetParams param = Params as Led1180NetParams;
             List<LedRowParams> rowParams = RowParams.FindAll(x => x.ShowType == showType && x.SpecifiedCardType == condition);
 
 
@@ -102,11 +101,10 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             int maxLen = 0;
             foreach (string s in texts)
             {
-                string s1 = s;
-                int llen = System.Text.Encoding.Default.GetByteCount(s1);
+                int llen = System.Text.Encoding.Default.GetByteCount(s);
                 if (llen > maxLen)
                 {
-                    maxText = s1;
+                    maxText = s;
                     maxLen = llen;
                 }
             }
