@@ -43,7 +43,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 return;
             if (_SerialPort.IsOpen)
                 _SerialPort.Close();
-            _SharedPort.Remove((this.Params as LedDED533Params).COMIP.ToLower());
+            _SharedPort.Remove(port);
         }
 
         public override void Show(List<string> rows, enumShowType showType, enumSpecifiedCondition condition)
@@ -51,7 +51,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             LedDED533Params param = this.Params as LedDED533Params;
             List<LedRowParams> rowParams = this.RowParams.FindAll(x => x.ShowType == showType && x.SpecifiedCardType == condition);
             int number = 0;
-            bool bInt = int.TryParse(rows[0], out number);
+            int.TryParse(rows[0], out number);
             if (number < 0) number = 0;
 
             if (_SerialPort.IsOpen)
