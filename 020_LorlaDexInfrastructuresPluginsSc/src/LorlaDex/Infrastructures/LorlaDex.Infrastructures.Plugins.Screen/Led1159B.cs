@@ -77,7 +77,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             {
                 _SerialPort.Close();
             }
-            _SharedPort.Remove((this.Params as Led1159BParams).COMIP.ToLower());
+            _SharedPort.Remove(port);
         }
 
         /// <summary>
@@ -104,18 +104,18 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
 
                 int writeIndex = 0;
 
-                int count1 = 0;
+                int countHigh = 0;
 
-                int count2 = 0;
+                int countLow = 0;
 
                 if (count >= 100)
                 {
-                    count1 = count / 100;
-                    count2 = count - ((count / 100) * 100); ;
+                    countHigh = count / 100;
+                    countLow = count - ((count / 100) * 100);
                 }
                 else
                 {
-                    count2 = count;
+                    countLow = count;
                 }
 
                 //箭头位置
@@ -163,8 +163,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 writeBuffer[writeIndex++] = 0x00;
                 writeBuffer[writeIndex++] = 0x00;
 
-                writeBuffer[writeIndex++] = Convert.ToByte(Convert.ToInt64(count1.ToString(), 16));
-                writeBuffer[writeIndex++] = Convert.ToByte(Convert.ToInt64(count2.ToString(), 16));
+                writeBuffer[writeIndex++] = Convert.ToByte(Convert.ToInt64(countHigh.ToString(), 16));
+                writeBuffer[writeIndex++] = Convert.ToByte(Convert.ToInt64(countLow.ToString(), 16));
 
 
 
