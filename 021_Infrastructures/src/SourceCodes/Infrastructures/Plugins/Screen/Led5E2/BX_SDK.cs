@@ -57,18 +57,18 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         }
         public static int AddScreen(int nControlType, int nScreenNo, int nSendMode, int nWidth, int nHeight, int nScreenType, int nPixelMode, string pCom, string pSocketIP, int nSocketPort, int dataDA, int dataOE, string pBarcode, string pNetworkID, string pServerIP, int nServerPort, string pServerAccessUser, string pServerAccessPassword, string pGprsIP, int nGprsPort, string pGprsID)
         {
-            int dataSD = 0;
+            int staticIpMode = 0;
 
             if (UseDynamic)
             {
                 return BX_SDK_Dynamic.AddScreen_Dynamic(nControlType, nScreenNo, nSendMode, nWidth, nHeight, nScreenType, nPixelMode, pCom,
-                57600, pSocketIP, nSocketPort, dataSD,
+                57600, pSocketIP, nSocketPort, staticIpMode,
                 0, pBarcode, pNetworkID, pServerIP, nServerPort, pServerAccessUser, pServerAccessPassword,
                 @"C:\curCommandData.dat");
             }
 
             return BX_SDK_Static.AddScreen(nControlType, nScreenNo, nSendMode, nWidth, nHeight, nScreenType, nPixelMode, dataDA, dataOE,
-                       0, 0, 0, pCom, 57600, pSocketIP, nSocketPort, dataSD, 
+                       0, 0, 0, pCom, 57600, pSocketIP, nSocketPort, staticIpMode, 
                        0, pBarcode, pNetworkID, pServerIP, nServerPort, pServerAccessUser, pServerAccessPassword,
                        "", 0, pGprsIP, nGprsPort, pGprsID, @"C:\ScreenStatus.ini");
         }
@@ -100,8 +100,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    int result = 0;
-                    result = BX_SDK_Dynamic.DeleteScreenDynamicArea(nScreenNo, i);
+                    int result = BX_SDK_Dynamic.DeleteScreenDynamicArea(nScreenNo, i);
                     Console.WriteLine("删除区域:" + result);
                 }
                 return 0;
@@ -168,44 +167,44 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         {
             if (UseDynamic)
             {
-                string delareaIDsSz = "";
-                int result_2 = 0;
+                string deleteAreaIDList = "";
+                int result = 0;
                 int error = 0;
 
                 for (int j = 0; j < deleteAreaIDs.Count; j++)
                 {
                     if (j == deleteAreaIDs.Count - 1)
                     {
-                        delareaIDsSz += deleteAreaIDs[j];
+                        deleteAreaIDList += deleteAreaIDs[j];
                     }
                     else
                     {
-                        delareaIDsSz += deleteAreaIDs[j] + ","; 
+                        deleteAreaIDList += deleteAreaIDs[j] + ","; 
                     }
                 }
 
-                if (delareaIDsSz != "")
+                if (deleteAreaIDList != "")
                 {
-                    result_2 = BX_SDK_Dynamic.SendDeleteDynamicAreasCommand(nScreenNo, 0, delareaIDsSz);
+                    result = BX_SDK_Dynamic.SendDeleteDynamicAreasCommand(nScreenNo, 0, deleteAreaIDList);
                     Thread.Sleep(10);
                 }
 
-                delareaIDsSz = "";
+                deleteAreaIDList = "";
 
                 for (int i = 0; i < nDYAreaIDs.Count; i++)
                 {
                     int count = 3;
                     while (count > 0)
                     {
-                        result_2 = BX_SDK_Dynamic.SendDynamicAreasInfoCommand(nScreenNo, 0, nDYAreaIDs[i].ToString());
-                        if (result_2 != 0xFE)
+                        result = BX_SDK_Dynamic.SendDynamicAreasInfoCommand(nScreenNo, 0, nDYAreaIDs[i].ToString());
+                        if (result != 0xFE)
                         {
                             break;
                         }
                         count--;
                         Thread.Sleep(10);
                     }
-                    if (result_2 != 0) error = result_2;
+                    if (result != 0) error = result;
                     Thread.Sleep(10);
                 }
 
@@ -228,9 +227,9 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             }
         }
 
-        private static void CallBackMethod(string szMessagge, int nProgress)
+        private static void CallBackMethod(string szMessage, int nProgress)
         {
-            Console.WriteLine(szMessagge);
+            Console.WriteLine(szMessage);
         }
     }
 }

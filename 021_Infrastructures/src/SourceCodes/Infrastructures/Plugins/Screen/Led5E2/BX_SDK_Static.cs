@@ -9,7 +9,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
     public class BX_SDK_Static
     {
         /// <summary> 发送进度回调 </summary>
-        public delegate void CallBack(string szMessagge, int nProgress);
+        public delegate void CallBack(string szMessage, int nProgress);
 
         [DllImport("BX_IV.dll")]
         public static extern int Initialize(IntPtr hWnd, CallBack callBack);

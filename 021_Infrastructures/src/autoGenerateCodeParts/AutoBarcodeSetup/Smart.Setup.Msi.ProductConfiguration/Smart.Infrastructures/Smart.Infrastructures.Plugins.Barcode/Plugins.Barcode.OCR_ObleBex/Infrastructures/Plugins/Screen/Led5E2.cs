@@ -88,18 +88,17 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         {
             //参数转为业务参数
             var param = (Led5E2Params)Params;
-            var rows = this.RowParams;
             //创建
-            string COMIP = "";
-            int Port = 0;
+            string socketIP = "";
+            int socketPort = 0;
             string ServerIP = "";
             int ServerPort = 0;
             string gprsIP = "";
             int gprsPort = 0;
             if (param.TransportType == enumTransportType.SEND_MODE_NETWORK)
             {
-                COMIP = param.COMIP;
-                Port = param.Port;
+                socketIP = param.COMIP;
+                socketPort = param.Port;
             }
             else if (param.TransportType == enumTransportType.SEND_MODE_SERVER_2G || param.TransportType == enumTransportType.SEND_MODE_SERVER_3G)
             {
@@ -112,13 +111,13 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 gprsPort = param.Port;
                 if (!_serverIP.Contains(gprsIP))
                 {
-                    BX_SDK.StartServer(1, gprsIP, gprsPort);
+                    BX_SDK.StartServer((int)enumTransportType.SEND_MODE_GPRS, gprsIP, gprsPort);
                 }
                 _serverIP.Add(gprsIP);
             }
             BX_SDK.AddScreen(
                 (int) param.ControlType, param.ScreenNo, (int) param.TransportType, param.Width, param.Height,
-                (int) param.BaseColor, (int) param.PixelMode, param.COMIP, COMIP, Port, (int) param.DataDA,
+                (int) param.BaseColor, (int) param.PixelMode, param.COMIP, socketIP, socketPort, (int) param.DataDA,
                 (int) param.DataOE, param.Barcode, param.NetworkID, ServerIP, ServerPort, param.UserName,
                 param.Password, gprsIP, gprsPort, param.GPRS_NO);
 
@@ -127,7 +126,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 BX_SDK.AddScreenProgram(param.ScreenNo);
                 BX_SDK.AddScreenProgramBmpTextArea(param.ScreenNo,0, 0, 0, param.Width, param.Height);
                 string path = Path.Combine(GetBaseDir(), string.Format("Add_{0}.bmp", param.COMIP));
-                var row = (Led5E2RowParams) rows[0];
+                var row = (Led5E2RowParams) RowParams[0];
                 BX_SDK.AddScreenProgramAreaBmpTextFile(param.ScreenNo, 0, path, 1, 0, row.FontName, row.FontSize, 0, row.FontColor, row.Stunt, row.RunSpeed, row.ShowTime);
             }
 
@@ -196,16 +195,16 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                             {
                                 var ledRow = (Led5E2RowParams) rowParams[index];
                                 var font = new Font(ledRow.FontName, ledRow.FontSize);
-                                Color color1 = Color.Red;
+                                Color color = Color.Red;
                                 if (ledRow.FontColor == COLOR_GREEN)
                                 {
-                                    color1 = Color.FromArgb(255, 0, 255, 0);
+                                    color = Color.FromArgb(255, 0, 255, 0);
                                 }
                                 else if (ledRow.FontColor == COLOR_YELLOW)
                                 {
-                                    color1 = Color.Yellow;
+                                    color = Color.Yellow;
                                 }
-                                var brush = new SolidBrush(color1);
+                                var brush = new SolidBrush(color);
 
                                 if (ledRow.Alignment == 1)
                                 {
@@ -339,7 +338,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             //最后一块用这台服务的屏关闭时才停服务
             if (param.TransportType == enumTransportType.SEND_MODE_GPRS && _serverIP.Remove(param.COMIP) && _serverIP.Count == 0)
             {
-                BX_SDK.StopServer(1);
+                BX_SDK.StopServer((int)enumTransportType.SEND_MODE_GPRS);
             }
         }
 
