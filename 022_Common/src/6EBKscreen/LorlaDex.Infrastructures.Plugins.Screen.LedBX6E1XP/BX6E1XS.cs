@@ -46,48 +46,47 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         {
 
             var p = (LedBX6E1XPParams)Params;
-            var rowParams = RowParams;
 
-            string ComIP = "";
-            int ComNum = 0;
-            int tyoe = 0;
+            string socketIP = "";
+            int socketPort = 0;
+            int type = 0;
             if (p.TransportType == enumTransportType.SEND_MODE_NETWORK)
             {
-                ComIP = p.COMIP;
-                ComNum = p.Port;
-                tyoe = 2;
+                socketIP = p.COMIP;
+                socketPort = p.Port;
+                type = (int)enumTransportType.SEND_MODE_NETWORK;
             }
             BX_DUALS_SDK.Ping_data ping_Data = new BX_DUALS_SDK.Ping_data();
-            BX_SDK.AddScreen(tyoe, p.COMIP, ComIP, ComNum, ref ping_Data);
+            BX_SDK.AddScreen(type, p.COMIP, socketIP, socketPort, ref ping_Data);
         }
 
         [HandleProcessCorruptedStateExceptions]
         [SecurityCritical]
         public override void Show(List<string> rows, enumShowType showType, enumSpecifiedCondition condition)
         {
-            string ComIP = "";
-            int ComNum = 0;
+            string socketIP = "";
+            int socketPort = 0;
             int type = 0;
             var p = (LedBX6E1XPParams)Params;
             List<LedRowParams> rowParams = RowParams.FindAll(x => x.ShowType == showType && x.SpecifiedCardType == condition);
             if (p.TransportType == enumTransportType.SEND_MODE_NETWORK)
             {
-                ComIP = p.COMIP;
-                ComNum = p.Port;
-                type = 2;
+                socketIP = p.COMIP;
+                socketPort = p.Port;
+                type = (int)enumTransportType.SEND_MODE_NETWORK;
             }
-            bool changed = true;
+            bool unchanged = true;
             if (rows.Count == _lastRows.Count)
             {
-                changed = true;
+                unchanged = true;
                 for (int i = 0; i < rows.Count; i++)
                 {
                     if (rows[i].Trim() != _lastRows[i].Trim())
                     {
-                        changed = false;
+                        unchanged = false;
                     }
                 }
-                if (changed)
+                if (unchanged)
                 {
                     return;
                 }
@@ -141,9 +140,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                         LedBX6E1XPRowParams row0 = (LedBX6E1XPRowParams)rowParams[0];
                         int x = 0;
                         int y = 0;
-                        int w2 = p.Width;
-                        int h2 = p.Height;
-                        if (BX_SDK.AddScreenProgramAreaPic(programNum, p.COMIP, ComIP, ComNum, type, tmpPath, row0.FontSize, 0, row0.FontColor, row0.RunSpeed, row0.ShowTime, x, y, w2, h2) != 0)
+                        if (BX_SDK.AddScreenProgramAreaPic(programNum, p.COMIP, socketIP, socketPort, type, tmpPath, row0.FontSize, 0, row0.FontColor, row0.RunSpeed, row0.ShowTime, x, y, w, h) != 0)
                         {
                             throw new Exception("AddScreenProgramAreaPic出错");
                         }
@@ -175,14 +172,14 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
 
                     float unitFontSize = row.FontSize * 96 / 72;
 
-                    var byteL = System.Text.Encoding.Default.GetByteCount(line);
-                    var line0 = line;
+                    var byteLength = System.Text.Encoding.Default.GetByteCount(line);
+                    var shownLine = line;
                     if (BX_SDK.UseDynamic && row.Alignment == 1)
                     {
-                        int indent = (int)(row.AreaWidth / (unitFontSize / 2));
-                        if (byteL < indent - 1)
+                        int maxLength = (int)(row.AreaWidth / (unitFontSize / 2));
+                        if (byteLength < maxLength - 1)
                         {
-                            line0 = new string(' ', (indent - byteL) / 2) + line;
+                            shownLine = new string(' ', (maxLength - byteLength) / 2) + line;
                         }
                     }
                     try
@@ -190,7 +187,7 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                         if (row.AreaY > p.Height || row.AreaX > p.Width)
                             continue;
                         BX_SDK.AddScreenProgram(j, row.AreaX, row.AreaY, row.AreaWidth, row.AreaHeight);
-                        if (BX_SDK.AddScreenProgramAreaText(j, p.COMIP, ComIP, ComNum, type, line0, row.FontName, row.FontSize, 0, row.FontColor, row.RunSpeed, row.ShowTime, row.AreaX, row.AreaY, row.AreaWidth, row.AreaHeight) != 0)
+                        if (BX_SDK.AddScreenProgramAreaText(j, p.COMIP, socketIP, socketPort, type, shownLine, row.FontName, row.FontSize, 0, row.FontColor, row.RunSpeed, row.ShowTime, row.AreaX, row.AreaY, row.AreaWidth, row.AreaHeight) != 0)
                         {
                             throw new Exception("AddScreenProgramAreaText出错");
                         }
