@@ -63,8 +63,8 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
         private void setParams(LedXP110Params info)
         {
             int ret = 0;
-            var datetime = new byte[7];
-            ret = XP110_SDK.LED_GetMacNO(info.COM, datetime);
+            var data = new byte[7];
+            ret = XP110_SDK.LED_GetMacNO(info.COM, data);
             if (ret != 0)
             {
                 throw new Exception("LED_GetMacNO通讯出错");
@@ -76,38 +76,38 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
                 System.Threading.Thread.Sleep(500);
             }
             var now = DateTime.Now;
-            datetime[0] = Convert.ToByte((now.Year - 2000).ToString("D2"), 16);
-            datetime[1] = Convert.ToByte(((int)now.DayOfWeek).ToString("D2"), 16);
-            datetime[2] = Convert.ToByte(now.Month.ToString("D2"), 16);
-            datetime[3] = Convert.ToByte(now.Day.ToString("D2"), 16);
-            datetime[4] = Convert.ToByte(now.Hour.ToString("D2"), 16);
-            datetime[5] = Convert.ToByte(now.Minute.ToString("D2"), 16);
-            datetime[6] = Convert.ToByte(now.Second.ToString("D2"), 16);
+            data[0] = Convert.ToByte((now.Year - 2000).ToString("D2"), 16);
+            data[1] = Convert.ToByte(((int)now.DayOfWeek).ToString("D2"), 16);
+            data[2] = Convert.ToByte(now.Month.ToString("D2"), 16);
+            data[3] = Convert.ToByte(now.Day.ToString("D2"), 16);
+            data[4] = Convert.ToByte(now.Hour.ToString("D2"), 16);
+            data[5] = Convert.ToByte(now.Minute.ToString("D2"), 16);
+            data[6] = Convert.ToByte(now.Second.ToString("D2"), 16);
 
-            ret = XP110_SDK.LED_SetTime(0, info.COM, info.MacNO, datetime);
+            ret = XP110_SDK.LED_SetTime(0, info.COM, info.MacNO, data);
             System.Threading.Thread.Sleep(500);
 
-            datetime = System.Text.Encoding.Default.GetBytes(info.PreText);
-            ret |= XP110_SDK.LED_SetFreePlacesTips(0, info.COM, info.MacNO, datetime.Length > 128 ? 128 : datetime.Length, datetime);
+            data = System.Text.Encoding.Default.GetBytes(info.PreText);
+            ret |= XP110_SDK.LED_SetFreePlacesTips(0, info.COM, info.MacNO, data.Length > 128 ? 128 : data.Length, data);
             System.Threading.Thread.Sleep(500);
             ret |= XP110_SDK.LED_SetDisplayStyle(0, info.COM, info.MacNO, (int)info.Stunt);
             System.Threading.Thread.Sleep(500);
             var notShowText = "用户自定义内容";
-            var strTmp = new string[] { info.UDTTips1, notShowText, notShowText, notShowText, notShowText, notShowText, notShowText, notShowText };
-            for (int j = 0; j < strTmp.Length; j++)
+            var udTips = new string[] { info.UDTTips1, notShowText, notShowText, notShowText, notShowText, notShowText, notShowText, notShowText };
+            for (int j = 0; j < udTips.Length; j++)
             {
-                datetime = System.Text.Encoding.Default.GetBytes(strTmp[j]);
-                ret |= XP110_SDK.LED_SetUDTips(0, info.COM, info.MacNO, j + 1, datetime.Length > 128 ? 128 : datetime.Length, datetime);
+                data = System.Text.Encoding.Default.GetBytes(udTips[j]);
+                ret |= XP110_SDK.LED_SetUDTips(0, info.COM, info.MacNO, j + 1, data.Length > 128 ? 128 : data.Length, data);
                 System.Threading.Thread.Sleep(500);
             }
 
             string strContents = GetDisplayContents(info);
-            datetime = new byte[4];
+            data = new byte[4];
             for (int i = 0; i < 4; i++)
             {
-                datetime[i] = (byte)Convert.ToInt16(strContents.Substring(i * 2, 2), 16);
+                data[i] = (byte)Convert.ToInt16(strContents.Substring(i * 2, 2), 16);
             }
-            ret |= XP110_SDK.LED_SetDisplayContents(0, info.COM, info.MacNO, datetime);
+            ret |= XP110_SDK.LED_SetDisplayContents(0, info.COM, info.MacNO, data);
 
             if (ret != 0)
             {
@@ -117,43 +117,43 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
 
         private string GetDisplayContents(LedXP110Params info)
         {
-            var strContents = new byte[32];
+            var contentBits = new byte[32];
             for (int i = 0; i < 32; i++)
             {
-                strContents[i] = 0;
+                contentBits[i] = 0;
             }
             if (info.ShowText1 == enumShowText1.Show)
             {
-                strContents[31] = 1;
+                contentBits[31] = 1;
             }
             if (info.ShowText2 == enumShowText2.Show)
             {
-                strContents[30] = 1;
+                contentBits[30] = 1;
             }
             if (info.ShowText3 == enumShowText3.Show)
             {
-                strContents[29] = 1;
+                contentBits[29] = 1;
             }
             if (info.ShowText4 == enumShowText4.Show)
             {
-                strContents[28] = 1;
+                contentBits[28] = 1;
             }
             if (info.UDTTips1.Length > 0)
             {
-                strContents[15] = 1;
+                contentBits[15] = 1;
             }
             if (info.ShowText13 == enumShowText13.Show)
             {
-                strContents[1] = 1;
+                contentBits[1] = 1;
             }
             if (info.ShowText14 == enumShowText14.Show)
             {
-                strContents[0] = 1;
+                contentBits[0] = 1;
             }
             var strLighted = "";
             for (int i = 0; i < 32; i++)
             {
-                strLighted += strContents[i].ToString();
+                strLighted += contentBits[i].ToString();
             }
             string strRetCode = "";
             for (int i = 0; i < 4; i++)
@@ -171,14 +171,14 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
     public class LedXP110Params : LedParams
     {
         #region 成员
-        int _COMIP = 1;
+        int _COM = 1;
         [DataMember]
         [OrderAttribute(100)]
         [Description("串口")]
         public int COM
         {
-            get { return _COMIP; }
-            set { _COMIP = value; }
+            get { return _COM; }
+            set { _COM = value; }
         }
 
         int _MacNO = 1;
@@ -263,14 +263,14 @@ namespace LorlaDex.Infrastructures.Plugins.Screen
             set { _ShowText4 = value; }
         }
 
-        string _Text5 = "用户自定义内容1";
+        string _UDTTips1 = "用户自定义内容1";
         [DataMember]
         [OrderAttribute(109)]
         [Description("段5")]
         public string UDTTips1
         {
-            get { return _Text5; }
-            set { _Text5 = value; }
+            get { return _UDTTips1; }
+            set { _UDTTips1 = value; }
         }
 
         enumShowText13 _ShowText13 = enumShowText13.Show;
