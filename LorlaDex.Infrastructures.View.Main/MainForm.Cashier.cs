@@ -317,7 +317,7 @@ namespace LorlaDex.Infrastructures.View.Main
 
         private void QueryBllLogs()
         {
-            m_result.Text = EnvironmentInfo.Dependency.ResolveType<UCParkBllLgos>().GetLosg(m_plateBox.Text.Trim(), m_logDate.Value, m_logType.SelectedIndex);
+            m_result.Text = EnvironmentInfo.Dependency.ResolveType<UCParkBllLogs>().GetLogs(m_plateBox.Text.Trim(), m_logDate.Value, m_logType.SelectedIndex);
         }
         #endregion
     }

@@ -169,8 +169,8 @@ namespace LorlaDex.Tests.Cashier
 
             Assert.Equal("1 0", Sql("SELECT CONCAT(EnterOutType, ' ', WasGone) FROM rec_enter WHERE Plate='{0}'", plate));
             Assert.True(m_box.Entry.WaitFor(plate + "欢迎光临"));
-            Assert.Contains(plate, Resolve<UCParkBllLgos>().GetLosg(plate, DateTime.Today, 0));
-            Assert.Equal("", Resolve<UCParkBllLgos>().GetLosg(plate, DateTime.Today, 1));
+            Assert.Contains(plate, Resolve<UCParkBllLogs>().GetLogs(plate, DateTime.Today, 0));
+            Assert.Equal("", Resolve<UCParkBllLogs>().GetLogs(plate, DateTime.Today, 1));
         }
 
         [Fact]
@@ -204,7 +204,7 @@ namespace LorlaDex.Tests.Cashier
             string plate = LaneBox.Plate("京M");
             AccountReveiveableViewInfo view = ParkAndLeave(plate, 260);
             Resolve<UCRequestOut>().FacePayProcess(ChargeBacklog.Get(view.TaskID), new FacePayRequest { CarNO = plate, AuthCode = "1" }, view.TaskID);
-            Assert.Contains("当面付失败", Resolve<UCParkBllLgos>().GetLosg(plate, DateTime.Today, 1));
+            Assert.Contains("当面付失败", Resolve<UCParkBllLogs>().GetLogs(plate, DateTime.Today, 1));
         }
 
         [Fact]

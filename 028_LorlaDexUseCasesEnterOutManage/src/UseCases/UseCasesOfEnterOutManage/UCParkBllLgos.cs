@@ -3,18 +3,18 @@ using LorlaDex.Entities.EnterOutManage;
 
 namespace LorlaDex.UseCases.EnterOutManage
 {
-    public class UCParkBllLgos
+    public class UCParkBllLogs
     {
 
 
-        private IParkBllLogsManager m_parkBllLogsManger;
+        private IParkBllLogsManager m_parkBllLogsManager;
         /// <summary>
         /// 构造函数
         /// </summary>
         /// <param name="parkBllLogsManager">调动日志管理对象</param>
-        public UCParkBllLgos(IParkBllLogsManager parkBllLogsManager)
+        public UCParkBllLogs(IParkBllLogsManager parkBllLogsManager)
         {
-            m_parkBllLogsManger = parkBllLogsManager;
+            m_parkBllLogsManager = parkBllLogsManager;
         }
 
         /// <summary>
@@ -24,18 +24,18 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <param name="optdate">操作时间</param>
         /// <param name="type">进场还是出场</param>
         /// <returns></returns>
-        public string GetLosg(string plate,DateTime  optdate , int type)
+        public string GetLogs(string plate,DateTime  optdate , int type)
         {
             string BllLogs = "";
             switch(type)
             {
                 //进场
                 case 0:
-                    BllLogs = m_parkBllLogsManger.GetLogs(plate, optdate, SearchParkBillLogs.Enter);
+                    BllLogs = m_parkBllLogsManager.GetLogs(plate, optdate, SearchParkBillLogs.Enter);
                     break;
                 //出场
                 case 1:
-                    BllLogs = m_parkBllLogsManger.GetLogs(plate, optdate, SearchParkBillLogs.Out);
+                    BllLogs = m_parkBllLogsManager.GetLogs(plate, optdate, SearchParkBillLogs.Out);
                     break;
             }
             return BllLogs;
