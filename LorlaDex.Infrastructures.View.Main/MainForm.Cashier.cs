@@ -250,7 +250,7 @@ namespace LorlaDex.Infrastructures.View.Main
             RefreshWaiting(view, true);
             m_candidates.Items.Clear();
             ChargeBacklog.Set(outRecord.ID, outRecord);
-            m_ucRequestOut.MacthSuccessfulOut(outRecord);
+            m_ucRequestOut.MatchSuccessfulOut(outRecord);
         }
         #endregion
 

@@ -125,7 +125,7 @@ namespace LorlaDex.Tests.Cashier
             EnterInfo chosen = pictureWall.GetFuzzyRecord(read, 1, (int)enumMatchMode.ThreeMatch, wall.OutInfo.OutTime).Single(x => x.Plate == entered);
             wall.OutInfo.EnterInfo = chosen;
             ChargeBacklog.Set(wall.OutInfo.ID, wall.OutInfo);
-            Resolve<UCRequestOut>().MacthSuccessfulOut(wall.OutInfo);
+            Resolve<UCRequestOut>().MatchSuccessfulOut(wall.OutInfo);
             Resolve<UCRequestOut>().OK(m_box.NextView(read).TaskID, Cash());
 
             Assert.Equal(chosen.ID, Sql("SELECT EnterID FROM rec_out WHERE Plate='{0}'", read));

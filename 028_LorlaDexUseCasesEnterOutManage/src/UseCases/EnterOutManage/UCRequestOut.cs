@@ -828,7 +828,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 return;
             }
 
-            MacthSuccessfulOut(outRecord);
+            MatchSuccessfulOut(outRecord);
             #endregion
             #endregion
         }
@@ -837,7 +837,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// 匹配成功后妆发算费，保存
         /// </summary>
         /// <param name="outRecord"></param>
-        public void MacthSuccessfulOut(OutInfo outRecord)
+        public void MatchSuccessfulOut(OutInfo outRecord)
         {
             string msg = string.Format("车牌:{0} 是否在线请求标志IsOnlineReqeust={1}", outRecord.CredentialNO,
                         outRecord.IsOnlineReqeust);
@@ -1215,7 +1215,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             };
             outRecord.Remark = "匹配停车位记录";
             outRecord.EnterInfo = enterInfo;
-            MacthSuccessfulOut(outRecord);
+            MatchSuccessfulOut(outRecord);
         }
         #endregion
 
@@ -1841,7 +1841,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         RefreshView(new AccountReveiveableViewInfo() { TaskID = outRecord.ID, IsAlreadyProcess = true }, true);
                         outRecord.SoundFlag = false;
                         ChargeBacklog.Set(outRecord.ID, outRecord);
-                        MacthSuccessfulOut(outRecord);
+                        MatchSuccessfulOut(outRecord);
                         return;
                     }
                 case "OpenGateByPersonFromCenter":
