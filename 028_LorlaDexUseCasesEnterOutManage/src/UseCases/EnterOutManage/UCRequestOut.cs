@@ -34,7 +34,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         private INotifyMsg m_notifyToView;
         private AbsBillManage m_billManager;
         private IPersonManager m_Person;
-        private IReceiptPrinter m_receipte;
+        private IReceiptPrinter m_receiptPrinter;
         private IEnterManager m_enterManager;
         private IOutInfoManager m_outInfoManager;
         private IParkingControllerProxy m_parkingControllerProxy;
@@ -81,7 +81,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         public UCRequestOut(ICredentialManager credentialManager,
             IVisitorManager visitorManager,
             AbsBillManage billManager,
-            IReceiptPrinter receipte,
+            IReceiptPrinter receiptPrinter,
             IEnterManager enterManager,
             IOutInfoManager outInfoManager,
             IParkingControllerProxy parkingControllerProxy,
@@ -99,7 +99,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             IWebApiProxy webApiProxy,
             IParkInfoManager prkInfoManager,
             IPersonManager person,
-            IDeviceInfoManager prkController,
+            IDeviceInfoManager parkingControllerManager,
             IRequstAuthenticationProxy requestAuthenticationProxy,
             IParkBllLogsManager parkBllLogsManager,
             UCAreaParkingPlace areaparkingplace)
@@ -110,7 +110,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             m_prkInfoManager = prkInfoManager;
             m_syncProxy = proxy;
             m_billManager = billManager;
-            m_receipte = receipte;
+            m_receiptPrinter = receiptPrinter;
             m_enterManager = enterManager;
             m_outInfoManager = outInfoManager;
             m_parkingControllerProxy = parkingControllerProxy;
@@ -124,7 +124,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             m_placeShareManager = placeShareManager;
             m_Person = person;
             m_AreaParkingPlace = areaparkingplace;
-            m_parkingControllerManager = prkController;
+            m_parkingControllerManager = parkingControllerManager;
             m_ucEvent = EnvironmentInfo.Dependency.ResolveType<UCEvent>();
             m_ucPlaceShare = EnvironmentInfo.Dependency.ResolveType<UCPlaceShare>();
             m_ucRequestBuffer = EnvironmentInfo.Dependency.ResolveType<UCRequestBuffer>();
@@ -3156,7 +3156,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 outInfo.EnterInfo.SetMeal = m_setMealManager.GetByIndex(m_setMealId.TryGetValue(outInfo.ParkingController.ID, out int setMealId) ? setMealId : 54);
                 string msg = string.Format("车牌:{0} 车牌校正...", outInfo.CredentialNO);
                 AddBllLogs(outInfo.CredentialNO, msg);
-                bool isCollectSucceed = false;
+                bool isCheckFailed = false;
                 outInfo.Credential.Type = EnumCredentialType.车牌;
                 outInfo.CredentialType = EnumCredentialType.车牌;
                 outInfo.EnterInfo.Plate = plate;
@@ -3172,8 +3172,8 @@ namespace LorlaDex.UseCases.EnterOutManage
 
                 outInfo.Plate = plate;
                 outInfo.CredentialNO = plate;
-                CheckValidationState state = CheckValid(outInfo, out isCollectSucceed);
-                if (isCollectSucceed)
+                CheckValidationState state = CheckValid(outInfo, out isCheckFailed);
+                if (isCheckFailed)
                 {
                     RefreshView(new AccountReveiveableViewInfo() { TaskID = taskID }, true);
                     return false;
@@ -3227,8 +3227,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     outInfo.AllCharge = 0;
                     outInfo.AccountReceivable = 0;
                     outInfo.AllDerate = 0;
-                    bool bo = CreateBill(outInfo);
-                    if (bo == true)
+                    if (CreateBill(outInfo))
                     { return false; }
                 }
                 //重新计算费用后如果费用不为0则需要进行提示，如果费用为0则自动抬杆
@@ -3298,8 +3297,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                     outInfo.AccountReceivable = 0;
                     outInfo.AllDerate = 0;
                     //重新计算费用
-                    bool bo = CreateBill(outInfo);
-                    if (bo == true)
+                    if (CreateBill(outInfo))
                     { return null; }
                 }
                 string msg = string.Format("车牌:{0} 套餐发生改变，重新计费后，重新获取AccountReveiveableViewInfo", outInfo.CredentialNO);
