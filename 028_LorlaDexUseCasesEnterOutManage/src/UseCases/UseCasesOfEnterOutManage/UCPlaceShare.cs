@@ -55,7 +55,6 @@ namespace LorlaDex.UseCases.EnterOutManage
             PlaceShareInfo placeShareInfo = enterInfo.PlaceShareInfo;
 
             DateTime shareEndTime = new DateTime(1970, 1, 1);
-            DateTime freeStartTime = new DateTime(1970, 1, 1);
 
             CalcShareStartTimeAndEndTime(outInfo, out shareEndTime);
             int bufferMinutes = placeShareInfo.BufferMinutes;

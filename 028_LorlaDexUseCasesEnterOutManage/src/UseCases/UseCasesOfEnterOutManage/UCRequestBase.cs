@@ -15,13 +15,13 @@ namespace LorlaDex.UseCases.EnterOutManage
         IDeviceInfoManager m_parkingControllerManager;
         INotifyMsg m_notifyMsg;
         IRequstAuthenticationProxy m_requestAuthenticationProxy;//鉴权代理
-        ISetMealManager setMaelManger;//套餐
+        ISetMealManager m_setMealManager;//套餐
         public UCRequestBase()
         {
             this.m_parkingControllerManager = EnvironmentInfo.Dependency.ResolveType<IDeviceInfoManager>();
             this.m_notifyMsg = EnvironmentInfo.Dependency.ResolveType<INotifyMsg>("lorladex");
             m_requestAuthenticationProxy = EnvironmentInfo.Dependency.ResolveType<IRequstAuthenticationProxy>();
-            setMaelManger = EnvironmentInfo.Dependency.ResolveType<ISetMealManager>();
+            m_setMealManager = EnvironmentInfo.Dependency.ResolveType<ISetMealManager>();
         }
 
         /// <summary>
@@ -58,7 +58,6 @@ namespace LorlaDex.UseCases.EnterOutManage
                         PlateColor = openGateFromCenter.PlateColor
                     };
                 }
-                DateTime EventTime = openGateFromCenter.EventTime;
                 info.EventTime = openGateFromCenter.EventTime;
                 info.EnterOutType = (int)controller.EnterOutType;
                 info.ParkEventType = EnumParkEventType.passByOpenGate;
