@@ -105,14 +105,14 @@ namespace LorlaDex.UseCases.EnterOutManage
 
                 MemoryStream ms = new MemoryStream(result);
                 StreamReader sr = new StreamReader(ms);
-                string k = sr.ReadToEnd();
+                string responseText = sr.ReadToEnd();
                 sr.Close();
 
                 ProcessResult r;
 
                 try
                 {
-                    r = JsonHelper.Decode<ProcessResult>(k);
+                    r = JsonHelper.Decode<ProcessResult>(responseText);
                 }
                 catch (Exception ex)
                 {
@@ -237,17 +237,17 @@ namespace LorlaDex.UseCases.EnterOutManage
                     string[] info = obj as string[];
                     string url = info[0];
                     string waterString = info[1];
-                    ProcessImage m_processImg = new ProcessImage();
-                    m_processImg.RecordId = info[2];
-                    m_processImg.WaterString = waterString;
-                    m_processImg.PicPath = url;
-                    m_processImg.Status = (int)ProcessImgStatus.Fail;
-                    m_processImg.TryTimes = 0;
+                    ProcessImage processImg = new ProcessImage();
+                    processImg.RecordId = info[2];
+                    processImg.WaterString = waterString;
+                    processImg.PicPath = url;
+                    processImg.Status = (int)ProcessImgStatus.Fail;
+                    processImg.TryTimes = 0;
 
                     int index = url.LastIndexOf("=");
                     string fileName = url.Substring(index + 1);
 
-                    List<ProcessImage> picList = m_picProManager.Add(m_processImg);
+                    List<ProcessImage> picList = m_picProManager.Add(processImg);
                     for (int i = 0; i < m_maxTryTimes; i++)
                     {
                         byte[] to_post_data = Encoding.UTF8.GetBytes(waterString);
@@ -307,7 +307,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         {
                             switch (r.enumCode)
                             {
-                                case enumProcessImgCode.服务器接收数据并保存成功: m_picProManager.Delete(m_processImg); break;
+                                case enumProcessImgCode.服务器接收数据并保存成功: m_picProManager.Delete(processImg); break;
                                 case enumProcessImgCode.服务器正在处理图片: 
                                     if (picList.Count > 0)
                                     {
