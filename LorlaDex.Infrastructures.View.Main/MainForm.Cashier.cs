@@ -250,7 +250,7 @@ namespace LorlaDex.Infrastructures.View.Main
             RefreshWaiting(view, true);
             m_candidates.Items.Clear();
             ChargeBacklog.Set(outRecord.ID, outRecord);
-            m_ucRequestOut.MacthSuccessfulOut(outRecord);
+            m_ucRequestOut.MatchSuccessfulOut(outRecord);
         }
         #endregion
 
@@ -317,7 +317,7 @@ namespace LorlaDex.Infrastructures.View.Main
 
         private void QueryBllLogs()
         {
-            m_result.Text = EnvironmentInfo.Dependency.ResolveType<UCParkBllLgos>().GetLosg(m_plateBox.Text.Trim(), m_logDate.Value, m_logType.SelectedIndex);
+            m_result.Text = EnvironmentInfo.Dependency.ResolveType<UCParkBllLogs>().GetLogs(m_plateBox.Text.Trim(), m_logDate.Value, m_logType.SelectedIndex);
         }
         #endregion
     }
