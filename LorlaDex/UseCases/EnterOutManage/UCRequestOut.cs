@@ -56,7 +56,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         private IParkingControllerParamManager m_pcpManager;
         private IDeviceInfoManager m_parkingControllerManager;
         private IParkBllLogsManager m_parkBllLogsManager;
-        private UCDisplayAndSound m_ucDisPlayAndSound;
+        private UCDisplayAndSound m_ucDisplayAndSound;
         private UCEnterOutUtility m_ucEnterOutUtility;
         private UCPictureWall m_ucPictureWall;
         private TrusteeInfo m_trusteeInfo;
@@ -128,7 +128,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             m_ucEvent = EnvironmentInfo.Dependency.ResolveType<UCEvent>();
             m_ucPlaceShare = EnvironmentInfo.Dependency.ResolveType<UCPlaceShare>();
             m_ucRequestBuffer = EnvironmentInfo.Dependency.ResolveType<UCRequestBuffer>();
-            m_ucDisPlayAndSound = EnvironmentInfo.Dependency.ResolveType<UCDisplayAndSound>();
+            m_ucDisplayAndSound = EnvironmentInfo.Dependency.ResolveType<UCDisplayAndSound>();
             m_parkBllLogsManager = parkBllLogsManager;
             m_EnterOutRecord = EnvironmentInfo.Dependency.ResolveType<UCEnterOutRecord>();
             m_pcpManager = pcpManager;
@@ -171,15 +171,15 @@ namespace LorlaDex.UseCases.EnterOutManage
         #endregion 
         /// <summary>
         /// 是否需要切换界面显示风格
-        /// isColudSeatMode=true 使用云席功能
-        /// isColudSeatMode=false 使用正常界面
+        /// isCloudSeatMode=true 使用云席功能
+        /// isCloudSeatMode=false 使用正常界面
         /// </summary>
-        /// <param name="isColudSeatMode"></param>
-        private void ChangeColudSeatMode(bool isColudSeatMode)
+        /// <param name="isCloudSeatMode"></param>
+        private void ChangeCloudSeatMode(bool isCloudSeatMode)
         {
             if (EnvironmentInfo.EnabledCloudSeat)
             {
-                if (isColudSeatMode)
+                if (isCloudSeatMode)
                 {
                     m_notifyToView = EnvironmentInfo.Dependency.ResolveType<INotifyMsg>("jalvitix");
                     return;
@@ -587,7 +587,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         }
                         if (!isMultiOut)
                         {
-                            ChangeColudSeatMode(true);
+                            ChangeCloudSeatMode(true);
                             outRecord.IsOnlineReqeust = true;
                             //返回数据条数大于1，需要在图片墙显示，选择进场时间，触发算费
                             msg = string.Format("车牌:{0} 中心返回大于1条记录，弹出图片墙", outInfo.CredentialNo);
@@ -683,7 +683,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                                 }
                                 else
                                 {
-                                    ChangeColudSeatMode(true);
+                                    ChangeCloudSeatMode(true);
                                     Sound(EnumSound.出场选择进场, outInfo);
                                     m_notifyToView.ShowAccountReceiveableInfo(view);
                                     return;
@@ -691,7 +691,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                             }
                             else
                             {
-                                ChangeColudSeatMode(true);
+                                ChangeCloudSeatMode(true);
                                 Sound(EnumSound.出场选择进场, outInfo);
                                 m_notifyToView.ShowAccountReceiveableInfo(view);
                                 return;
@@ -702,7 +702,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                             //提示音播报  脱机模式不显示界面
                             if ((m_trusteeInfo.TrusteeStatus) || (EnvironmentInfo.EnabledCloudSeat))
                             {
-                                ChangeColudSeatMode(true);
+                                ChangeCloudSeatMode(true);
                                 Sound(EnumSound.出场选择进场, outInfo);
                                 m_notifyToView.ShowAccountReceiveableInfo(view);
                                 return;
@@ -779,7 +779,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
             #region 算费
 
-            ChangeColudSeatMode(false);
+            ChangeCloudSeatMode(false);
             //替换入场记录
             outRecord.EventType = outInfo.ParkEventType;
             outRecord.SoundFlag = outInfo.SoundFlag;
@@ -1739,7 +1739,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <param name="tbInfo"></param>
         public void ProcessTrusteeBussiness(TrusteeBussinessInfo tbInfo)
         {
-            ChangeColudSeatMode(false);
+            ChangeCloudSeatMode(false);
             switch (tbInfo.BussinessType)
             {
                 case "OutOpen":
@@ -2713,7 +2713,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <returns></returns>
         public void Sound(EnumSound enumSound, VehiclePassInfo outInfo)
         {
-            m_ucDisPlayAndSound.SoundSimpleOut(enumSound, outInfo);//播放语音只提供出口开头的语音播报
+            m_ucDisplayAndSound.SoundSimpleOut(enumSound, outInfo);//播放语音只提供出口开头的语音播报
         }
 
 
@@ -2727,7 +2727,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             {
                 ShowWarningMessage(GetReplaceDeductFaildMsg(outInfo.Bill.SignatoryCode, outInfo.CredentialNO));
             }
-            m_ucDisPlayAndSound.SoundCharge(outInfo);
+            m_ucDisplayAndSound.SoundCharge(outInfo);
         }
 
         string GetReplaceDeductFaildMsg(int code, string plate)
@@ -2782,7 +2782,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <param name="outInfo"></param>
         void SoundByeBye(OutInfo outInfo)
         {
-            m_ucDisPlayAndSound.SoundByeBye(outInfo);
+            m_ucDisplayAndSound.SoundByeBye(outInfo);
         }
 
         /// <summary>
@@ -2923,7 +2923,7 @@ namespace LorlaDex.UseCases.EnterOutManage
         /// <param name="taskId"></param>
         public void AskOpenGate(string taskId)
         {
-            ChangeColudSeatMode(false);
+            ChangeCloudSeatMode(false);
             var outInfo = ChargeBacklog.Get(taskId);
             if (outInfo == null)
             {
@@ -2935,7 +2935,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
         public void AskOpenGate(OutInfo outRecord)
         {
-            ChangeColudSeatMode(false);
+            ChangeCloudSeatMode(false);
             AccountReveiveableViewInfo info = GetViewInfo(outRecord);
             info.EnableConfirmBtn = true;
             info.IsAlreadyProcess = true;
@@ -2954,7 +2954,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 if (outRecord.EnterInfo.OnlineCalcState.OutScreenText != null)
                     if (outRecord.EnterInfo.OnlineCalcState.OutScreenText.Length > 2) strScreen3 = outRecord.EnterInfo.OnlineCalcState.OutScreenText[2] ?? "";
 
-                m_ucDisPlayAndSound.SoundCustom(outRecord.ParkingController, outRecord.EnterInfo.OnlineCalcState.OutSoundText, strScreen1, strScreen2, strScreen3);
+                m_ucDisplayAndSound.SoundCustom(outRecord.ParkingController, outRecord.EnterInfo.OnlineCalcState.OutSoundText, strScreen1, strScreen2, strScreen3);
                 outRecord.SoundFlag = true;
             }
             else if (
@@ -3407,7 +3407,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 }
                 else
                 {
-                    m_ucDisPlayAndSound.ReSound(outInfo.ParkingController, outInfo.DisplayAndSoundData);
+                    m_ucDisplayAndSound.ReSound(outInfo.ParkingController, outInfo.DisplayAndSoundData);
                 }
                 SendToHDMI(outInfo);
             }
