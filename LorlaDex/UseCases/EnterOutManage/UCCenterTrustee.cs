@@ -312,7 +312,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                 m_viewInfo = viewInfo;
 
                 TrusteeBussinessInfo tInfo = new TrusteeBussinessInfo();
-                if (viewInfo.EnterFlag == true)
+                if (viewInfo.EnterFlag)
                 {
                     tInfo.BussinessType = "EnterOpen";
                 }

@@ -85,7 +85,7 @@ namespace LorlaDex.UseCases.EnterOutManage
 
             if (info != null)
             {
-                ret = m_BillRec.Add(info) > 0 ? true : false;
+                ret = m_BillRec.Add(info) > 0;
             }
 
             return ret;

@@ -56,7 +56,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         VehicleBrand = "",
                         EventTime = info.PassTime,
                         PersonName = "",
-                        EnterOrOut = (((int)info.ParkingController.EnterOutType % 2) == 1) ? true : false,
+                        EnterOrOut = ((int)info.ParkingController.EnterOutType % 2) == 1,
                         PassMode = "非机动车通行",
                         PassModeType = (int)MonitorPassMode.NonMotorVehiclePass,
                         DeviceName = info.ParkingController.Name,
@@ -132,7 +132,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             try
             {
                 info.Operator = m_operator.GetOperatorByNO(info.Operator.OperatorNO);
-                return this.m_notMotorVehicle.Save(info) > 0 ? true : false;
+                return this.m_notMotorVehicle.Save(info) > 0;
             }
             catch
             {                

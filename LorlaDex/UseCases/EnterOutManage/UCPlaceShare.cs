@@ -148,7 +148,7 @@ namespace LorlaDex.UseCases.EnterOutManage
             bool bShare = false;
             this.m_placeShareManager.IsEnterBeforStartTime(enterinfo);
             PlaceShareInfo placeinfo = enterinfo.PlaceShareInfo;
-            if (placeinfo.PlaceShareFlag == true)
+            if (placeinfo.PlaceShareFlag)
             {
                 DateTime shareStartTime;
                 DateTime now = enterinfo.EnterTime;

@@ -192,7 +192,7 @@ namespace LorlaDex.UseCases.EnterOutManage
                         {
                             isUnlock = FuncJudgeUnlock(m_plateWaitUnlockInfo.Plate, m_plateWaitUnlockInfo.EnterRecordId);
                         }
-                        if (isUnlock == true)
+                        if (isUnlock)
                         {
                             m_isRunning = false;
                             bgwWaitUnlock.ReportProgress(1, "Success");
