@@ -118,7 +118,7 @@ namespace UnInstallTool
                     }
                 }
             }
-            if (ContainSubFolder == true)
+            if (ContainSubFolder)
             {
                 DirectoryInfo[] SubFolder = OFolder.GetDirectories();
 
