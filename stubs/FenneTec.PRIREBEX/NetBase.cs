@@ -48,7 +48,7 @@ namespace FenneTec.QuateRix
 {
     /// <summary>
     /// 收到请求时由 SDK 调用的适配器：按 "命令_产品类型"（或 "命令"）名注册在 PRIREBEXGlobalIOCSetting 的容器里。
-    /// 调用方（029 的下发适配器）只引用 FenneTec.QuateRix 命名空间，故放在这里
+    /// 调用方（下发适配器）只引用 FenneTec.QuateRix 命名空间，故放在这里
     /// </summary>
     public abstract class PRIREBEXAdapterBase
     {

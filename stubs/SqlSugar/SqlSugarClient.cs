@@ -1,4 +1,4 @@
-// 替身：ORM SqlSugar（NuGet 上取不到）的 SqlSugarClient、MappingTable、MappingColumn（只含 010/030 调用的成员）：
+// 替身：ORM SqlSugar（NuGet 上取不到）的 SqlSugarClient、MappingTable、MappingColumn（只含代理 ValbeNex.Host 调用的成员）：
 // 按实体名找映射的表名，查询整表，按列名（不分大小写）填到实体的同名属性，经 MySql.Data 连 MySQL。
 using MySql.Data.MySqlClient;
 using System;

@@ -1,5 +1,5 @@
 /*
- * 替身：仰邦 6E1XP 双模控制卡的厂家库（022 BX_SDK 通过 DllImport 调用；真实库名不在仓库里，这里按声明类取名 BX_DUALS_SDK.dll），
+ * 替身：仰邦 6E1XP 双模控制卡的厂家库（BX_SDK 通过 DllImport 调用；真实库名不在仓库里，这里按声明类取名 BX_DUALS_SDK.dll），
  * Mono 下作为 libBX_DUALS_SDK.so 加载。BX_SDK 声明的入口：记下每次调用与参数（见 led_record.h），返回 0（成功），文字区、图片区可按 led_record.h 的环境变量答错误码；
  * AddScreen 的 Ping_data 不改动（没有真实的卡可问）。
  */

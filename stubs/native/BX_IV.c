@@ -1,5 +1,5 @@
 /*
- * 替身：仰邦 BX-5/6 系列的节目方式厂家库（021 BX_SDK_Static 通过 DllImport 调用的 BX_IV.dll），Mono 下作为 libBX_IV.so 加载。
+ * 替身：仰邦 BX-5/6 系列的节目方式厂家库（BX_SDK_Static 通过 DllImport 调用的 BX_IV.dll），Mono 下作为 libBX_IV.so 加载。
  * BX_SDK_Static 声明的入口：记下每次调用与参数（见 led_record.h），一律返回 0（成功）。
  */
 #include "onbon_common.h"

@@ -1,5 +1,5 @@
 /*
- * 替身：厂家的相机网络库 EldetiaNetAPI.dll（026 ELDETIARecAPI 的 22 个入口，ELDETIACameraAdapter 与 VideoSourceProxy 经它
+ * 替身：厂家的相机网络库 EldetiaNetAPI.dll（ELDETIARecAPI 的 22 个入口，ELDETIACameraAdapter 与 VideoSourceProxy 经它
  * 登录相机、在窗口句柄上播放/停止通道），在 Mono 下作为 libEldetiaNetAPI.so 加载。没有相机也不解码视频：
  * 每次调用记一行到环境变量 ELDETIA_NET_LOG 指定的文件（未设置时写到标准错误，见 record.h），如 "login 127.0.0.2 10502 admin id=1"、
  * "play id=1 channel=0 wnd=12345"、"stop id=1 channel=0 wnd=12345"；登录按次序给出 ID（通道数 4）；回调只接收不调用（没有识别结果与视频数据），其余入口照实应答。

@@ -1,5 +1,5 @@
 /*
- * 替身：立其 XP110 显示屏的协议库 JSJETIV.dll（024 LedXP110 的 XP110_SDK 通过 DllImport 调用），Mono 下作为 libJSJETIV.so 加载。
+ * 替身：立其 XP110 显示屏的协议库 JSJETIV.dll（LedXP110 的 XP110_SDK 通过 DllImport 调用），Mono 下作为 libJSJETIV.so 加载。
  * 九个入口：记下调用与参数（数据以 16 进制，文字原样，见 led_record.h），一律返回 0（成功）；LED_GetMacNO 不改 Data。
  */
 #include "led_record.h"

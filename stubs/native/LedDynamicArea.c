@@ -1,5 +1,5 @@
 /*
- * 替身：仰邦 BX-5/6 系列的动态区厂家库（021 BX_SDK_Dynamic 通过 DllImport 调用的 LedDynamicArea.dll），
+ * 替身：仰邦 BX-5/6 系列的动态区厂家库（BX_SDK_Dynamic 通过 DllImport 调用的 LedDynamicArea.dll），
  * Mono 下作为 libLedDynamicArea.so 加载。BX_SDK_Dynamic 声明的入口：记下每次调用与参数（见 led_record.h），返回 0（成功），
  * 发送动态区可按 led_record.h 的环境变量答错误码（0xFE 为设备忙）。
  */

@@ -1,6 +1,6 @@
 /*
- * 替身：厂家的计费组件 ParkChargeStandard.dll（002 ParkChargeCalculator / ParkChargeStandardInfo 通过 DllImport 调用），
- * 在 Mono 下作为 libParkChargeStandard.so 加载。11 个入口与 002 的声明一致。
+ * 替身：厂家的计费组件 ParkChargeStandard.dll（ParkChargeCalculator / ParkChargeStandardInfo 通过 DllImport 调用），
+ * 在 Mono 下作为 libParkChargeStandard.so 加载。11 个入口与 C# 的声明一致。
  *
  * 收费标准 XML（UCChargingStandard 下载到 CalcFreeXml\ 的文件；init 传文件路径，也可直接传 XML 文本），每个套餐一条规则：
  *   <ChargeStandard>

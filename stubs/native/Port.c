@@ -1,5 +1,5 @@
 /*
- * 替身：立其 XP110 显示屏的串口库 Port.dll（024 LedXP110 的 XP110_SDK 通过 DllImport 调用），Mono 下作为 libPort.so 加载。
+ * 替身：立其 XP110 显示屏的串口库 Port.dll（LedXP110 的 XP110_SDK 通过 DllImport 调用），Mono 下作为 libPort.so 加载。
  * 两个入口：记下调用（见 led_record.h），打开一律成功。
  */
 #include "led_record.h"

@@ -1,6 +1,6 @@
 /*
- * 替身：自研对讲 SDK SVLANMediaCtrl.dll（025 ZalbeTorSDKImport 通过 DllImport 调用），在 Mono 下作为 libSVLANMediaCtrl.so 加载。
- * 四个入口与 025 的声明一致；不连媒体转发网关，只记下每次调用与参数（一行一次，写进环境变量 SVLANMEDIACTRL_LOG 指的文件，
+ * 替身：自研对讲 SDK SVLANMediaCtrl.dll（ZalbeTorSDKImport 通过 DllImport 调用），在 Mono 下作为 libSVLANMediaCtrl.so 加载。
+ * 四个入口与 C# 的声明一致；不连媒体转发网关，只记下每次调用与参数（一行一次，写进环境变量 SVLANMEDIACTRL_LOG 指的文件，
  * 没有设置时写到 stderr），并按调用给出结果：
  *   startMediaMainProc  0 初始化成功，1 已经初始化过，-1 网关地址为空
  *   _invite             0 开始对讲（回调状态 1002 对讲进行中），-1 设备号为空，-2 该设备正在对讲，-3 SDK 未初始化

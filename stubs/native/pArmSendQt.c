@@ -1,5 +1,5 @@
 /*
- * 替身：中泰恒达实时屏的厂家库 pArmSendQt.dll（003 LedZT 的 PTPSend 通过 DllImport 调用），Mono 下作为 libpArmSendQt.so 加载。
+ * 替身：中泰恒达实时屏的厂家库 pArmSendQt.dll（LedZT 的 PTPSend 通过 DllImport 调用），Mono 下作为 libpArmSendQt.so 加载。
  * 五个入口与 PTPSend 的声明一致：记下每次调用与参数（见 led_record.h），打开一律成功，发送返回发送的字节数。
  */
 #include "led_record.h"

@@ -1,6 +1,6 @@
 /*
- * 替身：视频对讲采集端 pgCapture.dll（015 CaptureAPI 通过 DllImport 调用，看来是 Peergine pgLive 的采集节点），
- * 在 Mono 下作为 libpgCapture.so 加载。20 个入口与 015 的声明一致；不连 P2P 服务器、不开摄像头，
+ * 替身：视频对讲采集端 pgCapture.dll（CaptureAPI 通过 DllImport 调用，看来是 Peergine pgLive 的采集节点），
+ * 在 Mono 下作为 libpgCapture.so 加载。20 个入口与 C# 的声明一致；不连 P2P 服务器、不开摄像头，
  * 只记下每次调用与参数（一行一次，写进环境变量 PGCAPTURE_LOG 指的文件，没有设置时写到 stderr），按调用回调：
  *   InitializeCaptureNode  0 成功，-1 用户名或服务器地址为空
  *   Start                  0 并回调事件 ("Login", "0", "")；节点未初始化时 -1

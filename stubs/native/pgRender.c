@@ -1,6 +1,6 @@
 /*
- * 替身：视频对讲播放端 pgRender.dll（015 RenderAPI 通过 DllImport 调用，看来是 Peergine pgLive 的播放节点），
- * 在 Mono 下作为 libpgRender.so 加载。18 个入口与 015 的声明一致；不连 P2P 服务器、不收流，
+ * 替身：视频对讲播放端 pgRender.dll（RenderAPI 通过 DllImport 调用，看来是 Peergine pgLive 的播放节点），
+ * 在 Mono 下作为 libpgRender.so 加载。18 个入口与 C# 的声明一致；不连 P2P 服务器、不收流，
  * 只记下每次调用与参数（一行一次，写进环境变量 PGRENDER_LOG 指的文件，没有设置时写到 stderr），按调用回调：
  *   InitializeRenderNode   true 并回调事件 ("Login", "0", 设备号)；设备号或服务器地址为空时 false
  *   OpenRenderNode         0 并回调 ("Connect", 采集端号, 设备号)；节点未初始化时 -1

@@ -1,5 +1,5 @@
 /*
- * 替身：厂家的 rsaalgorithm.dll（018 RSA_Class.RSAClass 通过 DllImport 调用），在 Mono 下作为 librsaalgorithm.so 加载。
+ * 替身：厂家的 rsaalgorithm.dll（RSA_Class.RSAClass 通过 DllImport 调用），在 Mono 下作为 librsaalgorithm.so 加载。
  * 五个入口与 RSAClass 的声明一致；密钥各部分是大写 16 进制字符串（RSAClass 用 HexStringToBytes/BytesToHexString 转换）。
  * 真实的 RSA 运算交给 OpenSSL 的 libcrypto：模幂 BN_mod_exp、PKCS#1 v1.5 填充（加密 type 2，签名 type 1 + SHA-256 摘要）。
  * 加解密、签名验签都只用传入的指数和模数，一次处理一个分组（1024 位密钥时明文最多 117 字节）。

@@ -14,7 +14,7 @@ using System.Linq;
 namespace LorlaDex.Infrastructures.DB
 {
     /// <summary>
-    /// 账单：用计费组件（002 ParkChargeCalculator）按收费标准 XML 算费，账单存 rec_charge，算好未缴的存 rec_charge_temp。
+    /// 账单：用计费组件（ParkChargeCalculator）按收费标准 XML 算费，账单存 rec_charge，算好未缴的存 rec_charge_temp。
     /// 收费标准取 par_charging_standard 的 ConfigFilePath，文件为程序目录 CalcFreeXml 下同名文件（UCChargingStandard 下载的）。
     /// 费用为负数时是错误码：-999 没有配置收费标准，-997 没有该套餐的收费标准，-995 收费组件初始化异常，-994 收费组件返回内存异常
     /// </summary>

@@ -207,7 +207,7 @@ namespace LorlaDex.Tests.Updater
         {
             var file = Path.Combine(m_root, "args.txt");
             Directory.CreateDirectory(m_root);
-            // 与 026 UpdateServiceProxy 写的 args.txt 相同的键
+            // 与 UpdateServiceProxy 写的 args.txt 相同的键
             File.WriteAllText(file, "{\"AppDir\":\"/opt/LorlaDex/\",\"PackagePath\":\"\",\"DownloadUrl\":\"http://127.0.0.1:8090/package/V2.1.0.zip\"," +
                 "\"IsSilent\":false,\"ProcessName\":\"LorlaDex.Infrastructures.View.Main\",\"ConnectString\":\"Data Source=127.0.0.1\"," +
                 "\"ConfigFilePath\":\"/opt/LorlaDex/Main.exe.config\",\"IgnoreFiles\":[\"Main.exe.config\"],\"ProductModel\":\"jsmc1102\"," +

@@ -5,7 +5,7 @@ using System.IO;
 namespace LorlaDex.Entities.Utility.Log
 {
     /// <summary>
-    /// 盒子日志：按日写 yyyyMMdd-1.log（LogHelper.FileName）；交给框架的 LogHelper 写，盒子里用 LogHelper 的代码（026）与之写同一个文件、同一把锁
+    /// 盒子日志：按日写 yyyyMMdd-1.log（LogHelper.FileName）；交给框架的 LogHelper 写，盒子里用 LogHelper 的代码与之写同一个文件、同一把锁
     /// </summary>
     public class LogOperator
     {
