@@ -16,7 +16,7 @@ using ParkBox = FenneTec.PRIREBEXParkEntities.ParkBox;
 namespace LorlaDex.Tests.Devices
 {
     /// <summary>
-    /// 盒子的控制机代理（容器里按 026 的注册取得的 ParkingControllerProxy）对替身控制机（127.0.0.2）下命令：每类命令一次，设置后读回
+    /// 盒子的控制机代理（容器里按代理的注册取得的 ParkingControllerProxy）对替身控制机（127.0.0.2）下命令：每类命令一次，设置后读回
     /// </summary>
     [Collection("PRIREBEX")]
     public class ControllerCommandsTests : IClassFixture<BoxAndController>

@@ -22,7 +22,7 @@ using Xunit;
 namespace LorlaDex.Tests.Devices
 {
     /// <summary>
-    /// 盒子的容器（数据库、026 的代理、用例；界面为替身）与上传/下载服务器替身（127.0.0.1:8091 上传，:8090 下载）
+    /// 盒子的容器（数据库、代理、用例；界面为替身）与上传/下载服务器替身（127.0.0.1:8091 上传，:8090 下载）
     /// </summary>
     public sealed class BoxWithUploadServer : IDisposable
     {
